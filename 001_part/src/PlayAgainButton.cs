@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class PlayAgainButton : MonoBehaviour
+{
+    public object asdf;
+}

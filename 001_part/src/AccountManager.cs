@@ -19,7 +19,7 @@ public class AccountManager : UnityEngine.MonoBehaviour {
            // Only a decrease is reported as spending; the amount reported is the difference, e.g.
            // 500 to 350 reports 150.
            if(oldCoins > value) {
-                 AchievementManager.Instance().Notify(AchievementTypes.General, "spendCoins", oldCoins - value);
+                 AchievementManager.Instance().Notify(AchievementTypes.Collection, "spendCoins", oldCoins - value);
            }
            UnityEngine.Debug.Log("setting coins to: " +  value);
            // The field is written before displays refresh and the save runs, so both see the new
@@ -63,10 +63,10 @@ public class AccountManager : UnityEngine.MonoBehaviour {
     public virtual int CombinedLevel {
         get {
             int combined = 0;
-            // NoCharacter and All are not real characters and would add a level of 1 each through
+            // None and All are not real characters and would add a level of 1 each through
             // GetCharacterLevel.
             foreach(SOLRALIOUpgradeStoreCharacterMask item in Enum.GetValues(typeof(SOLRALIOUpgradeStoreCharacterMask))) {
-                if(item == SOLRALIOUpgradeStoreCharacterMask.NoCharacter || item == SOLRALIOUpgradeStoreCharacterMask.All)
+                if(item == SOLRALIOUpgradeStoreCharacterMask.None || item == SOLRALIOUpgradeStoreCharacterMask.All)
                     continue;
                 combined += GetCharacterLevel(item);
             }
@@ -77,18 +77,18 @@ public class AccountManager : UnityEngine.MonoBehaviour {
         int lockedCharacters = 0;
         // Each lock flag defaults to 1, so a character never written to save data counts as
         // locked.
-        lockedCharacters += SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Donatello + "_IsLocked", 1);
-        lockedCharacters += SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Leonardo + "_IsLocked", 1);
-        lockedCharacters += SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Michelangelo + "_IsLocked", 1);
-        lockedCharacters += SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.RapidEvolutionRaph + "_IsLocked", 1);
-        lockedCharacters += SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.DogpoundHero + "_IsLocked", 1);
+        lockedCharacters += SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Don + "_IsLocked", 1);
+        lockedCharacters += SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Leo + "_IsLocked", 1);
+        lockedCharacters += SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Mike + "_IsLocked", 1);
+        lockedCharacters += SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Raph + "_IsLocked", 1);
+        lockedCharacters += SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.DogPound + "_IsLocked", 1);
         lockedCharacters += SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.April + "_IsLocked", 1);
-        lockedCharacters += SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.CaseyJones + "_IsLocked", 1);
+        lockedCharacters += SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Casey + "_IsLocked", 1);
         if(SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.April + "_IsLocked", 1) == 0)
-            AchievementManager.Instance().Notify(AchievementTypes.General, "unlockApril");
+            AchievementManager.Instance().Notify(AchievementTypes.Collection, "unlockApril");
         // Reports the unlocked count as 7 minus locked; this assumes exactly the seven characters
         // listed above.
-        AchievementManager.Instance().Notify(AchievementTypes.General, "unlockCharacters", 7 - lockedCharacters, true);
+        AchievementManager.Instance().Notify(AchievementTypes.Collection, "unlockCharacters", 7 - lockedCharacters, true);
         
     }
     public virtual void UnlockCharacter(SOLRALIOUpgradeStoreCharacterMask mask)
@@ -175,7 +175,7 @@ public class AccountManager : UnityEngine.MonoBehaviour {
             }
         }
 
-        AchievementManager.Instance().Notify(AchievementTypes.Collect, "collectPizza");
+        AchievementManager.Instance().Notify(AchievementTypes.Collection, "collectPizza");
 
         if(VanController.Instance != null)
             VanController.Instance.playPizzaParticle();
@@ -336,25 +336,25 @@ public class AccountManager : UnityEngine.MonoBehaviour {
     {
         switch (charInfo.characterMask)
         {
-            case SOLRALIOUpgradeStoreCharacterMask.Donatello:
+            case SOLRALIOUpgradeStoreCharacterMask.Don:
                 charInfo.AddItemToInventory("ENHANCEMENT_DON1", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_DON2", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_DON3", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_DON4", false);
                 break;
-            case SOLRALIOUpgradeStoreCharacterMask.Michelangelo:
+            case SOLRALIOUpgradeStoreCharacterMask.Mike:
                 charInfo.AddItemToInventory("ENHANCEMENT_MIKE1", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_MIKE2", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_MIKE3", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_MIKE4", false);
                 break;
-            case SOLRALIOUpgradeStoreCharacterMask.RapidEvolutionRaph:
+            case SOLRALIOUpgradeStoreCharacterMask.Raph:
                 charInfo.AddItemToInventory("ENHANCEMENT_RAPH1", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_RAPH2", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_RAPH3", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_RAPH4", false);
                 break;
-            case SOLRALIOUpgradeStoreCharacterMask.Leonardo:
+            case SOLRALIOUpgradeStoreCharacterMask.Leo:
                 charInfo.AddItemToInventory("ENHANCEMENT_LEO1", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_LEO2", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_LEO3", false);
@@ -366,13 +366,13 @@ public class AccountManager : UnityEngine.MonoBehaviour {
                 charInfo.AddItemToInventory("ENHANCEMENT_APRIL3", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_APRIL4", false);
                 break;
-            case SOLRALIOUpgradeStoreCharacterMask.DogpoundHero:
+            case SOLRALIOUpgradeStoreCharacterMask.DogPound:
                 charInfo.AddItemToInventory("ENHANCEMENT_DOGPOUND1", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_DOGPOUND2", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_DOGPOUND3", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_DOGPOUND4", false);
                 break;
-            case SOLRALIOUpgradeStoreCharacterMask.CaseyJones:
+            case SOLRALIOUpgradeStoreCharacterMask.Casey:
                 charInfo.AddItemToInventory("ENHANCEMENT_CASEY1", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_CASEY2", false);
                 charInfo.AddItemToInventory("ENHANCEMENT_CASEY3", false);

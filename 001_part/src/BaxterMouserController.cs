@@ -6,6 +6,27 @@ using UnityEngine;
 [Serializable]
 public class BaxterMouserController : JumpOnDrivingEnemyController
 {
+    public float timeToCrashIntoBoss;
+    public float runningTime;
+    public float runningSpeed;
+    public float mouserAttackSpeedFactor;
+    public float flyTime;
+    public float damageWeDealToBoss;
+    public AnimationClip mouserExplode;
+    public AudioClip mouserLatchSound;
+    public AudioClip attackSound;
+    public AudioClip[] landSounds;
+    public AudioClip[] hitBaxter;
+    public ParticleSystem smokeTrailVFX;
+    public ParticleSystem[] onCrashParticleEffects;
+    public GameObject[] ourArtPieces;
+
+    private Vector3 spawnLocation;
+    private Transform flyEndLocation;
+    private Transform bossTransform;
+    private bool deathStarted;
+    private bool attackStarted;
+
     public BaxterMouserController()
     {
         timeToCrashIntoBoss = 0.5f;

@@ -62,17 +62,17 @@ using UnityEngine;
 		// four entries, with index 3 being the best.
 		if (!(healthFracRemaining <= GameDataManager.Instance().floatConstants["PERFECT_HEALTH_POINT"]))
 		{
-			AchievementManager.Instance().Notify(AchievementTypes.DISC_MILESTONE, "perfectBaxter");
+			AchievementManager.Instance().Notify(AchievementTypes.Rating, "perfectBaxter");
 			wordGroups[3].SetActive(true);
 		}
 		else if (!(healthFracRemaining <= GameDataManager.Instance().floatConstants["GREAT_HEALTH_POINT"]))
 		{
-			AchievementManager.Instance().Notify(AchievementTypes.DISC_MILESTONE, "greatBaxter");
+			AchievementManager.Instance().Notify(AchievementTypes.Rating, "greatBaxter");
 			wordGroups[2].SetActive(true);
 		}
 		else if (!(healthFracRemaining <= GameDataManager.Instance().floatConstants["GOOD_HEALTH_POINT"]))
 		{
-			AchievementManager.Instance().Notify(AchievementTypes.DISC_MILESTONE, "goodBaxter");
+			AchievementManager.Instance().Notify(AchievementTypes.Rating, "goodBaxter");
 			wordGroups[1].SetActive(true);
 		}
 		else

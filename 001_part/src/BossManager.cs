@@ -163,7 +163,7 @@ this.bossStartTime = Time.time;
 	Update () 
 	{
 		// Don't don anything if Kraang Mok died and is leaving the screen
-		if(this.playerEngine.GetState() == (int) PlayerState.BOSS_RECAP)
+		if(this.playerEngine.GetState() == (int) PlayerController.States.BOSS_RECAP)
 		{
 			// During the recap the boss stops tracking the player and stops updating the meter.
 			return;
@@ -266,12 +266,12 @@ if(analytics != null) Analytics.stageCoins = coinsToGive;
 			}
 			
 			//progress the achievement, also
-			AchievementManager.Instance().Notify(AchievementTypes.destroy, "kraangPod");
+			AchievementManager.Instance().Notify(AchievementTypes.Defeat, "kraangPod");
 			
 			//If we are taking on a challenge with April, progress that achievement, as well
-			if(ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.kAPRIL)
+			if(ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.April)
 			{
-				AchievementManager.Instance().Notify(AchievementTypes.destroy, "bossApril");
+				AchievementManager.Instance().Notify(AchievementTypes.Defeat, "bossApril");
 			}
 			
 			// Increment Kraang warships kills

@@ -76,19 +76,19 @@ public class BulletManager : MonoBehaviour {
 		// bundleName stays null for a mask not listed here.
 		switch(m)
 		{
-		case SOLRALIOUpgradeStoreCharacterMask.Leonardo:
+		case SOLRALIOUpgradeStoreCharacterMask.Leo:
 			bundleName = prefix + "_Leo";
 			break;
-		case SOLRALIOUpgradeStoreCharacterMask.Raphael:
+		case SOLRALIOUpgradeStoreCharacterMask.Raph:
 			bundleName = prefix + "_Raph";
 			break;
-		case SOLRALIOUpgradeStoreCharacterMask.Donatello:
+		case SOLRALIOUpgradeStoreCharacterMask.Don:
 			bundleName = prefix + "_Don";
 			break;
-		case SOLRALIOUpgradeStoreCharacterMask.Michelangelo:
+		case SOLRALIOUpgradeStoreCharacterMask.Mike:
 			bundleName = prefix + "_Mike";
 			break;
-		case SOLRALIOUpgradeStoreCharacterMask.Dogpound:
+		case SOLRALIOUpgradeStoreCharacterMask.DogPound:
 			bundleName = prefix + "_Dogpound";
 			break;
 		case SOLRALIOUpgradeStoreCharacterMask.April:

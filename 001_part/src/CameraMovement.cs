@@ -53,7 +53,7 @@ public Transform SettingsPosition;
 	
 	public GameObject PerksWindow;
 
-	public CharacterManager CharacterManager;
+	public TurtleChange CharacterManager;
 
 	public SmoothLookAt SmoothLook;
 

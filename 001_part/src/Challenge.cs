@@ -145,12 +145,11 @@ public class Challenge {
 	public virtual bool GenerateValidRandomChar() {
 		List<SOLRALIOUpgradeStoreCharacterMask> validChars = new List<SOLRALIOUpgradeStoreCharacterMask>();
 		// A missing lock flag defaults to 1, so a hero with no saved state counts as locked.
-		if (SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Leonardo + "_IsLocked", 1) == 0) validChars.Add(SOLRALIOUpgradeStoreCharacterMask.Leonardo);
-		if (SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Raphael + "_IsLocked", 1) == 0) validChars.Add(SOLRALIOUpgradeStoreCharacterMask.Raphael);
-		if (SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Michelangelo + "_IsLocked", 1) == 0) validChars.Add(SOLRALIOUpgradeStoreCharacterMask.Michelangelo );
-		if (SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Donatello + "_IsLocked", 1) == 0) validChars.Add(SOLRALIOUpgradeStoreCharacterMask.Donatello );
+		if (SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Leo + "_IsLocked", 1) == 0) validChars.Add(SOLRALIOUpgradeStoreCharacterMask.Leo);
+		if (SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Raph + "_IsLocked", 1) == 0) validChars.Add(SOLRALIOUpgradeStoreCharacterMask.Raph);
+		if (SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Mike + "_IsLocked", 1) == 0) validChars.Add(SOLRALIOUpgradeStoreCharacterMask.Mike );
+		if (SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Don + "_IsLocked", 1) == 0) validChars.Add(SOLRALIOUpgradeStoreCharacterMask.Don );
 		if (SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.April + "_IsLocked", 1) == 0) validChars.Add(SOLRALIOUpgradeStoreCharacterMask.April);
-		if (SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Splinter + "_IsLocked", 1) == 0) validChars.Add(SOLRALIOUpgradeStoreCharacterMask.Splinter);
 		if (SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Casey + "_IsLocked", 1) == 0) validChars.Add(SOLRALIOUpgradeStoreCharacterMask.Casey );
 
 		// The int overload excludes the upper bound. With an empty list, r is 0 and is never used.

@@ -228,43 +228,25 @@ public class ChallengeManager : MonoBehaviour
         int count = 0;
 
         if (SaveDataManager.Instance.GetSavedInt(
-                "SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Leonardo + "_IsLocked", 1)
+                "SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Leo + "_IsLocked", 1)
             == 0)
         {
             count++;
         }
         if (SaveDataManager.Instance.GetSavedInt(
-                "SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Raphael + "_IsLocked", 1)
+                "SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Raph + "_IsLocked", 1)
             == 0)
         {
             count++;
         }
         if (SaveDataManager.Instance.GetSavedInt(
-                "SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Donatello + "_IsLocked", 1)
+                "SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Don + "_IsLocked", 1)
             == 0)
         {
             count++;
         }
         if (SaveDataManager.Instance.GetSavedInt(
-                "SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Michaelangelo + "_IsLocked", 1)
-            == 0)
-        {
-            count++;
-        }
-        if (SaveDataManager.Instance.GetSavedInt(
-                "SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.VillainBaxter + "_IsLocked", 1)
-            == 0)
-        {
-            count++;
-        }
-        if (SaveDataManager.Instance.GetSavedInt(
-                "SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.VillainKarai + "_IsLocked", 1)
-            == 0)
-        {
-            count++;
-        }
-        if (SaveDataManager.Instance.GetSavedInt(
-                "SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.VillainRivet + "_IsLocked", 1)
+                "SOLRALIOCharacterInfo_" + SOLRALIOUpgradeStoreCharacterMask.Mike + "_IsLocked", 1)
             == 0)
         {
             count++;

@@ -12,8 +12,8 @@ public class CharacterBar : MonoBehaviour
 	public virtual void SetLevel( SOLRALIOUpgradeStoreCharacterMask characterMask )
 	{
 		SOLRALIOCharacterInfo info = null;
-		if( SOLRALIOCharacterInfo.Instance () != null )
-			info = SOLRALIOCharacterInfo.Instance().GetCharacterInfo();
+		if( TurtleChange.Instance () != null )
+			info = TurtleChange.Instance().GetCharacterInfo();
 		if( info == null || !info.IsLocked() )
 		{
 			levelLabel.gameObject.SetActive(true);

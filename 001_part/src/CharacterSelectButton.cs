@@ -5,7 +5,7 @@ public class CharacterSelectButton : UnityEngine.MonoBehaviour
 {
 	public UnityEngine.GameObject CharacterSelect;
 
-	public jf CharacterManager;
+	public TurtleChange CharacterManager;
 
 	private CharacterSelectScript character_script;
 

@@ -82,31 +82,31 @@ public class CharacterSelectScript : UnityEngine.MonoBehaviour
 		for (int index = 0; index < array.Length; index++)
 		{
 			this.CharacterInfoList.Add(array[index]);
-			if (array[index].characterMask == SOLRALIOUpgradeStoreCharacterMask.DOGPOUND)
+			if (array[index].characterMask == SOLRALIOUpgradeStoreCharacterMask.DogPound)
 			{
 				this.DogPoundCharInfo = array[index];
 			}
-			else if (array[index].characterMask == SOLRALIOUpgradeStoreCharacterMask.APRIL)
+			else if (array[index].characterMask == SOLRALIOUpgradeStoreCharacterMask.April)
 			{
 				this.AprilCharInfo = array[index];
 			}
-			else if (array[index].characterMask == SOLRALIOUpgradeStoreCharacterMask.CASEY)
+			else if (array[index].characterMask == SOLRALIOUpgradeStoreCharacterMask.Casey)
 			{
 				this.CaseyCharInfo = array[index];
 			}
-			else if (array[index].characterMask == SOLRALIOUpgradeStoreCharacterMask.LEO)
+			else if (array[index].characterMask == SOLRALIOUpgradeStoreCharacterMask.Leo)
 			{
 				this.LeoCharInfo = array[index];
 			}
-			else if (array[index].characterMask == SOLRALIOUpgradeStoreCharacterMask.DON)
+			else if (array[index].characterMask == SOLRALIOUpgradeStoreCharacterMask.Don)
 			{
 				this.DonCharInfo = array[index];
 			}
-			else if (array[index].characterMask == SOLRALIOUpgradeStoreCharacterMask.MIKE)
+			else if (array[index].characterMask == SOLRALIOUpgradeStoreCharacterMask.Mike)
 			{
 				this.MikeCharInfo = array[index];
 			}
-			else if (array[index].characterMask == SOLRALIOUpgradeStoreCharacterMask.RAPH)
+			else if (array[index].characterMask == SOLRALIOUpgradeStoreCharacterMask.Raph)
 			{
 				this.RaphCharInfo = array[index];
 			}

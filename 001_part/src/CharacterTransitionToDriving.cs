@@ -429,7 +429,7 @@ public class CharacterTransitionToDriving : MonoBehaviour
         //  ========= SPAWN THE VEHICLE ========
         //  ====================================
         
-        if(ChallengeManager.Instance().ChallengingCharacter == CharacterController.CharacterType.GIZMO_G) {
+        if(ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.Casey) {
             Debug.Log("Using Bike");
             useBike = true;
         } else {

@@ -43,7 +43,7 @@ public class CharacterTransitionToRooftops : MonoBehaviour {
 		reparentCamera(jumpTransitionPiece.cameraMountPoint, 1f);
 		
 		Debug.Log("Back up to rooftops!");
-		if(ChallengeManager.Instance().ChallengingCharacter == ChallengeCharacter.board){
+		if(ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.Casey){
 			Debug.Log("BIKE!");
 			jumpTransitionPiece.mainAnimation.Play("Transition_to_rooftops_animation_bike_unity");
 		} else {

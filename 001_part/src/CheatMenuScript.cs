@@ -31,7 +31,7 @@ public class CheatMenuScript : MonoBehaviour
 		private GameObject CharacterSelect;
 		private CharacterSelectScript character_script;
 		private GameObject CharacterManager;
-		private jf change_character_script;
+		private TurtleChange change_character_script;
 		[NonSerialized]
 		public static bool disableAllCheats = true;
 		
@@ -539,13 +539,13 @@ public class CheatMenuScript : MonoBehaviour
 								character = components [index] as SOLRALIOCharacterInfo;
 								if (character != null) {
 										characterMask = character.characterMask;
-										if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Donatello) {
+										if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Don) {
 												character.SetUpgradeLevelForItem ("WEAPON_BO", level);
-										} else if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Michaelangelo) {
+										} else if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Mike) {
 												character.SetUpgradeLevelForItem ("WEAPON_NUNCHAKU", level);
-										} else if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Raphael) {
+										} else if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Raph) {
 												character.SetUpgradeLevelForItem ("WEAPON_SAI", level);
-										} else if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Leonardo) {
+										} else if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Leo) {
 												character.SetUpgradeLevelForItem ("WEAPON_KATANA", level);
 										}
 								}
@@ -578,7 +578,7 @@ public class CheatMenuScript : MonoBehaviour
 								character = components [index] as SOLRALIOCharacterInfo;
 								if (character != null) {
 										characterMask = character.characterMask;
-										if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Donatello) {
+										if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Don) {
 												if (level >= 1) {
 														character.AddItemToInventory ("ENHANCEMENT_DON1");
 												} else {
@@ -599,7 +599,7 @@ public class CheatMenuScript : MonoBehaviour
 												} else {
 														character.RemoveItemFromInventory ("ENHANCEMENT_DON4");
 												}
-										} else if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Michaelangelo) {
+										} else if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Mike) {
 												if (level >= 1) {
 														character.AddItemToInventory ("ENHANCEMENT_MIKE1");
 												} else {
@@ -620,7 +620,7 @@ public class CheatMenuScript : MonoBehaviour
 												} else {
 														character.RemoveItemFromInventory ("ENHANCEMENT_MIKE4");
 												}
-										} else if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Raphael) {
+										} else if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Raph) {
 												if (level >= 1) {
 														character.AddItemToInventory ("ENHANCEMENT_RAPH1");
 												} else {
@@ -641,7 +641,7 @@ public class CheatMenuScript : MonoBehaviour
 												} else {
 														character.RemoveItemFromInventory ("ENHANCEMENT_RAPH4");
 												}
-										} else if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Leonardo) {
+										} else if (characterMask == SOLRALIOUpgradeStoreCharacterMask.Leo) {
 												if (level >= 1) {
 														character.AddItemToInventory ("ENHANCEMENT_LEO1");
 												} else {
@@ -687,7 +687,7 @@ public class CheatMenuScript : MonoBehaviour
 								if (this.CharacterManager == null) {
 										this.scriptVarsGood = false;
 								} else {
-										this.change_character_script = (jf)this.CharacterManager.GetComponent (typeof(jf));
+										this.change_character_script = (TurtleChange)this.CharacterManager.GetComponent (typeof(TurtleChange));
 										if (this.change_character_script == null) {
 												this.scriptVarsGood = false;
 										}

@@ -710,7 +710,7 @@ public class CombatInventoryUI : MonoBehaviour
 			upgrade_manager.ModifyInventory("GADGET_SMOKEBOMB", -1);
 			handleChallenges();
 			// Only the smoke bomb reports to achievements as well as challenges.
-			AchievementManager.Instance().Notify(AchievementTypes.ActivityCounter, "useSmokeBomb");
+			AchievementManager.Instance().Notify(AchievementTypes.Action, "useSmokeBomb");
 			foreach (Challenge item in ChallengeManager.Instance().ActiveChallengeList)
 			{
 				if (item.ChallengeType == ChallengeTypes.Activity && item.KeyValue == "useSmokeBomb")

@@ -14,6 +14,9 @@ public class CurrencyDisplay : MonoBehaviour {
 		AccountManager.Instance().RegisterCurrencyDisplay(this);
 	}
 	
+	public virtual void Start() {
+	}
+	
 	public virtual void OnCurrencyUpdate() {
 	}
 	

@@ -109,7 +109,7 @@ public class DistanceTraveledScript : MonoBehaviour {
 		}
 		
 		if(notify_distance > 0) {
-			AchievementManager.Instance().Notify(AchievementTypes.score, "runDistance", notify_distance);
+			AchievementManager.Instance().Notify(AchievementTypes.Distance, "runDistance", notify_distance);
 		}
 	}
 	

@@ -156,7 +156,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
 		shadowTransform = transform.parent.Find("Shadow_Blob");
 	}
 
-    public override void OnDestroy() {
+    public void OnDestroy() {
         instance = null;
     }
 
@@ -172,7 +172,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
             return;
         }
 
-        if (ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.CHALLENGE_APRIL) {
+        if (ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.April) {
             // The April challenge doubles the hit radius, which makes wild shots easier to land.
             hitSphereRadius *= 2.0F;
         }
@@ -227,7 +227,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
         }
     }
 
-    public override void NotifyOfWildShot(Transform toTrack) {
+    public void NotifyOfWildShot(Transform toTrack) {
         shotTracker = toTrack;
     }
 
@@ -235,15 +235,15 @@ public class DrivingBoss : ShellRaiserTargetableObject {
     /// A targeted shot deals damage through HitByPlayerShot, so the wild-shot tracker is cleared to
     /// keep it from counting twice.
     /// </summary>
-    public override void NotifyOfTargetedShot() {
+    public void NotifyOfTargetedShot() {
         shotTracker = null;
     }
 
-    public override void beginBossSequence() {
+    public void beginBossSequence() {
         StartCoroutine(handleBeginBossSequence());
     }
 
-    public override IEnumerator handleBeginBossSequence() {
+    public IEnumerator handleBeginBossSequence() {
         gameDataManager = GameDataManager.Instance();
 
         totalHealth = gameDataManager.floatConstants["BOSS_HEALTH"];
@@ -397,13 +397,13 @@ public class DrivingBoss : ShellRaiserTargetableObject {
             }
     }
 
-    public override void ContinueMainAILoop() {
+    public void ContinueMainAILoop() {
         // Passes the current state as the previous one, so the resumed attack does not repeat its
         // move-in step.
         StartCoroutine(MainAILoop(currentState));
     }
 
-    public override void StopAttacks() {
+    public void StopAttacks() {
         // Stops the AI loop and all pending waits before the spawned mines and mousers are
         // removed.
         StopAllCoroutines();
@@ -418,7 +418,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
         StartCoroutine(handleMoveTo(currentState != BossState.SMASHING ? normalLocation : smashPosition, 1.5F, idleAnimation));
     }
 
-    public override void handleWinSequence() {
+    public void handleWinSequence() {
         StartCoroutine(playVORandomSound(vo_manager.vo_baxter_wins));
 
 		// save in analytics
@@ -795,7 +795,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
             isSpeechOn = true;
             didSmash = true;
 
-			if((int)ChallengeManager.Instance().ChallengingCharacter == (int)SOLRALIOUpgradeStoreCharacterMask.CHALLENGE_APRIL) {
+			if((int)ChallengeManager.Instance().ChallengingCharacter == (int)SOLRALIOUpgradeStoreCharacterMask.April) {
 				yield return StartCoroutine(playVOSound(vo_manager.vo_baxter_smash_intro));
 			} else {
 				yield return StartCoroutine(playVORandomSound(vo_manager.vo_baxter_smash_intro));
@@ -1203,7 +1203,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
         }
     }
 
-    public override void PlayRandomVOSound(Dictionary<string, List<string>> clip) {
+    public void PlayRandomVOSound(Dictionary<string, List<string>> clip) {
         TSGame.PlayRandomVOSound(Camera.main.gameObject, clip);
     }
 
@@ -1332,7 +1332,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
        characterVOExclusion = 8.0f;
     }
 
-	public override void playMouserVO() {
+	public void playMouserVO() {
         Debug.Log("Playing Mouser Sound on Baxter");
 		StartCoroutine(playVORandomSound(vo_manager.vo_baxter_mouser));
 	}
@@ -1369,12 +1369,12 @@ public class DrivingBoss : ShellRaiserTargetableObject {
 
 		ChallengeManager.Instance().Notify("baxter");
 		ScoreManager.instance.IncrementBaxterKills();
-        AchievementManager.Instance().Notify(AchievementTypes.SIMPLE, "baxter");
+        AchievementManager.Instance().Notify(AchievementTypes.Defeat, "baxter");
 
 		// also notify if they're fighting as April, with a separate achievement
-		if(ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.APRIL) {
+		if(ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.April) {
 			Debug.Log("WE KILLED A BOSS AS APRIL");
-			AchievementManager.Instance().Notify(AchievementTypes.SIMPLE, "bossApril");
+			AchievementManager.Instance().Notify(AchievementTypes.Defeat, "bossApril");
 		}
 
         CombatHUD.Instance().GoToNormalMode();
@@ -1526,7 +1526,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
         endRedicule();
     }
 
-	protected override void startRedicule(TargetableSide side, int lane)
+	protected void startRedicule(TargetableSide side, int lane)
 	{
 		if (side == TargetableSide.LEFT)
 		{
@@ -1565,7 +1565,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
         HitByPlayerShotParticlesHandled(damageDealt);
     }
 
-    public override void HitByPlayerShotParticlesHandled(float damageDealt) 
+    public void HitByPlayerShotParticlesHandled(float damageDealt) 
     {
 	    if (damageReactor != null) damageReactor.ApplyDeviation(30.0F);
 	    
@@ -1614,7 +1614,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
         return instance != null && instance.enabled && instance.gameObject.activeInHierarchy;
     }
 
-	public override bool isBossDead(){
+	public bool isBossDead(){
 		return (healthRemaining <= 0);
 	}
 }

@@ -4,6 +4,48 @@ using System.Collections;
 [System.Serializable]
 public class DrivingEnemyController : ShellRaiserTargetableObject
 {
+	public enum DrivingEnemyState
+	{
+		NONE,
+		IDLE,
+		TARGET_STARTED,
+		ATTACKING,
+		DEAD
+	}
+	
+	public enum AttackingTargetingType
+	{
+		NONE,
+		SAME_LANE_ONLY,
+		ADJACENT_LANE,
+		ADJACENT_LANE_ONLY,
+		ALL
+	}
+	
+	public string enemySheetId;
+	public Animation animatedCharacter;
+	public AnimationClip birthAnimation;
+	public AnimationClip idleAnimation;
+	public AnimationClip hitAnimation;
+	public AnimationClip attackAnimation;
+	public AnimatedReticule target;
+	public AttackingTargetingType ourTargetingType;
+	public float startingHealth;
+	public bool shouldTurnToFaceVanDuringAttack;
+	
+	protected EnemyData ourData;
+	protected DrivingEnemyState currentState;
+	protected float currentHealth;
+	protected int ourLane;
+	protected Transform ourTransform;
+	protected Transform characterTransform;
+	protected float birthAnimationStartTime;
+	private float targetStartDistanceSquared;
+	private float attackStartDistanceSquared;
+	private bool hasStarted;
+	private bool wasPassed;
+	private bool alreadyIdled;
+	
 	public DrivingEnemyController()
 	{
 		ourTargetingType = DrivingEnemyController.AttackingTargetingType.SAME_LANE_ONLY;
@@ -310,7 +352,7 @@ public class DrivingEnemyController : ShellRaiserTargetableObject
 		ourLane = newLane;
 	}
 	
-	public override int  getLane ()
+	public virtual int  getLane ()
 	{
 		return ourLane;
 	}
@@ -374,7 +416,7 @@ public class DrivingEnemyController : ShellRaiserTargetableObject
 		}
 	}
 	
-	protected override float getBirthTimeFrac ()
+	protected virtual float getBirthTimeFrac ()
 	{
 		if ( birthAnimation == null )
 		{
@@ -388,7 +430,7 @@ public class DrivingEnemyController : ShellRaiserTargetableObject
 		}
 	}
 	
-	protected override void  giveReward ()
+	protected virtual void  giveReward ()
 	{
 		// Without sheet data the award call still runs, with a null loot group.
 		if ( ourData != null )
@@ -402,26 +444,26 @@ public class DrivingEnemyController : ShellRaiserTargetableObject
 		yield break;
 	}
 	
-	protected override IEnumerator handleIdle ()
+	protected virtual IEnumerator handleIdle ()
 	{
 		yield break;
 	}
 	
-	protected override IEnumerator handleDeath () { yield break; }
+	protected virtual IEnumerator handleDeath () { yield break; }
 	
-	protected override IEnumerator handleAttack () { yield break; }
+	protected virtual IEnumerator handleAttack () { yield break; }
 	
-	protected override DrivingEnemyController.DrivingEnemyState getCurrentState ()
+	protected virtual DrivingEnemyController.DrivingEnemyState getCurrentState ()
 	{
 		return currentState;
 	}
 	
-	protected override void  playAnimationToMatchTime ( AnimationClip animationClip , float timeToPlay )
+	protected virtual void  playAnimationToMatchTime ( AnimationClip animationClip , float timeToPlay )
 	{
 		ComplexGuiUtilities.playAnimationWithLengthScaled ( animationClip , animatedCharacter , timeToPlay );
 	}
 	
-	protected override void  playAnimation ( AnimationClip animationClip )
+	protected virtual void  playAnimation ( AnimationClip animationClip )
 	{
 		ComplexGuiUtilities.playAnimation ( animationClip , animatedCharacter );
 	}
@@ -433,6 +475,13 @@ public class DrivingEnemyController : ShellRaiserTargetableObject
 [System.Serializable]
 public class FlyOffDrivingEnemyController : DrivingEnemyController
 {
+	public float timeFlyOffScreen;
+	public float flySpeed;
+	public float minYRotation;
+	public float maxYRotation;
+	public float minXRotation;
+	public float maxXRotation;
+	
 	public FlyOffDrivingEnemyController()
 	{
 		timeFlyOffScreen = 0.5f;

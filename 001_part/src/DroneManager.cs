@@ -73,7 +73,7 @@ public class DroneManager : MonoBehaviour {
 		(gameObject.GetComponent(typeof(SphereCollider)) as SphereCollider).radius = 
 			PlayerController.Instance.van_range_modifier *
 			GameDataManager.Instance().floatConstants["SHELLRAISER_MAX_RANGE"] * 
-			(1.0f + ((CharacterSelectScript.Character == Character.Don) ? GameDataManager.Instance().floatConstants["DON_RANGE_MOD"] : 0f));
+			(1.0f + ((CharacterSelectScript.Character == 3) ? GameDataManager.Instance().floatConstants["DON_RANGE_MOD"] : 0f));
 	}
 
 	public virtual void HandleRooftopTransition() {

@@ -621,7 +621,7 @@ public class EnemyManager : MonoBehaviour
         DoEffect();
 
 		if (ourData != null)
-			AchievementManager.Instance().Notify(AchievementTypes.KILL_ENEMY, enemySheetId);
+			AchievementManager.Instance().Notify(AchievementTypes.Defeat, enemySheetId);
 		
 		if (ourData != null)
 			ChallengeManager.Instance().Notify(enemySheetId);

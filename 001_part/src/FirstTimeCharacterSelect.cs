@@ -22,7 +22,7 @@ public class FirstTimeCharacterSelect : MonoBehaviour {
 
 	public FirstTimeCharacterSelect() {
 		characterSelectButtons = new List<CharacterFirstSelectButton>();
-		selectedCharacter = SOLRALIOUpgradeStoreCharacterMask.LEO;
+		selectedCharacter = SOLRALIOUpgradeStoreCharacterMask.Leo;
 	}
 
 	public virtual void Awake() {
@@ -51,7 +51,7 @@ public class FirstTimeCharacterSelect : MonoBehaviour {
 			return;
 		
 		randomSound = -1;
-		selectedCharacter = SOLRALIOUpgradeStoreCharacterMask.LEO;
+		selectedCharacter = SOLRALIOUpgradeStoreCharacterMask.Leo;
 		selectedCharacterID = 1;
 		
 		PlayRandomSound(VO_Manager.vo_leo_character_selected);
@@ -63,7 +63,7 @@ public class FirstTimeCharacterSelect : MonoBehaviour {
 			return;
 		
 		randomSound = -1;
-		selectedCharacter = SOLRALIOUpgradeStoreCharacterMask.RAPH;
+		selectedCharacter = SOLRALIOUpgradeStoreCharacterMask.Raph;
 		selectedCharacterID = 2;
 		
 		PlayRandomSound(VO_Manager.vo_raph_character_selected);
@@ -75,7 +75,7 @@ public class FirstTimeCharacterSelect : MonoBehaviour {
 			return;
 		
 		randomSound = -1;
-		selectedCharacter = SOLRALIOUpgradeStoreCharacterMask.DON;
+		selectedCharacter = SOLRALIOUpgradeStoreCharacterMask.Don;
 		selectedCharacterID = 3;
 		
 		PlayRandomSound(VO_Manager.vo_don_character_selected);
@@ -87,7 +87,7 @@ public class FirstTimeCharacterSelect : MonoBehaviour {
 			return;
 		
 		randomSound = -1;
-		selectedCharacter = SOLRALIOUpgradeStoreCharacterMask.MIKEY;
+		selectedCharacter = SOLRALIOUpgradeStoreCharacterMask.Mike;
 		selectedCharacterID = 4;
 		
 		PlayRandomSound(VO_Manager.vo_mike_character_selected);
@@ -102,12 +102,12 @@ public class FirstTimeCharacterSelect : MonoBehaviour {
 		TSGame.GetInstance().PlaySound(Camera.main.gameObject, selectionSFX, true, true, false);
 		
 		// CharacterID is set before GetCharacterInfo is read below.
-		jf.Instance().CharacterID = selectedCharacterID;
+		TurtleChange.Instance().CharacterID = selectedCharacterID;
 
-		SOLRALIOCharacterInfo ftinfo = jf.Instance().GetCharacterInfo();
+		SOLRALIOCharacterInfo ftinfo = TurtleChange.Instance().GetCharacterInfo();
 		// Every other hero is locked, every hero gets the enhancement grants with false, and each
 		// is serialized.
-		foreach(SOLRALIOCharacterInfo c in jf.Instance().CharacterInfoList) {
+		foreach(SOLRALIOCharacterInfo c in TurtleChange.Instance().CharacterInfoList) {
 			if (ftinfo!=null && c!=null) {
 				if (c != ftinfo) {
 					c.SetLocked(true);
@@ -138,7 +138,7 @@ public class FirstTimeCharacterSelect : MonoBehaviour {
 		NGUITools.SetActive(CharacterSelectUI.Instance.gameObject, true);
 		NGUITools.SetActive(gameObject, false);
 		
-		jf.Instance().SetCharacter(selectedCharacterID, true);
+		TurtleChange.Instance().SetCharacter(selectedCharacterID, true);
 		ChallengeManager.Instance().InitActiveChallenges();
 		
 		SaveDataManager.Instance.SetSavedInt("SOLRALIOCharacterSelectedForFirstTime", 1);

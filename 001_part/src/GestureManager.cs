@@ -183,7 +183,7 @@ public class GestureManager : MonoBehaviour
     /// With setUpNextSwipe, the axis origin moves to the current finger position, so a further
     /// swipe in the same touch is measured from here.
     /// </summary>
-    public void consumeHorizontalSwipe(bool setUpNextSwipe) {
+    public void consumeHorizontalSwipe(bool setUpNextSwipe = false) {
         if(!setUpNextSwipe) {
             horizontalMovement = Direction.WAITING_FOR_TOUCH_END;
         } else {

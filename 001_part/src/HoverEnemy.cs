@@ -46,7 +46,7 @@ public class HoverEnemy : ShellRaiserTargetableObject {
 	private float minXRotation = 10.0f;
 	private float maxXRotation = 30.0f;
 	
-	public override IEnumerator Start() {
+	public new IEnumerator Start() {
 		Debug.Log("HoverEnemy.Start called");
 		if(enemySheetId == null || enemySheetId.Length <= 0) {
 			Debug.LogError("DrivingEnemyController: " + name + " doesn't have enemySheetId set up");
@@ -277,7 +277,7 @@ public class HoverEnemy : ShellRaiserTargetableObject {
 			animatedCharacter.Play(animationClip.name);
 	}
 	
-	public override void SwitchLanes(int lane) {
+	public void SwitchLanes(int lane) {
 		// Started by name so StopAllCoroutines on death also halts the lane move.
 		StartCoroutine("_SwitchLanes", lane);
 	}

@@ -10,6 +10,24 @@ using Boo.Lang.Runtime;
 [System.Serializable]
 public class JumpOnDrivingEnemyController : FlyOffDrivingEnemyController {
   
+  public MountPointType ourMountPointType;
+  public float slerpTime;
+  public float flyUpMaxHeight;
+  public float attackTime;
+  public float losingGripTime;
+  public AnimationClip loopingAttackAnimation;
+  public AnimationClip fallingOffAnimation;
+  public AnimationClip losingGripAnimationIn;
+  public AnimationClip losingGripAnimationIdle;
+  public AnimationClip losingGripAnimationOut;
+
+  protected Transform ourTargetMountPoint;
+  protected bool hasLatchedOn;
+  protected bool hasFallenOff;
+  protected bool isAlreadyPlayingLosingGripAnimation;
+  protected bool hitEndOfLanePointSinceBeginningLosingGrip;
+  protected float losingGripEndTime;
+
   public JumpOnDrivingEnemyController():base() {
     ourMountPointType = MountPointType.SIDE;
     slerpTime = 0.2f;
@@ -111,7 +129,7 @@ public class JumpOnDrivingEnemyController : FlyOffDrivingEnemyController {
        yield return null;
   }
 
-  protected override IEnumerator waitForTimeOrGripLoss(float timeToWait) {
+  protected virtual IEnumerator waitForTimeOrGripLoss(float timeToWait) {
    float elapsedTime = 0;
     while(!(elapsedTime >= timeToWait) && !isLosingGrip()) { //if neither of them are true
       yield return null;
@@ -119,17 +137,17 @@ public class JumpOnDrivingEnemyController : FlyOffDrivingEnemyController {
     }
   }
 
-  protected override bool isLosingGrip() {
+  protected virtual bool isLosingGrip() {
    // Losing grip while the deadline is in the future; falling off counts as losing grip for good.
    return hasFallenOff || Time.time < losingGripEndTime;
   }
 
-  public override  void endOfDriving() {
+  public virtual  void endOfDriving() {
     // Only flags the fall; handleAttack's loop sees it and plays the fall before destroying.
     hasFallenOff = true; //when the driving is over, make sure the animation playes out and then the controller gets destroyed when it finishes the animation
   }
 
-  public override void laneChangeStarted(float laneChangeTime) {
+  public virtual void laneChangeStarted(float laneChangeTime) {
     if(!hasLatchedOn)
       return;
     // Grip loss lasts the lane change plus losingGripTime, so longer changes hold the enemy
@@ -139,7 +157,7 @@ public class JumpOnDrivingEnemyController : FlyOffDrivingEnemyController {
     losingGripEndTime = Time.time + losingGripTime + laneChangeTime;
   }
 
-  public override void laneChangeEnded(float unusedTimeToMakeMessagePassingEasier) {
+  public virtual void laneChangeEnded(float unusedTimeToMakeMessagePassingEasier) {
     if(!hasLatchedOn)
       return;
     // A second lane change before the flag is cleared in handleAttack makes the enemy fall off.
@@ -152,11 +170,11 @@ public class JumpOnDrivingEnemyController : FlyOffDrivingEnemyController {
     hitEndOfLanePointSinceBeginningLosingGrip = true;
   }
 
-  public override void jumpStarted(float unusedTimeToMakeMessagePassingEasier) {
+  public virtual void jumpStarted(float unusedTimeToMakeMessagePassingEasier) {
     hasFallenOff = true;
   }
 
-  protected override void playLosingGripSequence(float sequenceTime) {
+  protected virtual void playLosingGripSequence(float sequenceTime) {
     // Stops by name so a new lane change restarts the sequence instead of running two at once.
     StopCoroutine("handlePlayLosingGripSequence");
     StartCoroutine("handlePlayLosingGripSequence", sequenceTime);
@@ -192,7 +210,7 @@ public class JumpOnDrivingEnemyController : FlyOffDrivingEnemyController {
   protected override void playAnimationToMatchTime(AnimationClip animationClip, float timeToPlay) {
     string animationNameToPlay;
     // Bike variant is used only when a clip named with the "_Bike" suffix exists on the character.
-    if(ChallengeManager.Instance().ChallengingCharacter == ChallengeCharacter.BIKE && animatedCharacter != null && animatedCharacter[animationClip.name + "_Bike"] != null)
+    if(ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.Casey && animatedCharacter != null && animatedCharacter[animationClip.name + "_Bike"] != null)
       animationNameToPlay = animationClip.name + "_Bike";
     else
       animationNameToPlay = animationClip.name;
@@ -201,7 +219,7 @@ public class JumpOnDrivingEnemyController : FlyOffDrivingEnemyController {
 
   protected override void playAnimation(AnimationClip animationClip) {
    string animationNameToPlay;
-   if(ChallengeManager.Instance().ChallengingCharacter == ChallengeCharacter.BIKE && animatedCharacter != null && animatedCharacter[animationClip.name + "_Bike"] != null)
+   if(ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.Casey && animatedCharacter != null && animatedCharacter[animationClip.name + "_Bike"] != null)
        animationNameToPlay = animationClip.name + "_Bike";
    else
        animationNameToPlay = animationClip.name;

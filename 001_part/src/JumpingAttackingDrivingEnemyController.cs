@@ -4,6 +4,9 @@ using UnityEngine;
 [System.Serializable]
 public class JumpingAttackingDrivingEnemyController : AttackingDrivingEnemyController {
 
+ public float jumpHeight;
+ public float jumpTime;
+
  public JumpingAttackingDrivingEnemyController():base() {
    jumpHeight = 5f;
    jumpTime = 0.3f;

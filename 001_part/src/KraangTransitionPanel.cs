@@ -62,15 +62,15 @@ public class KraangTransitionPanel : MonoBehaviour {
 		// Thresholds are strict and checked from highest to lowest, so a value equal to a
 		// threshold falls to the next tier. Only the top three tiers notify achievements.
 		if(healthFracRemaining > GameDataManager.Instance().floatConstants["PERFECT_HEALTH_POINT"]) {
-			AchievementManager.Instance().Notify(AchievementTypes.RESULTS_WORD,"perfectKraang");
+			AchievementManager.Instance().Notify(AchievementTypes.Rating,"perfectKraang");
 			wordGroups[3].SetActive(true);
 		}
 		else if(healthFracRemaining > GameDataManager.Instance().floatConstants["GREAT_HEALTH_POINT"]) {
-			AchievementManager.Instance().Notify(AchievementTypes.RESULTS_WORD,"greatKraang");
+			AchievementManager.Instance().Notify(AchievementTypes.Rating,"greatKraang");
 			wordGroups[2].SetActive(true);
 		}
 		else if(healthFracRemaining > GameDataManager.Instance().floatConstants["GOOD_HEALTH_POINT"]) {
-			AchievementManager.Instance().Notify(AchievementTypes.RESULTS_WORD,"goodKraang");
+			AchievementManager.Instance().Notify(AchievementTypes.Rating,"goodKraang");
 			wordGroups[1].SetActive(true);
 		}
 		else {

@@ -108,8 +108,8 @@ public class MusicManager : MonoBehaviour
 			musicSource.loop = true;
 			// Player 2 uses the casey lists, and each names list must line up index for index with
 			// its paths list.
-			List<string> list = ((ChallengeManager.Instance().ChallengingCharacter == GameCharacter.PLAYER_2) ? casey_run_music_names : run_music_names);
-			List<string> list2 = ((ChallengeManager.Instance().ChallengingCharacter == GameCharacter.PLAYER_2) ? casey_run_music_paths : run_music_paths);
+			List<string> list = ((ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.Casey) ? casey_run_music_names : run_music_names);
+			List<string> list2 = ((ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.Casey) ? casey_run_music_paths : run_music_paths);
 			// Random.Range with ints excludes the upper bound, so the index runs from 0 to Count -
 			// 1, and an empty list makes list[index] throw.
 			int index = ((!playLastSong) ? UnityEngine.Random.Range(0, list.Count) : last_run_song_index);
@@ -132,8 +132,8 @@ public class MusicManager : MonoBehaviour
 		if ((bool)musicSource)
 		{
 			musicSource.loop = true;
-			List<string> list = ((ChallengeManager.Instance().ChallengingCharacter == GameCharacter.PLAYER_2) ? casey_drive_music_names : drive_music_names);
-			List<string> list2 = ((ChallengeManager.Instance().ChallengingCharacter == GameCharacter.PLAYER_2) ? casey_drive_music_paths : drive_music_paths);
+			List<string> list = ((ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.Casey) ? casey_drive_music_names : drive_music_names);
+			List<string> list2 = ((ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.Casey) ? casey_drive_music_paths : drive_music_paths);
 			int index = ((!playLastSong) ? UnityEngine.Random.Range(0, list.Count) : last_drive_song_index);
 			string musicName = list[index];
 			string musicPath = list2[index];

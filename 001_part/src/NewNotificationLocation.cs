@@ -23,7 +23,7 @@ public class NewNotificationLocation : MonoBehaviour
 	public virtual void notificationStateChanged()
 	{
 		//If the player name wasn't set yet just don't bother and they'll all get alerted right after the player data is loaded in.
-		if(jf.Instance().CharacterName == null)
+		if(TurtleChange.Instance().CharacterName == null)
 			return;
 		
 		bool shouldBeOn = false;
@@ -42,9 +42,9 @@ public class NewNotificationLocation : MonoBehaviour
 			// narrows the check to that tab.
 			case NewNotificationsManager.MainNotificationArea.CHARACTER_STORE:
 				if(storeTab == STORE_TAB.NONE)
-					shouldBeOn = NewNotificationsManager.Instance.isStoreNotificationSetForCharacter(jf.Instance().CharacterName);
+					shouldBeOn = NewNotificationsManager.Instance.isStoreNotificationSetForCharacter(TurtleChange.Instance().CharacterName);
 				else
-					shouldBeOn = NewNotificationsManager.Instance.isStoreNotificationSetForCharacterAndTab(jf.Instance().CharacterName, storeTab);
+					shouldBeOn = NewNotificationsManager.Instance.isStoreNotificationSetForCharacterAndTab(TurtleChange.Instance().CharacterName, storeTab);
 				break;
 			// SHELLRAISER_STORE and ACHIEVEMENTS are read from the general set. GADGET has no case
 			// here, so it leaves shouldBeOn false and the badge is always hidden.

@@ -64,39 +64,39 @@ public class NewNotificationsManager : MonoBehaviour
 	{
 		switch(maskValue)
 		{
-		    case SOLRALIOUpgradeStoreCharacterMask.ALL:
+		    case SOLRALIOUpgradeStoreCharacterMask.All:
 			{
 				return ALL;
 			} 
-		    case SOLRALIOUpgradeStoreCharacterMask.DONATELLO:
+		    case SOLRALIOUpgradeStoreCharacterMask.Don:
 			{
 				return DONATELLO;
 			} 
-		    case SOLRALIOUpgradeStoreCharacterMask.LEONARDO:
+		    case SOLRALIOUpgradeStoreCharacterMask.Leo:
 			{
 				return LEONARDO;
 			} 
-		    case SOLRALIOUpgradeStoreCharacterMask.MICHELANGELO:
+		    case SOLRALIOUpgradeStoreCharacterMask.Mike:
 			{
 				return MICHELANGELO;
 			} 
-		    case SOLRALIOUpgradeStoreCharacterMask.RAPHAEL:
+		    case SOLRALIOUpgradeStoreCharacterMask.Raph:
 			{
 				return RAPHAEL;
 			} 
-		    case SOLRALIOUpgradeStoreCharacterMask.DOG_POUND:
+		    case SOLRALIOUpgradeStoreCharacterMask.DogPound:
 			{
 				return DOG_POUND;
 			} 
-		    case SOLRALIOUpgradeStoreCharacterMask.APRIL:
+		    case SOLRALIOUpgradeStoreCharacterMask.April:
 			{
 				return APRIL;
 			} 
-		    case SOLRALIOUpgradeStoreCharacterMask.SHELL_RAISER:
+		    case SOLRALIOUpgradeStoreCharacterMask.ShellRaiser:
 			{
 				return SHELL_RAISER;
 			} 
-		    case SOLRALIOUpgradeStoreCharacterMask.CASEY:
+		    case SOLRALIOUpgradeStoreCharacterMask.Casey:
 			{
 				return CASEY;
 			} 
@@ -169,26 +169,24 @@ public class NewNotificationsManager : MonoBehaviour
 	{
 		switch(solralioUpgradeStoreItemType)
 		{
-		    case SOLRALIOUpgradeStoreItemType.GEAR:
+		    case SOLRALIOUpgradeStoreItemType.CharacterSkin:
 	        {
 				return STORE_TAB.GEAR;
 	        }
-		    case SOLRALIOUpgradeStoreItemType.WEAPON:
+		    case SOLRALIOUpgradeStoreItemType.Weapon:
 	        {
 				return STORE_TAB.WEAPONS;
 	        }
-            // GADGET, KUNAI and TRAP all show on the one GADGETS tab.
-            case SOLRALIOUpgradeStoreItemType.GADGET:
-            case SOLRALIOUpgradeStoreItemType.KUNAI:
-            case SOLRALIOUpgradeStoreItemType.TRAP:		
+            // Gadget items show on the GADGETS tab.
+            case SOLRALIOUpgradeStoreItemType.Gadget:
 	        {
 				return STORE_TAB.GADGETS;
 	        }
-            case SOLRALIOUpgradeStoreItemType.PERK_SHELL_CASH:			
+            case SOLRALIOUpgradeStoreItemType.CoinTreasury:			
 	        {
 				return STORE_TAB.TREASURY;
 	        }
-            case SOLRALIOUpgradeStoreItemType.SUPER_BOOST_PACK:			
+            case SOLRALIOUpgradeStoreItemType.Enhancement:			
 	        {
 				return STORE_TAB.BOOSTS;
 	        }

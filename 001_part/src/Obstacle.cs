@@ -44,7 +44,7 @@ public partial class Obstacle : ShellRaiserTargetableObject
 	protected int	ourLane;
 	
 	[System.Serializable]
-	private enum ObstacleState
+	protected enum ObstacleState
 	{
 		NONE,
 		IDLE,
@@ -52,6 +52,9 @@ public partial class Obstacle : ShellRaiserTargetableObject
 		SHOT,
 		CRASHED_INTO
 	}
+	
+	protected ObstacleState currentState;
+	protected DrivingEnemyController enemyReference;
 	
 	private float attackStartDistance = 2;
 	
@@ -77,7 +80,7 @@ public partial class Obstacle : ShellRaiserTargetableObject
 		currentState = ObstacleState.NONE;
 	}
 	
-	public override float CurrentHealth
+	public virtual float CurrentHealth
 	{ 	
 		get { return currentHealth;}
 	}
@@ -106,7 +109,7 @@ public partial class Obstacle : ShellRaiserTargetableObject
 		}
 	}
 	
-	public override void OnEnable () 
+	public virtual void OnEnable () 
 	{
 		ourTransform = transform;
 		StartCoroutine(waitThenStart());
@@ -122,7 +125,7 @@ public partial class Obstacle : ShellRaiserTargetableObject
 		ourStart();
 	}
 	
-	public override void ourStart()
+	public virtual void ourStart()
 	{	
 		ourTransform = transform;
 		characterTransform = VanController.Instance.transform;
@@ -192,12 +195,12 @@ public partial class Obstacle : ShellRaiserTargetableObject
 		ResetHittableState();
 	}
 	
-	public override int GetLane()
+	public virtual int GetLane()
 	{
 		return ourLane;	
 	}
 	
-	public override void ResetHittableState()
+	public virtual void ResetHittableState()
 	{
 		enabled = true;
 		currentState = ObstacleState.IDLE;
@@ -207,7 +210,7 @@ public partial class Obstacle : ShellRaiserTargetableObject
 	/// Distance is measured on the ground plane, so jump height does not change when targeting
 	/// starts or ends; with no character yet it returns 0, which counts as in range.
 	/// </summary>
-	protected override float computeDistanceSquaredToPlayer()
+	protected virtual float computeDistanceSquaredToPlayer()
 	{
 		if(null == ourTransform)
 			ourTransform = transform;
@@ -226,7 +229,7 @@ public partial class Obstacle : ShellRaiserTargetableObject
 	/// is hidden again on a lane change or inside the minimum range, but the state stays
 	/// TARGET_STARTED.
 	/// </summary>
-	protected override void Update () 
+	public override void Update () 
 	{
 		if(ourData == null || !ourData.targetable || ourTransform == null)
 			return;
@@ -263,17 +266,17 @@ public partial class Obstacle : ShellRaiserTargetableObject
 		}
 	}
 	
-	public override void OnTriggerEnter(Collider other)
+	public virtual void OnTriggerEnter(Collider other)
 	{
 		handleEncounteredObject(other);
 	}
 	
-	public override void OnCollisionEnter(Collision collision)
+	public virtual void OnCollisionEnter(Collision collision)
 	{
 		handleEncounteredObject(collision.collider);
 	}
 		
-	public override void handleEncounteredObject(Collider other)
+	public virtual void handleEncounteredObject(Collider other)
 	{
 		if (ourTransform != null)
 			Debug.Log("Obstacle handleEncounteredObject called on: " + ComplexGuiUtilities.getFullHierarchyName(ourTransform)
@@ -343,7 +346,7 @@ public partial class Obstacle : ShellRaiserTargetableObject
 	/// <summary>
 	/// Invulnerable obstacles just stop updating, with no smash animation, particles or art swap.
 	/// </summary>
-	public override void handleExplosion()
+	public virtual void handleExplosion()
 	{
 		if(getIsInvulnerable())
 		{
@@ -367,7 +370,7 @@ public partial class Obstacle : ShellRaiserTargetableObject
 		}
 	}
 	
-	public override System.Collections.IEnumerator hideArtContentAfterTime()
+	public virtual System.Collections.IEnumerator hideArtContentAfterTime()
 	{
 		if(artContentDestructionDelay > 0)
 		{
@@ -388,12 +391,12 @@ public partial class Obstacle : ShellRaiserTargetableObject
 		}
 	}
 	
-	protected override System.Collections.IEnumerator handleCrashedInto()
+	protected virtual System.Collections.IEnumerator handleCrashedInto()
 	{
 		yield break;
 	}
 	
-	protected override System.Collections.IEnumerator handleShot()
+	protected virtual System.Collections.IEnumerator handleShot()
 	{
 		yield break;
 	}
@@ -449,17 +452,17 @@ public partial class Obstacle : ShellRaiserTargetableObject
 		return ourData == null || ourData.isInvulnerable || (GetComponent(typeof(MovingObstacle)) != null);
 	}
 
-	public override void SetEnemyReference(DrivingEnemyController enemy)
+	public virtual void SetEnemyReference(DrivingEnemyController enemy)
 	{
 		enemyReference = enemy;
 	}
 
-	public override string GetSheetID()
+	public virtual string GetSheetID()
 	{
 		return obstacleSheetId;
 	}
 	
-	public override bool isBlocking()
+	public virtual bool isBlocking()
 	{
 		return ourData.blocking;
 	}
@@ -467,7 +470,7 @@ public partial class Obstacle : ShellRaiserTargetableObject
 	/// <summary>
 	/// Damage is handed out once; later calls, or calls after death, return 0.
 	/// </summary>
-	public override float useOurDamage()
+	public virtual float useOurDamage()
 	{
 		float toReturn = ourData.damage;
 		
@@ -480,12 +483,12 @@ public partial class Obstacle : ShellRaiserTargetableObject
 		return toReturn;
 	}
 	
-	public override bool isDead()
+	public virtual bool isDead()
 	{
 		return (currentState == ObstacleState.CRASHED_INTO || currentState == ObstacleState.SHOT);
 	}
 	
-	protected override float playRandomSound(AudioClip[] listOfAudioClips)
+	protected virtual float playRandomSound(AudioClip[] listOfAudioClips)
 	{
 		// An empty list plays nothing and returns 0 as the clip length.
 		if(listOfAudioClips.Length <= 0)

@@ -4,6 +4,8 @@ using UnityEngine;
 [Serializable]
 public partial class ParkedCars : MonoBehaviour
 {
+    public MonoBehaviour[] enemies;
+
     public ParkedCars()
     {
     }

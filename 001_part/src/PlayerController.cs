@@ -11,6 +11,55 @@ using UnityScript.Lang;
 [Serializable]
 public class PlayerController : MonoBehaviour
 {
+	/// <summary>
+	/// The state numbers, one per entry of state_list and in its order (RUN is 0, BOSS_RECAP 39).
+	/// </summary>
+	public enum States
+	{
+		RUN,
+		RUN_MED,
+		RUN_STUMBLE,
+		JUMP_DOUBLE,
+		JUMP,
+		JUMP_IDLE,
+		LAND_TUMBLE,
+		LEDGE_GRAB_FAST,
+		SLOPE_SLIDE,
+		WALL_RUN,
+		WALL_SLIDE,
+		CLIMB_HEAD_HIGH,
+		CLIMB_MED,
+		CLIMB_SCRAMBLE,
+		FLYING_STUMBLE,
+		RUN_15,
+		RUN_16,
+		RUN_17,
+		SUCK_IN,
+		AIR_ATTACK,
+		COMBO_A1,
+		COMBO_A2,
+		COMBO_A3,
+		COMBO_B1,
+		COMBO_B2,
+		COMBO_B3,
+		BULLET_PHASE_1,
+		BULLET_PHASE_2,
+		BULLET_PHASE_3,
+		BULLET_PHASE_4,
+		BULLET_PHASE_5,
+		BULLET_FINISHER,
+		CAUGHT_GROUND,
+		DEAD_STATE,
+		TT_TRANSITION,
+		HS_TRANSITION,
+		TT_RECAP,
+		INTRO,
+		BOSS_TRANSITION,
+		BOSS_RECAP,
+		SMOKE_BOMB,
+		SMOKE_BOMB_END,
+	}
+
 	public GameObject podDangerMount;
 	public GameObject podGameoverMount;
 	public GameObject pauseMenu;
@@ -2348,7 +2397,7 @@ public class PlayerController : MonoBehaviour
 
 	private void UpdateFallingAchievements()
 	{
-		AchievementManager.Instance().Notify(AchievementTypes.World, "fall");
+		AchievementManager.Instance().Notify(AchievementTypes.Action, "fall");
 		float distance = default(float);
 		DistanceTraveledScript distanceTraveledScript = UnityEngine.Object.FindObjectOfType(typeof(DistanceTraveledScript)) as DistanceTraveledScript;
 		if (distanceTraveledScript != null)
@@ -2363,7 +2412,7 @@ public class PlayerController : MonoBehaviour
 		// fall at 100 m or less notifies the short-fall achievement.
 		if (!(distance > 100f))
 		{
-			AchievementManager.Instance().Notify(AchievementTypes.World, "fallWithin100m");
+			AchievementManager.Instance().Notify(AchievementTypes.Action, "fallWithin100m");
 		}
 	}
 
@@ -3985,11 +4034,11 @@ public class PlayerController : MonoBehaviour
 			if (VanController.Instance != null)
 			{
 				VanController.Instance.SmokeBombUsed();
-				AchievementManager.Instance().Notify(AchievementTypes.World, "smokeToRoof");
+				AchievementManager.Instance().Notify(AchievementTypes.Action, "smokeToRoof");
 			}
 			else
 			{
-				AchievementManager.Instance().Notify(AchievementTypes.World, "smokeToStreet");
+				AchievementManager.Instance().Notify(AchievementTypes.Action, "smokeToStreet");
 				StartTransitionBackdrop(EventTransitionType.SmokeBomb);
                 SetState(40, false);
 				DeactivateSwords();

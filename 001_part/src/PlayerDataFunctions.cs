@@ -437,7 +437,7 @@ using System.Collections.Generic;
 		yield return new WaitForSeconds(60);
 		isTiming = false;
 		// The achievement needs 50 orbs counted by the time the 60 s window closes.
-		if (orbCountInTime >= 50) AchievementManager.Instance().Notify(AchievementTypes.Count, "orbsInTime");
+		if (orbCountInTime >= 50) AchievementManager.Instance().Notify(AchievementTypes.Action, "orbsInTime");
 	}
 
 	public int orbCountInTime;

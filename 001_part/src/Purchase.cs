@@ -10,7 +10,7 @@ public class Purchase {
 	string googleUnformattedPrice;
 	
 	public int amountToReward = 0;
-	public SOLRALIOUpgradeStoreItemType purchaseType = SOLRALIOUpgradeStoreItemType.GEAR;
+	public SOLRALIOUpgradeStoreItemType purchaseType = SOLRALIOUpgradeStoreItemType.CharacterSkin;
 	
 	public Purchase(com.amazon.device.iap.cpt.ProductData product, int amount, SOLRALIOUpgradeStoreItemType purchaseType)
 	{

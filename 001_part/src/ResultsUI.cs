@@ -394,8 +394,8 @@ public class ResultsUI : MonoBehaviour
 					  data[i].requiredLevel > levelBeforeExp &&
 					 data[i].requiredLevel <= currentLevel )
 				{
-					if( data[i].itemType == SOLRALIOUpgradeStoreItemType.StoreCharacter || 
-						data[i].itemType == SOLRALIOUpgradeStoreItemType.StoreCharacterAlt )
+					if( data[i].itemType == SOLRALIOUpgradeStoreItemType.Character || 
+						data[i].itemType == SOLRALIOUpgradeStoreItemType.CharacterSkin )
 					{
 						NewNotificationsManager.Instance.ItemJustUnlocked( data[i] );
 						unlockedItems.Add( data[i] );
@@ -456,28 +456,28 @@ public class ResultsUI : MonoBehaviour
     {
     	UpgradeStoreItemData item = listItem.GetItem();
     	Debug.Log("Item is "+listItem.GetItem());
-    	if ( item.itemType == SOLRALIOUpgradeStoreItemType.Coins )
+    	if ( item.itemType == SOLRALIOUpgradeStoreItemType.CoinTreasury )
     	{
     	    
     		AccountManager.Instance().Coins = AccountManager.Instance().Coins + item.amount;
     	} 
-		else if( item.itemType == SOLRALIOUpgradeStoreItemType.Ooze )
+		else if( item.itemType == SOLRALIOUpgradeStoreItemType.OozeTreasury )
 		{
 			AccountManager.Instance().Ooze = AccountManager.Instance().Ooze + item.amount;
 		}	
 		else
 		{
-			if( item.itemType == SOLRALIOUpgradeStoreItemType.Item )
+			if( item.itemType == SOLRALIOUpgradeStoreItemType.Gadget )
 			{
-				AchievementManager.Instance().Notify( AchievementTypes.Specific, "buyGadget" );
+				AchievementManager.Instance().Notify( AchievementTypes.Collection, "buyGadget" );
 			}
-			else if( item.itemType == SOLRALIOUpgradeStoreItemType.StoreCharacterAlt )
+			else if( item.itemType == SOLRALIOUpgradeStoreItemType.CharacterSkin )
 			{
-				AchievementManager.Instance().Notify( AchievementTypes.Specific, "buySkin" );
+				AchievementManager.Instance().Notify( AchievementTypes.Collection, "buySkin" );
 			}
 			else if( item.itemType == SOLRALIOUpgradeStoreItemType.Enhancement )
 			{
-				AchievementManager.Instance().Notify( AchievementTypes.Specific, "buyEnhancement" );
+				AchievementManager.Instance().Notify( AchievementTypes.Collection, "buyEnhancement" );
 			}
 			
 			int itemCoinPrice = int.Parse( item.buyPrice );
@@ -551,14 +551,14 @@ public class ResultsUI : MonoBehaviour
         	SaveDataManager.Instance.SetSavedInt( "RunClear_" + ChallengeManager.Instance().ChallengingCharacter, 1 );
         
         int totalCharactersCompleted = 0;
-        totalCharactersCompleted += SaveDataManager.Instance.GetSavedInt( "RunClear_" + SOLRALIOUpgradeStoreCharacterMask.Leonardo, 0 );
-        totalCharactersCompleted += SaveDataManager.Instance.GetSavedInt( "RunClear_" + SOLRALIOUpgradeStoreCharacterMask.Michelangelo, 0 );
-        totalCharactersCompleted += SaveDataManager.Instance.GetSavedInt( "RunClear_" + SOLRALIOUpgradeStoreCharacterMask.Donatello, 0 );
-        totalCharactersCompleted += SaveDataManager.Instance.GetSavedInt( "RunClear_" + SOLRALIOUpgradeStoreCharacterMask.Raphael, 0 );
-        totalCharactersCompleted += SaveDataManager.Instance.GetSavedInt( "RunClear_" + SOLRALIOUpgradeStoreCharacterMask.Dogpound, 0 );
+        totalCharactersCompleted += SaveDataManager.Instance.GetSavedInt( "RunClear_" + SOLRALIOUpgradeStoreCharacterMask.Leo, 0 );
+        totalCharactersCompleted += SaveDataManager.Instance.GetSavedInt( "RunClear_" + SOLRALIOUpgradeStoreCharacterMask.Mike, 0 );
+        totalCharactersCompleted += SaveDataManager.Instance.GetSavedInt( "RunClear_" + SOLRALIOUpgradeStoreCharacterMask.Don, 0 );
+        totalCharactersCompleted += SaveDataManager.Instance.GetSavedInt( "RunClear_" + SOLRALIOUpgradeStoreCharacterMask.Raph, 0 );
+        totalCharactersCompleted += SaveDataManager.Instance.GetSavedInt( "RunClear_" + SOLRALIOUpgradeStoreCharacterMask.DogPound, 0 );
         totalCharactersCompleted += SaveDataManager.Instance.GetSavedInt( "RunClear_" + SOLRALIOUpgradeStoreCharacterMask.April, 0 );
-        totalCharactersCompleted += SaveDataManager.Instance.GetSavedInt( "RunClear_" + SOLRALIOUpgradeStoreCharacterMask.CaseyJones, 0 );
-        AchievementManager.Instance().Notify(AchievementTypes.Specific, "runClear", totalCharactersCompleted, true );
+        totalCharactersCompleted += SaveDataManager.Instance.GetSavedInt( "RunClear_" + SOLRALIOUpgradeStoreCharacterMask.Casey, 0 );
+        AchievementManager.Instance().Notify(AchievementTypes.Collection, "runClear", totalCharactersCompleted, true );
     }
 
     /// <summary>
@@ -762,19 +762,19 @@ public class ResultsUI : MonoBehaviour
 		// Casey. Any other mask returns null.
 		switch(mask)
 		{
-			case SOLRALIOUpgradeStoreCharacterMask.Leonardo:
+			case SOLRALIOUpgradeStoreCharacterMask.Leo:
 				return TurtleScript.characterTextures[0];
-			case SOLRALIOUpgradeStoreCharacterMask.Michelangelo:
+			case SOLRALIOUpgradeStoreCharacterMask.Mike:
 				return TurtleScript.characterTextures[1];
-			case SOLRALIOUpgradeStoreCharacterMask.Donatello:
+			case SOLRALIOUpgradeStoreCharacterMask.Don:
 				return TurtleScript.characterTextures[2];
-			case SOLRALIOUpgradeStoreCharacterMask.Raphael:
+			case SOLRALIOUpgradeStoreCharacterMask.Raph:
 				return TurtleScript.characterTextures[3];
-			case SOLRALIOUpgradeStoreCharacterMask.Dogpound:
+			case SOLRALIOUpgradeStoreCharacterMask.DogPound:
 				return TurtleScript.characterTextures[4];
 			case SOLRALIOUpgradeStoreCharacterMask.April:
 				return TurtleScript.characterTextures[5];
-			case SOLRALIOUpgradeStoreCharacterMask.CaseyJones:
+			case SOLRALIOUpgradeStoreCharacterMask.Casey:
 				return TurtleScript.characterTextures[6];
 		}
 		return null;

@@ -70,7 +70,7 @@ public class SOLRALIOAchievements : LORNETIAAchievements
 	}
 	
 	
-	public override void setupText()
+	public void setupText()
 	{
 		achievementsTable = new SOLRALIOAchievementInfo[]
 		{
@@ -131,7 +131,7 @@ public class SOLRALIOAchievements : LORNETIAAchievements
 	}
 	
 	
-	public override void InitializeAchievements()
+	public void InitializeAchievements()
 	{
 		SOLRALIOAchievements achieve = this;
 		
@@ -153,10 +153,10 @@ public class SOLRALIOAchievements : LORNETIAAchievements
 					{
 						switch(character)//only user characters count
 						{
-							case SOLRALIOUpgradeStoreCharacterMask.SOLRALIO_CSM_NONE:{
+							case SOLRALIOUpgradeStoreCharacterMask.None:{
 								break;
 							}
-							case SOLRALIOUpgradeStoreCharacterMask.SOLRALIO_CSM_ALL_CHARACTERS:{
+							case SOLRALIOUpgradeStoreCharacterMask.All:{
 								break;
 							}
 							default:{
@@ -180,7 +180,7 @@ public class SOLRALIOAchievements : LORNETIAAchievements
 					achievementInfo.targetProgress = 0;
 					foreach (UpgradeStoreItemData item in storeData)
 					{
-						if (item != null && item.itemType == SOLRALIOUpgradeStoreItemType.SOLRALIO_ISO_ITEM)
+						if (item != null && item.itemType == SOLRALIOUpgradeStoreItemType.Gadget)
 						{
 							// The shift is masked to 31 so it stays inside the bits of an int. For
 							// example, gadget index 3 adds 8. The target is the sum of one bit per
@@ -200,10 +200,10 @@ public class SOLRALIOAchievements : LORNETIAAchievements
 					{
 						switch(character)//only user characters count
 						{
-							case SOLRALIOUpgradeStoreCharacterMask.SOLRALIO_CSM_NONE:{
+							case SOLRALIOUpgradeStoreCharacterMask.None:{
 								break;
 							}
-							case SOLRALIOUpgradeStoreCharacterMask.SOLRALIO_CSM_ALL_CHARACTERS:{
+							case SOLRALIOUpgradeStoreCharacterMask.All:{
 								break;
 							}
 							default:{
@@ -243,7 +243,7 @@ public class SOLRALIOAchievements : LORNETIAAchievements
 		}
 	}
 	
-	public override void UpdatePostGameAchievements()
+	public void UpdatePostGameAchievements()
 	{
 		SOLRALIOAchievements achieve = this;
 		
@@ -323,7 +323,7 @@ public class SOLRALIOAchievements : LORNETIAAchievements
 	/// Recomputes the maxed-out-enhancements and complete-all-achievements progress from the
 	/// current store and character data, then saves and reports.
 	/// </summary>
-	public override void UpdateUpgradeAchievements()
+	public void UpdateUpgradeAchievements()
 	{
 		SOLRALIOAchievements achieve = this;
 		
@@ -351,12 +351,12 @@ public class SOLRALIOAchievements : LORNETIAAchievements
 						
 						foreach (UpgradeStoreItemData item in storeData)
 						{
-							if (item != null && item.itemType == SOLRALIOUpgradeStoreItemType.SOLRALIO_ISO_CHARACTER)
+							if (item != null && item.itemType == SOLRALIOUpgradeStoreItemType.Character)
 							{
 								// Items whose character mask does not include this character are
 								// skipped. x counts the items that apply to the character and y
 								// counts the ones it owns.
-								if ((item.characters & character.characterMask) == SOLRALIOUpgradeStoreCharacterMask.SOLRALIO_CSM_NONE)
+								if ((item.characters & character.characterMask) == SOLRALIOUpgradeStoreCharacterMask.None)
 									continue;
 								
 								temp.x = temp.x + 1;
@@ -419,7 +419,7 @@ public class SOLRALIOAchievements : LORNETIAAchievements
 	/// <summary>
 	/// Counts unlocked characters for the unlock-everything achievement, then saves and reports.
 	/// </summary>
-	public override void UpdateUnlockCharactersAchievement()
+	public void UpdateUnlockCharactersAchievement()
 	{
 		SOLRALIOAchievements achieve = this;
 		
@@ -440,7 +440,7 @@ public class SOLRALIOAchievements : LORNETIAAchievements
 			{
 				charactersUnlocked += 1;
 				
-				if (i.characterMask == SOLRALIOUpgradeStoreCharacterMask.SOLRALIO_CSM_CASEY)
+				if (i.characterMask == SOLRALIOUpgradeStoreCharacterMask.Casey)
 					UpdateAchievementProgress(SOLRALIOAchievementID.SOLRALIO_ACHIEVEMENT_THINKNINJATHINKNINJA.ToString(), 1);
 			}
 		}
@@ -453,7 +453,7 @@ public class SOLRALIOAchievements : LORNETIAAchievements
 	}
 	
 	
-	public override void UpdateGameCenterAchievements()
+	public void UpdateGameCenterAchievements()
 	{
 		var gameCenter = SOLRALIOGameCenter.GetInstance();
 		if (gameCenter != null)
@@ -474,7 +474,7 @@ public class SOLRALIOAchievements : LORNETIAAchievements
 		
 	}
 	
-	public override void SaveScoreManager()
+	public void SaveScoreManager()
 	{
 		//Get rid of an old saved score manager if we still have one
 		DestroySavedScoreManager();
@@ -516,10 +516,10 @@ public class SOLRALIOAchievements : LORNETIAAchievements
 		{
 			switch(character)//only user characters count
 			{
-				case SOLRALIOUpgradeStoreCharacterMask.SOLRALIO_CSM_NONE:{
+				case SOLRALIOUpgradeStoreCharacterMask.None:{
 					break;
 				}
-				case SOLRALIOUpgradeStoreCharacterMask.SOLRALIO_CSM_ALL_CHARACTERS:{
+				case SOLRALIOUpgradeStoreCharacterMask.All:{
 					break;
 				}
 				default:{
@@ -594,7 +594,7 @@ public class SOLRALIOAchievements : LORNETIAAchievements
 		{
 			// A character counts as enhanced when it matches the mask and owns at least one
 			// character item.
-			if (character != null && character.characterMask == mask && character.HasItemOfType(SOLRALIOUpgradeStoreItemType.SOLRALIO_ISO_CHARACTER))
+			if (character != null && character.characterMask == mask && character.HasItemOfType(SOLRALIOUpgradeStoreItemType.Character))
 				return true;
 		}
 		return false;

@@ -141,15 +141,15 @@ public class SOLRALIOCharacterInfo : MonoBehaviour
 
 		// The && binds before ||, so any ID containing "GADGET" goes to the shared gadget
 		// inventory even when the store has no data for it.
-		if (info.itemData != null && info.itemData.itemType == SOLRALIOUpgradeStoreItemType.GADGET || info.itemID.Contains("GADGET"))
+		if (info.itemData != null && info.itemData.itemType == SOLRALIOUpgradeStoreItemType.Gadget || info.itemID.Contains("GADGET"))
 		{
 			gadgetInventory[itemID] = info;
 		}
-		else if (info.itemData != null && info.itemData.itemType == SOLRALIOUpgradeStoreItemType.BIKE && info.itemID.IndexOf("SHELLRAISER") > 0)
+		else if (info.itemData != null && info.itemData.itemType == SOLRALIOUpgradeStoreItemType.Enhancement && info.itemID.IndexOf("SHELLRAISER") > 0)
 		{
 			shellraiserInventory[itemID] = info;
 		}
-		else if (info.itemData != null && info.itemData.itemType == SOLRALIOUpgradeStoreItemType.BIKE && info.itemID.IndexOf("CASEYBIKE") > 0)
+		else if (info.itemData != null && info.itemData.itemType == SOLRALIOUpgradeStoreItemType.Enhancement && info.itemID.IndexOf("CASEYBIKE") > 0)
 		{
 			caseyBikeInventory[itemID] = info;
 		}
@@ -199,7 +199,7 @@ public class SOLRALIOCharacterInfo : MonoBehaviour
 			}
 			// Gadgets are dropped from the shared gadget inventory. remove is cleared so
 			// itemInventory is left untouched.
-			if (info != null && info.itemData != null && info.itemData.itemType == SOLRALIOUpgradeStoreItemType.GADGET)
+			if (info != null && info.itemData != null && info.itemData.itemType == SOLRALIOUpgradeStoreItemType.Gadget)
 			{
 				gadgetInventory.Remove(itemID);
 				remove = false;
@@ -870,7 +870,7 @@ public class SOLRALIOCharacterInfo : MonoBehaviour
 					if (_item != null)
 					{
 						item = _item as UpgradeStoreItemData;
-						if (item != null && (item.itemType == SOLRALIOUpgradeStoreItemType.GADGET || item.id.Contains("GADGET")))
+						if (item != null && (item.itemType == SOLRALIOUpgradeStoreItemType.Gadget || item.id.Contains("GADGET")))
 						{
 							AddItemToInventory(item.id, false);
 							// Each gadget entry is created and then set to an empty stack. This
@@ -887,7 +887,7 @@ public class SOLRALIOCharacterInfo : MonoBehaviour
 		AccountManager.Instance().GiveAllShellRaiserEnhancements(this, false);
 		AccountManager.Instance().GiveAllCaseyBikeEnhancements(this, false);
 		
-		if(this.characterMask == SOLRALIOUpgradeStoreCharacterMask.CASEY)
+		if(this.characterMask == SOLRALIOUpgradeStoreCharacterMask.Casey)
 		{
 			Debug.Log("Checking Casey's weapon");
 			if(!HasItem("WEAPONSKIN_CASEY1"))
@@ -1044,7 +1044,7 @@ public class SOLRALIOCharacterInfo : MonoBehaviour
 			// iteminfo and itemData must be non-null. Only skins hide nodes; unequipping a weapon
 			// leaves its material as it is.
 			SOLRALIOUpgradeStoreItemType itemType = iteminfo.itemData.itemType;
-			if (itemType == SOLRALIOUpgradeStoreItemType.CHARACTERSKIN)
+			if (itemType == SOLRALIOUpgradeStoreItemType.CharacterSkin)
 			{
 				//Unequipped current skin
 				foreach (var v in skinNodes)
@@ -1190,7 +1190,7 @@ public class SOLRALIOCharacterInfo : MonoBehaviour
 	/// </summary>
 	public  virtual void Serialize()
 	{
-		if(characterMask != SOLRALIOUpgradeStoreCharacterMask.NONE){
+		if(characterMask != SOLRALIOUpgradeStoreCharacterMask.None){
 			// Writing the current version here is what lets the next Deserialize skip the reset
 			// path.
 			SaveDataManager.Instance.SetSavedInt("TMNTCHARACTERINFO_SAVE_VERSION_"+characterMask, TMNTCHARACTERINFO_SAVE_VERSION);
@@ -1269,7 +1269,7 @@ public class SOLRALIOCharacterInfo : MonoBehaviour
 	
 	public virtual void DeserializeOldData()
 	{
-		if(characterMask != SOLRALIOUpgradeStoreCharacterMask.NONE)
+		if(characterMask != SOLRALIOUpgradeStoreCharacterMask.None)
 		{
 			bool needSelection = (SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterSelectedForFirstTime", 0) == 0);
 			
@@ -1316,7 +1316,7 @@ public class SOLRALIOCharacterInfo : MonoBehaviour
 					// Bike entries are re-added through AddItemToInventory, so they are routed by
 					// ID into the shellraiser or Casey bike inventory. Their saved level is
 					// replaced with 1.
-					if (info != null && info.itemData != null && info.itemData.itemType == SOLRALIOUpgradeStoreItemType.BIKE)
+					if (info != null && info.itemData != null && info.itemData.itemType == SOLRALIOUpgradeStoreItemType.Enhancement)
 					{
 						Debug.Log(info.itemID);
 						Debug.Log("ADDING "+info.itemID+" to inventory");
@@ -1331,7 +1331,7 @@ public class SOLRALIOCharacterInfo : MonoBehaviour
 					{					
 						// itemData is dereferenced before the ID check, so an ID the store no
 						// longer knows throws here.
-						if (info.itemData.itemType == SOLRALIOUpgradeStoreItemType.GADGET || info.itemID.Contains("GADGET"))
+						if (info.itemData.itemType == SOLRALIOUpgradeStoreItemType.Gadget || info.itemID.Contains("GADGET"))
 						{
 							// Legacy tiers fold into one count per gadget kind. A "_3" stack
 							// counts double, and the "_2" and base tiers count once. Example: 4 of
@@ -1462,7 +1462,7 @@ public class SOLRALIOCharacterInfo : MonoBehaviour
 	
 	public  virtual void Deserialize()
 	{
-		if(characterMask != SOLRALIOUpgradeStoreCharacterMask.NONE){
+		if(characterMask != SOLRALIOUpgradeStoreCharacterMask.None){
 			
 			
 			bool needSelection = (SaveDataManager.Instance.GetSavedInt("SOLRALIOCharacterSelectedForFirstTime", 0) == 0);
@@ -1479,25 +1479,25 @@ public class SOLRALIOCharacterInfo : MonoBehaviour
 				// not an integer, and the dictionary lookup throws if the key is missing.
 				switch(characterMask) //sets up price dynamically for each character
 				{
-					case SOLRALIOUpgradeStoreCharacterMask.LEO:
+					case SOLRALIOUpgradeStoreCharacterMask.Leo:
 						unlockPrice = int.Parse(GameDataManager.Instance().storeData["CHARACTER_LEO"].buyPrice);
 						break;
-					case SOLRALIOUpgradeStoreCharacterMask.RAPH:
+					case SOLRALIOUpgradeStoreCharacterMask.Raph:
 						unlockPrice = int.Parse(GameDataManager.Instance().storeData["CHARACTER_RAPH"].buyPrice);
 						break;
-					case SOLRALIOUpgradeStoreCharacterMask.DON:
+					case SOLRALIOUpgradeStoreCharacterMask.Don:
 						unlockPrice = int.Parse(GameDataManager.Instance().storeData["CHARACTER_DON"].buyPrice);
 						break;
-					case SOLRALIOUpgradeStoreCharacterMask.MIKE:
+					case SOLRALIOUpgradeStoreCharacterMask.Mike:
 						unlockPrice = int.Parse(GameDataManager.Instance().storeData["CHARACTER_MIKE"].buyPrice);
 						break;
-					case SOLRALIOUpgradeStoreCharacterMask.APRIL:
+					case SOLRALIOUpgradeStoreCharacterMask.April:
 						unlockPrice = int.Parse(GameDataManager.Instance().storeData["CHARACTER_APRIL"].buyPrice);
 						break;
-					case SOLRALIOUpgradeStoreCharacterMask.DOGPOUND:
+					case SOLRALIOUpgradeStoreCharacterMask.DogPound:
 						unlockPrice = int.Parse(GameDataManager.Instance().storeData["CHARACTER_DOGPOUND"].buyPrice);
 						break;
-					case SOLRALIOUpgradeStoreCharacterMask.CASEY:
+					case SOLRALIOUpgradeStoreCharacterMask.Casey:
 						unlockPrice = int.Parse(GameDataManager.Instance().storeData["CHARACTER_CASEY"].buyPrice);
 						break;	
 				}
@@ -1618,25 +1618,25 @@ public class SOLRALIOCharacterInfo : MonoBehaviour
 				//UPDATE UNLOCK PRICE
 				switch(characterMask) //sets up price dynamically for each character
 					{
-					case SOLRALIOUpgradeStoreCharacterMask.LEO:
+					case SOLRALIOUpgradeStoreCharacterMask.Leo:
 						unlockPrice = int.Parse(GameDataManager.Instance().storeData["CHARACTER_LEO"].buyPrice);
 						break;
-					case SOLRALIOUpgradeStoreCharacterMask.RAPH:
+					case SOLRALIOUpgradeStoreCharacterMask.Raph:
 						unlockPrice = int.Parse(GameDataManager.Instance().storeData["CHARACTER_RAPH"].buyPrice);
 						break;
-					case SOLRALIOUpgradeStoreCharacterMask.DON:
+					case SOLRALIOUpgradeStoreCharacterMask.Don:
 						unlockPrice = int.Parse(GameDataManager.Instance().storeData["CHARACTER_DON"].buyPrice);
 						break;
-					case SOLRALIOUpgradeStoreCharacterMask.MIKE:
+					case SOLRALIOUpgradeStoreCharacterMask.Mike:
 						unlockPrice = int.Parse(GameDataManager.Instance().storeData["CHARACTER_MIKE"].buyPrice);
 						break;
-					case SOLRALIOUpgradeStoreCharacterMask.APRIL:
+					case SOLRALIOUpgradeStoreCharacterMask.April:
 						unlockPrice = int.Parse(GameDataManager.Instance().storeData["CHARACTER_APRIL"].buyPrice);
 						break;
-					case SOLRALIOUpgradeStoreCharacterMask.DOGPOUND:
+					case SOLRALIOUpgradeStoreCharacterMask.DogPound:
 						unlockPrice = int.Parse(GameDataManager.Instance().storeData["CHARACTER_DOGPOUND"].buyPrice);
 						break;
-					case SOLRALIOUpgradeStoreCharacterMask.CASEY:
+					case SOLRALIOUpgradeStoreCharacterMask.Casey:
 						unlockPrice = int.Parse(GameDataManager.Instance().storeData["CHARACTER_CASEY"].buyPrice);
 						break;	
 				}
@@ -1648,7 +1648,7 @@ public class SOLRALIOCharacterInfo : MonoBehaviour
 					AccountManager.Instance().GiveAllGadgets(this);
 				}
 				
-				if(this.characterMask == SOLRALIOUpgradeStoreCharacterMask.CASEY)
+				if(this.characterMask == SOLRALIOUpgradeStoreCharacterMask.Casey)
 				{
 					//First, always give the player the weapon skin
 					if(!HasItem("WEAPONSKIN_CASEY1"))

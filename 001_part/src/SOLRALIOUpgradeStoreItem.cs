@@ -4,17 +4,19 @@ using UnityEngine;
 public enum SOLRALIOUpgradeStoreCharacterMask
 {
     /// <summary>
-    /// All is the six character bits combined: 1+2+4+8+16+32 = 63, so adding a character means
+    /// All is the eight character bits combined: 1+2+4+8+16+32+64+128 = 255, so adding a character means
     /// updating it.
     /// </summary>
-    All = 63,
+    All = 255,
     None = 0, 
     Don = 1,
     Leo = 2,
     Mike = 4,
     Raph = 8, 
     DogPound = 16, 
-    April = 32
+    April = 32,
+    ShellRaiser = 64,
+    Casey = 128
 }
 
 [System.Serializable]
@@ -27,5 +29,7 @@ public enum SOLRALIOUpgradeStoreItemType
     Obstacle,
     Ability,
     CharacterSkin,
-    WeaponSkin
+    WeaponSkin,
+    CoinTreasury,
+    OozeTreasury
 }

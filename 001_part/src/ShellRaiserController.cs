@@ -400,19 +400,19 @@ public class ShellRaiserController : MonoBehaviour
 
 	public void HandleDrivingBossIntro()
 	{
-		if(ChallengeManager.Instance().ChallengingCharacter == PossibleChallengers.CASEY)
+		if(ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.Casey)
 			StartCoroutine(HandleCaseyDrivingBossAnimation("Taunt"));
 	}
 	
 	public void HandleDriveBossSuccessfulHit()
 	{
-		if(ChallengeManager.Instance().ChallengingCharacter == PossibleChallengers.CASEY)
+		if(ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.Casey)
 			StartCoroutine(HandleCaseyDrivingBossAnimation("Taunt_Hit"));
 	}
 	
 	public void HandleDrivingBossOutro()
 	{
-		if(ChallengeManager.Instance().ChallengingCharacter == PossibleChallengers.CASEY)
+		if(ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.Casey)
 			StartCoroutine(HandleCaseyDrivingBossAnimation("Taunt_Victory"));
 	}
 	
@@ -768,7 +768,7 @@ public class ShellRaiserController : MonoBehaviour
 		Vector3 targetDirection = (currentTarget.ourTransform.position - ourTransform.position).normalized;
 		// In a Casey challenge the aiming loop is skipped entirely, so the shot goes out without
 		// turning the gun.
-		while(ChallengeManager.Instance().ChallengingCharacter != PossibleChallengers.CASEY
+		while(ChallengeManager.Instance().ChallengingCharacter != SOLRALIOUpgradeStoreCharacterMask.Casey
 		      && Vector3.Dot(gunTransform.forward, targetDirection) < GUN_AIM_TOLLERANCE) {
 			// RotateTowards caps each frame's turn at speed times deltaTime. At 720 degrees per
 			// second and 60 fps, that is 12 degrees per frame, so an 11.5 degree window is reached
@@ -794,7 +794,7 @@ public class ShellRaiserController : MonoBehaviour
 			}
 			targetDirection = (currentTarget.ourTransform.position - ourTransform.position).normalized;
 		}
-		if(ChallengeManager.Instance().ChallengingCharacter == PossibleChallengers.CASEY) {
+		if(ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.Casey) {
 			// There's a bunch of duplicated code here, which is fine and arguably better than a bunch of caching a boolean
 			// The returns are there so that the coroutine is exited and can not wait on anything else / do anything else
 			// Without these returns the code will still function correctly, but things outside of this coroutine might behave incorrectly
@@ -810,7 +810,7 @@ public class ShellRaiserController : MonoBehaviour
 			}
 		}
 		
-		if(ChallengeManager.Instance().ChallengingCharacter != PossibleChallengers.CASEY)
+		if(ChallengeManager.Instance().ChallengingCharacter != SOLRALIOUpgradeStoreCharacterMask.Casey)
 			gunTransform.forward = targetDirection; // Make sure the gun is aimed directly at the target before firing...
 		
 		// The shot is handed the target transform and damage here. currentTarget is cleared right
@@ -825,7 +825,7 @@ public class ShellRaiserController : MonoBehaviour
 		}
 		yield return new WaitForSeconds(GameDataManager.Instance().floatConstants["MIN_TIME_BETWEEN_SHOTS"]);
 
-		if(ChallengeManager.Instance().ChallengingCharacter != PossibleChallengers.CASEY)
+		if(ChallengeManager.Instance().ChallengingCharacter != SOLRALIOUpgradeStoreCharacterMask.Casey)
 			shellraiserGunController.ReturnGunToNormalPosition();
 	}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 [Serializable]
@@ -11,6 +12,43 @@ public class ShellRaiserTargetableObject : MonoBehaviour
     public virtual bool getIsInvulnerable()
     {
         return false;
+    }
+
+    public virtual void Awake()
+    {
+    }
+
+    public virtual void Start()
+    {
+    }
+
+    public virtual void Update()
+    {
+    }
+
+    public virtual void SetLane(int newLane)
+    {
+    }
+
+    public virtual void HitByPlayerShot(float damageDealt)
+    {
+    }
+
+    public virtual void setFlyEndLocation(Transform newFlyEndLocation)
+    {
+    }
+
+    protected virtual void startRedicule()
+    {
+    }
+
+    protected virtual void endRedicule()
+    {
+    }
+
+    protected virtual IEnumerator handleBirth()
+    {
+        yield break;
     }
 
     public ShellRaiserTargetableObject()

@@ -116,12 +116,12 @@ public class SpawnBuildings : MonoBehaviour{
 
 	public void Start()
 	{
-		AchievementManager.Instance().Notify(AchievementTypes.AchievementType_Boolean, "enterZonesR");
-		AchievementManager.Instance().Notify(AchievementTypes.AchievementType_Boolean, "travelToZone");
+		AchievementManager.Instance().Notify(AchievementTypes.Distance, "enterZonesR");
+		AchievementManager.Instance().Notify(AchievementTypes.Distance, "travelToZone");
 
-		if( ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.SOLRALIO_Char_APRIL )
+		if( ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.April )
 		{
-			AchievementManager.Instance().Notify(AchievementTypes.AchievementType_Boolean, "travelZonesApril");
+			AchievementManager.Instance().Notify(AchievementTypes.Distance, "travelZonesApril");
 		}
 
 		if( SaveDataManager.Instance.GetSavedInt("Run Count") > 0 && SaveDataManager.Instance.GetSavedInt("Options_Tutorial_On") != 1)
@@ -235,12 +235,12 @@ public class SpawnBuildings : MonoBehaviour{
 		// CheckLoadLevel reports this flag; it is set before this object is destroyed at the end
 		// of the callback.
 		level_loaded = true;
-		AchievementManager.Instance().Notify(AchievementTypes.AchievementType_Boolean, "enterZonesS");
-		AchievementManager.Instance().Notify(AchievementTypes.AchievementType_Boolean, "travelToZone");
+		AchievementManager.Instance().Notify(AchievementTypes.Distance, "enterZonesS");
+		AchievementManager.Instance().Notify(AchievementTypes.Distance, "travelToZone");
 		
-		if( ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.SOLRALIO_Char_APRIL )
+		if( ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.April )
 		{
-			AchievementManager.Instance().Notify(AchievementTypes.AchievementType_Boolean, "travelZonesApril");
+			AchievementManager.Instance().Notify(AchievementTypes.Distance, "travelZonesApril");
 		}
 		
 		if(LevelGenerator.instance != null && LevelGenerator.instance.NeedsDrivingTutorial())
@@ -305,7 +305,7 @@ public class SpawnBuildings : MonoBehaviour{
 			{
 				SOLRALIOCharacterInfo characterInfo = playerController.GetCharacterInfo();
 		
-				if(characterInfo != null && characterInfo.characterMask == SOLRALIOUpgradeStoreCharacterMask.SOLRALIO_Char_APRIL)
+				if(characterInfo != null && characterInfo.characterMask == SOLRALIOUpgradeStoreCharacterMask.April)
 				{
 					// With level_load_count 1, 2 and 3 this reports 3, 1 and 2.
 					achievement_script.UpdateAchievementProgress(SOLRALIOAchievementID.SOLRALIO_ACHIEVEMENT_CUTEBUTDANGEROUS.ToString(),1 + ((level_load_count + 1)% 3 ));

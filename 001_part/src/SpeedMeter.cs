@@ -568,7 +568,7 @@ public class SpeedMeter : MonoBehaviour
 		}
 		else
 		{
-			if(playerEngine.GetState() == (int)PlayerController.States.ACTION || playerEngine.GetState() == (int)PlayerController.States.WIN ||(VanController.isDrivingWithInstanceCheck()))
+			if(playerEngine.GetState() == (int)PlayerController.States.RUN || playerEngine.GetState() == (int)PlayerController.States.RUN_MED ||(VanController.isDrivingWithInstanceCheck()))
 			{
 				if(VanController.isDrivingWithInstanceCheck())
 				{
@@ -582,7 +582,7 @@ public class SpeedMeter : MonoBehaviour
 					
 					enabled = true;
 					
-					playerEngine.SetState((int)PlayerController.States.ACTION, false);
+					playerEngine.SetState((int)PlayerController.States.RUN, false);
 				}
 				
 				isInDangerZone = false;
@@ -591,7 +591,7 @@ public class SpeedMeter : MonoBehaviour
 				
 				// The comeback happens only once, outside turtle time, when the challenging
 				// character has comeback health left and caseyHasMadeComback is false.
-				if(notInTurtleTime && (int)ChallengeManager.Instance().ChallengingCharacter == (int)CharacterID.RASPBERRY_PI && PlayerController.Instance.comeback_health > 0 && !caseyHasMadeComback)
+				if(notInTurtleTime && (int)ChallengeManager.Instance().ChallengingCharacter == (int)SOLRALIOUpgradeStoreCharacterMask.Casey && PlayerController.Instance.comeback_health > 0 && !caseyHasMadeComback)
 				{
 					if(VanController.Instance != null)
 						VanController.Instance.HandleCaseyComeback();
@@ -604,7 +604,7 @@ public class SpeedMeter : MonoBehaviour
 					if(VanController.Instance != null)
 						VanController.Instance.SendMessage("PlayerOutOfEnergy");
 					else
-						playerEngine.SetState((int)PlayerController.States.RETRY_TRIGGER, false);
+						playerEngine.SetState((int)PlayerController.States.CAUGHT_GROUND, false);
 					
 					if(notInTurtleTime == true)
 					{

@@ -20,7 +20,7 @@ public class StoreUI : MonoBehaviour
 
 	public GameObject scrollingArea;
 	
-	ChangeCharacter changeCharacter;
+	TurtleChange changeCharacter;
 	
 	public SOLRALIOCharacterInfo characterInfo;
 	UIPanel scrollingAreaPanel;
@@ -64,7 +64,7 @@ public class StoreUI : MonoBehaviour
 	
 	public virtual void Start ()
 	{
-		changeCharacter = FindObjectOfType( typeof ( ChangeCharacter ) ) as ChangeCharacter;
+		changeCharacter = FindObjectOfType( typeof ( TurtleChange ) ) as TurtleChange;
 		
 		scrollingAreaDraggablePanel = scrollingArea.GetComponent<UIDraggablePanel>();
 
@@ -243,8 +243,8 @@ public class StoreUI : MonoBehaviour
 		
 		// Clears the new-item notifications for the tab being left, not the one being opened, so
 		// it must run before currentTab is overwritten.
-		if(currentTab != STORE_TAB.NONE && (ChangeCharacter.Instance().CharacterName != null && ChangeCharacter.Instance().CharacterName.Length >= 1))
-			NewNotificationsManager.Instance.UnsetNotificationForShopCharacter(ChangeCharacter.Instance().CharacterName,currentTab);
+		if(currentTab != STORE_TAB.NONE && (TurtleChange.Instance().CharacterName != null && TurtleChange.Instance().CharacterName.Length >= 1))
+			NewNotificationsManager.Instance.UnsetNotificationForShopCharacter(TurtleChange.Instance().CharacterName,currentTab);
 		
 		currentTab = tab;
 		
@@ -257,11 +257,11 @@ public class StoreUI : MonoBehaviour
 		SOLRALIOUpgradeStoreItemType itemType = 0;
 		switch( tab )
 		{
-		case STORE_TAB.BOOSTS: 		itemType = SOLRALIOUpgradeStoreItemType.ENHANCEMENT; 	break;
-		case STORE_TAB.GADGETS: 	itemType = SOLRALIOUpgradeStoreItemType.GADGET; 		break;		
-		case STORE_TAB.GEAR: 		itemType = SOLRALIOUpgradeStoreItemType.CHARACTERSKIN; 	break;
-		case STORE_TAB.WEAPONS: 	itemType = SOLRALIOUpgradeStoreItemType.WEAPONSKIN; 	break;
-		case STORE_TAB.TREASURY: 	itemType = SOLRALIOUpgradeStoreItemType.TREASURY; 		break;
+		case STORE_TAB.BOOSTS: 		itemType = SOLRALIOUpgradeStoreItemType.Enhancement; 	break;
+		case STORE_TAB.GADGETS: 	itemType = SOLRALIOUpgradeStoreItemType.Gadget; 		break;		
+		case STORE_TAB.GEAR: 		itemType = SOLRALIOUpgradeStoreItemType.CharacterSkin; 	break;
+		case STORE_TAB.WEAPONS: 	itemType = SOLRALIOUpgradeStoreItemType.WeaponSkin; 	break;
+		case STORE_TAB.TREASURY: 	itemType = SOLRALIOUpgradeStoreItemType.CoinTreasury; 		break;
 		}	
 		
 		ClearList();
@@ -331,7 +331,7 @@ public class StoreUI : MonoBehaviour
 				{
 					switch(characterMask)
 					{	
-					case SOLRALIOUpgradeStoreCharacterMask.APRIL:
+					case SOLRALIOUpgradeStoreCharacterMask.April:
 						resourcePrefix = "prefabs/atlas_april.assetbundle";
 						// Waits for the bundle; the callback stores the atlas and the bundle name
 						// that the back handlers later unload. Each case differs only in the
@@ -344,7 +344,7 @@ public class StoreUI : MonoBehaviour
 						});
 						break;			
 						
-					case SOLRALIOUpgradeStoreCharacterMask.CASEY:
+					case SOLRALIOUpgradeStoreCharacterMask.Casey:
 						resourcePrefix = "prefabs/atlas_casey.assetbundle";
 						yield return BundleDownloader.LoadBundle(resourcePrefix, (string bundleName, AssetBundle bundle) =>
 						{
@@ -354,7 +354,7 @@ public class StoreUI : MonoBehaviour
 						});									
 						break;
 						
-					case SOLRALIOUpgradeStoreCharacterMask.DONATELLO:
+					case SOLRALIOUpgradeStoreCharacterMask.Don:
 						resourcePrefix = "prefabs/atlas_donatello.assetbundle";
 						yield return BundleDownloader.LoadBundle(resourcePrefix, (string bundleName, AssetBundle bundle) =>
 						{
@@ -364,7 +364,7 @@ public class StoreUI : MonoBehaviour
 						});		
 						break;
 						
-					case SOLRALIOUpgradeStoreCharacterMask.MICHELANGELO:
+					case SOLRALIOUpgradeStoreCharacterMask.Mike:
 						resourcePrefix = "prefabs/atlas_michaelangelo.assetbundle";
 						yield return BundleDownloader.LoadBundle(resourcePrefix, (string bundleName, AssetBundle bundle) =>
 						{
@@ -374,7 +374,7 @@ public class StoreUI : MonoBehaviour
 						});		
 						break;
 						
-					case SOLRALIOUpgradeStoreCharacterMask.RAPHAEL:
+					case SOLRALIOUpgradeStoreCharacterMask.Raph:
 						resourcePrefix = "prefabs/atlas_raphael.assetbundle";
 						yield return BundleDownloader.LoadBundle(resourcePrefix, (string bundleName, AssetBundle bundle) =>
 						{
@@ -384,7 +384,7 @@ public class StoreUI : MonoBehaviour
 						});		
 						break;
 						
-					case SOLRALIOUpgradeStoreCharacterMask.LEONARDO:
+					case SOLRALIOUpgradeStoreCharacterMask.Leo:
 						resourcePrefix = "prefabs/atlas_leonardo.assetbundle";
 						yield return BundleDownloader.LoadBundle(resourcePrefix, (string bundleName, AssetBundle bundle) =>
 						{
@@ -394,8 +394,8 @@ public class StoreUI : MonoBehaviour
 						});		
 						break;
 						
-					case SOLRALIOUpgradeStoreCharacterMask.CHANDRA:
-						// CHANDRA uses the dogpound bundle path.
+					case SOLRALIOUpgradeStoreCharacterMask.DogPound:
+						// DogPound uses the dogpound bundle path.
 						resourcePrefix = "prefabs/atlas_dogpound.assetbundle";
 						yield return BundleDownloader.LoadBundle(resourcePrefix, (string bundleName, AssetBundle bundle) =>
 						{
@@ -421,7 +421,7 @@ public class StoreUI : MonoBehaviour
 		{	
 			// The TREASURY tab also lists both coin and ooze treasury item types, which the
 			// itemType switch alone would not match.
-			bool treasuryItem = (item.itemType == SOLRALIOUpgradeStoreItemType.WOOF_TREASURY || item.itemType == SOLRALIOUpgradeStoreItemType.OOZE_TREASURY) && currentTab == STORE_TAB.TREASURY;
+			bool treasuryItem = (item.itemType == SOLRALIOUpgradeStoreItemType.CoinTreasury || item.itemType == SOLRALIOUpgradeStoreItemType.OozeTreasury) && currentTab == STORE_TAB.TREASURY;
 			if( item.itemType == itemType || treasuryItem )
 			{
 				// An item is shown only if its character bit set shares at least one bit with the
@@ -565,10 +565,10 @@ public class StoreUI : MonoBehaviour
 			{	
 				switch( item.itemType ) 
 				{
-				case SOLRALIOUpgradeStoreItemType.GADGET		: gadgets++; break;
-				case SOLRALIOUpgradeStoreItemType.WEAPONSKIN	: weapons++; break;
-				case SOLRALIOUpgradeStoreItemType.CHARACTERSKIN: gear++;	 break;
-				case SOLRALIOUpgradeStoreItemType.ENHANCEMENT	: boosts++;  break;		
+				case SOLRALIOUpgradeStoreItemType.Gadget		: gadgets++; break;
+				case SOLRALIOUpgradeStoreItemType.WeaponSkin	: weapons++; break;
+				case SOLRALIOUpgradeStoreItemType.CharacterSkin: gear++;	 break;
+				case SOLRALIOUpgradeStoreItemType.Enhancement	: boosts++;  break;		
 				}
 			}			
 		}
@@ -649,7 +649,7 @@ public class StoreUI : MonoBehaviour
 		gadgetTotal += (int)SaveDataManager.Instance.GetSavedInt("BoughtGadget_" + "GADGET_SMOKEBOMB", 0);
 		gadgetTotal += (int)SaveDataManager.Instance.GetSavedInt("BoughtGadget_" + "GADGET_COINMULTIPLIER", 0);
 		
-		AchievementManager.Instance().Notify(AchievementTypes.ONCE, "buyEveryGadget", gadgetTotal, true);
+		AchievementManager.Instance().Notify(AchievementTypes.Collection, "buyEveryGadget", gadgetTotal, true);
 	}
 	
 	/// <summary>
@@ -663,7 +663,7 @@ public class StoreUI : MonoBehaviour
 		SaveDataManager.Instance.SetSavedInt("EnhancementCount_" + ChallengeManager.Instance().ChallengingCharacter, count);
 		if(count >= 20)
 		{
-			AchievementManager.Instance().Notify(AchievementTypes.ONCE, "maxEnhance");
+			AchievementManager.Instance().Notify(AchievementTypes.Collection, "maxEnhance");
 		}
 	}
 	#endregion
@@ -673,7 +673,7 @@ public class StoreUI : MonoBehaviour
 	/// </summary>
 	public virtual void OnEquipButtonClicked( UpgradeStoreListItem listItem )
 	{
-		if( characterSelectUI.CharacterManager.CharacterID == 7 && listItem.GetItem().itemType == SOLRALIOUpgradeStoreItemType.WEAPONSKIN)
+		if( characterSelectUI.CharacterManager.CharacterID == 7 && listItem.GetItem().itemType == SOLRALIOUpgradeStoreItemType.WeaponSkin)
 		PlayRandomSound( characterSelectUI.VO_Manager.vo_casey_bought_a_new_skin ); 
 		currentItem = listItem.GetItem().id;
 		EquipItemOnCharacter( listItem.GetItem() );
@@ -686,7 +686,7 @@ public class StoreUI : MonoBehaviour
 	/// </summary>
 	public virtual void OnPreviewButtonPressed(UpgradeStoreListItem listItem, bool down)
 	{
-		if(characterInfo.characterMask == SOLRALIOUpgradeStoreCharacterMask.CASEY && currentTab == STORE_TAB.WEAPONS)
+		if(characterInfo.characterMask == SOLRALIOUpgradeStoreCharacterMask.Casey && currentTab == STORE_TAB.WEAPONS)
 		{
 			if(down)
 			{
@@ -736,7 +736,7 @@ public class StoreUI : MonoBehaviour
 		UpgradeStoreItemData item = listItem.GetItem();
 		
 		// disable all the buy buttons!
-		if( item.itemType == SOLRALIOUpgradeStoreItemType.WOOF_TREASURY || item.itemType == SOLRALIOUpgradeStoreItemType.OOZE_TREASURY )
+		if( item.itemType == SOLRALIOUpgradeStoreItemType.CoinTreasury || item.itemType == SOLRALIOUpgradeStoreItemType.OozeTreasury )
 		{
 			if ( RezPicker.Instance.IsInNabiMode())
 			{
@@ -798,27 +798,27 @@ public class StoreUI : MonoBehaviour
 				{
 					// Achievements are sent before the inventory add below, so they fire even if
 					// the add fails and no coins are charged.
-					if(item.itemType == SOLRALIOUpgradeStoreItemType.GADGET)
+					if(item.itemType == SOLRALIOUpgradeStoreItemType.Gadget)
 					{
-						AchievementManager.Instance().Notify(AchievementTypes.ONCE, "buyGadget");
+						AchievementManager.Instance().Notify(AchievementTypes.Collection, "buyGadget");
 						if(item.id == "GADGET_SMOKEBOMB")
 						{
-							AchievementManager.Instance().Notify(AchievementTypes.ONCE, "buyASmokeBomb");
+							AchievementManager.Instance().Notify(AchievementTypes.Collection, "buyASmokeBomb");
 						}
 						
 						IncrementGadgetTotal(item.id);
 					}
-					else if(item.itemType == SOLRALIOUpgradeStoreItemType.CHARACTERSKIN)
+					else if(item.itemType == SOLRALIOUpgradeStoreItemType.CharacterSkin)
 					{
-						AchievementManager.Instance().Notify(AchievementTypes.ONCE, "buySkin");
+						AchievementManager.Instance().Notify(AchievementTypes.Collection, "buySkin");
 					}
-					else if(item.itemType == SOLRALIOUpgradeStoreItemType.ENHANCEMENT)
+					else if(item.itemType == SOLRALIOUpgradeStoreItemType.Enhancement)
 					{
 						IncrementCharacterEnchancementsTotal();
-						AchievementManager.Instance().Notify(AchievementTypes.ONCE, "buyEnhancement");
+						AchievementManager.Instance().Notify(AchievementTypes.Collection, "buyEnhancement");
 					}
 					
-					if(item.itemType == SOLRALIOUpgradeStoreItemType.CHARACTERSKIN)
+					if(item.itemType == SOLRALIOUpgradeStoreItemType.CharacterSkin)
 					{
 						if(characterSelectUI.CharacterManager.CharacterID == 1)
 							PlayRandomSound( characterSelectUI.VO_Manager.vo_leo_bought_a_new_skin );
@@ -833,12 +833,12 @@ public class StoreUI : MonoBehaviour
 						if(characterSelectUI.CharacterManager.CharacterID == 6)
 							PlayRandomSound( characterSelectUI.VO_Manager.vo_april_bought_a_new_skin );
 					}
-					else if(item.itemType == SOLRALIOUpgradeStoreItemType.WEAPONSKIN)
+					else if(item.itemType == SOLRALIOUpgradeStoreItemType.WeaponSkin)
 					{
 						if(characterSelectUI.CharacterManager.CharacterID == 7)
 							PlayRandomSound( characterSelectUI.VO_Manager.vo_casey_bought_a_new_skin );
 					}
-					else if(item.itemType == SOLRALIOUpgradeStoreItemType.GADGET)
+					else if(item.itemType == SOLRALIOUpgradeStoreItemType.Gadget)
 					{
 						if(characterSelectUI.CharacterManager.CharacterID == 1)
 							PlayRandomSound( characterSelectUI.VO_Manager.vo_leo_bought_an_item );
@@ -881,22 +881,22 @@ public class StoreUI : MonoBehaviour
 						Debug.LogError(" Item type is " + item.itemType);
 						switch (item.itemType)
 						{
-						case SOLRALIOUpgradeStoreItemType.GADGET: 
+						case SOLRALIOUpgradeStoreItemType.Gadget: 
 							itemType = "Gadget";
 							break;
-						case SOLRALIOUpgradeStoreItemType.WEAPON: 
+						case SOLRALIOUpgradeStoreItemType.Weapon: 
 							itemType = "Weapon";
 							break;
-						case SOLRALIOUpgradeStoreItemType.ENHANCEMENT: 
+						case SOLRALIOUpgradeStoreItemType.Enhancement: 
 							itemType = "Enhancement";
 							break;
-						case SOLRALIOUpgradeStoreItemType.ENHANCEMENT_COST: 
+						case SOLRALIOUpgradeStoreItemType.Character: 
 							itemType = "Character";
 							break;
-						case SOLRALIOUpgradeStoreItemType.CHARACTERSKIN: 
+						case SOLRALIOUpgradeStoreItemType.CharacterSkin: 
 							itemType = "CharacterSkin";
 							break;
-						case SOLRALIOUpgradeStoreItemType.WEAPONSKIN: 
+						case SOLRALIOUpgradeStoreItemType.WeaponSkin: 
 							itemType = "WeaponSkin";
 							break;
 						default:
@@ -912,13 +912,13 @@ public class StoreUI : MonoBehaviour
 					
 					// Skins and weapons are equipped right after buying, which also refreshes
 					// every row through EquipItemOnCharacter.
-					if( item.itemType == SOLRALIOUpgradeStoreItemType.WEAPONSKIN || 
-					   item.itemType == SOLRALIOUpgradeStoreItemType.CHARACTERSKIN ||
-					   item.itemType == SOLRALIOUpgradeStoreItemType.WEAPON )
+					if( item.itemType == SOLRALIOUpgradeStoreItemType.WeaponSkin || 
+					   item.itemType == SOLRALIOUpgradeStoreItemType.CharacterSkin ||
+					   item.itemType == SOLRALIOUpgradeStoreItemType.Weapon )
 					{ 
 							OnEquipButtonClicked( listItem );
 					}
-					else if(item.characters == SOLRALIOUpgradeStoreCharacterMask.SHELLRAISER)
+					else if(item.characters == SOLRALIOUpgradeStoreCharacterMask.ShellRaiser)
 					{
 							shellRaiserUpgradeFx.Play();
 							shellRaiserUpgradeFXAnim.Play ();
@@ -943,7 +943,7 @@ public class StoreUI : MonoBehaviour
 
 		
 		//This is different than buyPrice, which just ends up somehow being the base enhancement cost, not the current level's cost.
-		int actualBuyPrice = int.Parse((!string.IsNullOrEmpty(item.referenceID) && item.itemType == SOLRALIOUpgradeStoreItemType.ENHANCEMENT) ? characterInfo.GetUpgradePrice(item.id ): item.buyPrice);
+		int actualBuyPrice = int.Parse((!string.IsNullOrEmpty(item.referenceID) && item.itemType == SOLRALIOUpgradeStoreItemType.Enhancement) ? characterInfo.GetUpgradePrice(item.id ).ToString(): item.buyPrice);
 
 		if(actualBuyPrice >= 0)	
 		{
@@ -1004,9 +1004,9 @@ public class StoreUI : MonoBehaviour
 
 					UpdateStoreItem( listItem, item, true );
 					
-					if(item.characters == SOLRALIOUpgradeStoreCharacterMask.SHELLRAISER)
+					if(item.characters == SOLRALIOUpgradeStoreCharacterMask.ShellRaiser)
 					{
-						AchievementManager.Instance().Notify(AchievementTypes.ONCE, "buyShellUpgrade");
+						AchievementManager.Instance().Notify(AchievementTypes.Collection, "buyShellUpgrade");
 						shellRaiserUpgradeFx.Play();
 						shellRaiserUpgradeFXAnim.Play();
 					}
@@ -1019,28 +1019,28 @@ public class StoreUI : MonoBehaviour
 						string id = item.id;
 						switch (item.itemType)
 						{
-						case SOLRALIOUpgradeStoreItemType.GADGET: 
+						case SOLRALIOUpgradeStoreItemType.Gadget: 
 							itemType = "Gadget";
 							break;
-						case SOLRALIOUpgradeStoreItemType.WEAPON: 
+						case SOLRALIOUpgradeStoreItemType.Weapon: 
 							itemType = "Weapon";
 							break;
-						case SOLRALIOUpgradeStoreItemType.ENHANCEMENT:
+						case SOLRALIOUpgradeStoreItemType.Enhancement:
 							itemType = "Enhancement";
 							// The enhancement count and its achievement are only updated when
 							// Analytics exists, since they sit inside this switch.
 							IncrementCharacterEnchancementsTotal();
-							AchievementManager.Instance().Notify(AchievementTypes.ONCE, "buyEnhancement");
+							AchievementManager.Instance().Notify(AchievementTypes.Collection, "buyEnhancement");
 							
 							id = id + "_" + enhancementLvlString;
 							break;
-						case SOLRALIOUpgradeStoreItemType.ENHANCEMENT_COST: 
+						case SOLRALIOUpgradeStoreItemType.Character: 
 							itemType = "Character";
 							break;
-						case SOLRALIOUpgradeStoreItemType.CHARACTERSKIN: 
+						case SOLRALIOUpgradeStoreItemType.CharacterSkin: 
 							itemType = "CharacterSkin";
 							break;
-						case SOLRALIOUpgradeStoreItemType.WEAPONSKIN: 
+						case SOLRALIOUpgradeStoreItemType.WeaponSkin: 
 							itemType = "WeaponSkin";
 							break;
 						default:
@@ -1174,7 +1174,7 @@ public class StoreUI : MonoBehaviour
 		bool upgradable = IsItemUpgradable( item );
 		
 		InventoryItemInfo info = null;		
-		if( item.itemType == SOLRALIOUpgradeStoreItemType.GADGET )
+		if( item.itemType == SOLRALIOUpgradeStoreItemType.Gadget )
 			info = (!characterInfo.GetGadgetInventory().ContainsKey(item.id)) ? null : characterInfo.GetGadgetInventory()[item.id];
 		else
 			info = (!characterInfo.GetInventory().ContainsKey(item.id)) ? null : characterInfo.GetInventory()[item.id];
@@ -1189,8 +1189,8 @@ public class StoreUI : MonoBehaviour
 			curLevel = (info.level >= info.itemData.maxLevel) ? "" + info.itemData.maxLevel : "" + (info.level + 1);
 
 		//This is used to support the upgrades to the character stats
-		string itemName = ((!String.IsNullOrEmpty(item.referenceID) && item.itemType == SOLRALIOUpgradeStoreItemType.ENHANCEMENT) ? GameDataManager.Instance().enhancementData[item.referenceID+curLevel].title : item.itemName);
-		string itemDescription = ((!String.IsNullOrEmpty(item.referenceID) && item.itemType == SOLRALIOUpgradeStoreItemType.ENHANCEMENT) ? GameDataManager.Instance().enhancementData[item.referenceID+curLevel].description : item.description);
+		string itemName = ((!String.IsNullOrEmpty(item.referenceID) && item.itemType == SOLRALIOUpgradeStoreItemType.Enhancement) ? GameDataManager.Instance().enhancementData[item.referenceID+curLevel].title : item.itemName);
+		string itemDescription = ((!String.IsNullOrEmpty(item.referenceID) && item.itemType == SOLRALIOUpgradeStoreItemType.Enhancement) ? GameDataManager.Instance().enhancementData[item.referenceID+curLevel].description : item.description);
 		Debug.Log(curLevel);
 		// Only these two ids take the effect value from the per-level data; every other item puts
 		// its flat amount in place of {0}.
@@ -1198,14 +1198,14 @@ public class StoreUI : MonoBehaviour
 		
 		itemDescription = LORNETIALocalization.Get(itemDescription).Replace("{0}",effectValue);
 		
-		int requiredLevel = ((!String.IsNullOrEmpty(item.referenceID) && item.itemType == SOLRALIOUpgradeStoreItemType.ENHANCEMENT) ? GameDataManager.Instance().enhancementData[item.referenceID+curLevel].lvlReq : item.requiredLevel);
+		int requiredLevel = ((!String.IsNullOrEmpty(item.referenceID) && item.itemType == SOLRALIOUpgradeStoreItemType.Enhancement) ? GameDataManager.Instance().enhancementData[item.referenceID+curLevel].lvlReq : item.requiredLevel);
 		string buyPrice = "0";
 		
 		// Treasury prices come from the platform store as text, so they are not parsed here.
 		if(currentTab == STORE_TAB.TREASURY)
 			buyPrice = StoreManager.Instance().GetProductPrice(item.id);
 		else
-			buyPrice = ((!String.IsNullOrEmpty(item.referenceID) && item.itemType == SOLRALIOUpgradeStoreItemType.ENHANCEMENT) ? GameDataManager.Instance().enhancementData[item.referenceID+curLevel].costCoins : item.buyPrice);
+			buyPrice = ((!String.IsNullOrEmpty(item.referenceID) && item.itemType == SOLRALIOUpgradeStoreItemType.Enhancement) ? GameDataManager.Instance().enhancementData[item.referenceID+curLevel].costCoins : item.buyPrice);
 		
 		b.SetName( itemName );
 		b.SetDescription( itemDescription );
@@ -1259,7 +1259,7 @@ public class StoreUI : MonoBehaviour
 			b.PlayPipFX();
 		
 		// Keeps currentItem on the equipped skin so preview release returns to it.
-		if(equipped && (item.itemType == SOLRALIOUpgradeStoreItemType.WEAPONSKIN || item.itemType == SOLRALIOUpgradeStoreItemType.CHARACTERSKIN))
+		if(equipped && (item.itemType == SOLRALIOUpgradeStoreItemType.WeaponSkin || item.itemType == SOLRALIOUpgradeStoreItemType.CharacterSkin))
 		{
 			currentItem = item.id;
 		}	
@@ -1358,7 +1358,7 @@ public class StoreUI : MonoBehaviour
 	
 	public virtual bool CharacterMustOwnToUpgrade( UpgradeStoreItemData item )
 	{
-		return ( item != null ) ? !( item.itemType == SOLRALIOUpgradeStoreItemType.GADGET ) : false;
+		return ( item != null ) ? !( item.itemType == SOLRALIOUpgradeStoreItemType.Gadget ) : false;
 	}
 	
 	public virtual bool CharacterCanUpgrade( UpgradeStoreItemData item )
@@ -1397,9 +1397,9 @@ public class StoreUI : MonoBehaviour
 			NGUITools.SetActive( currentCharacterMenu, false );
 		}
 		
-		if( ChangeCharacter.Instance() != null )
+		if( TurtleChange.Instance() != null )
 		{
-			ChangeCharacter.Instance().fixTheButtons();
+			TurtleChange.Instance().fixTheButtons();
 		}
 		
 		NGUITools.SetActive( this.gameObject, false );
@@ -1452,18 +1452,18 @@ public class StoreUI : MonoBehaviour
 		
 		if( characterInfo != null )
 		{
-			if( characterInfo.characterMask == SOLRALIOUpgradeStoreCharacterMask.CASEY )
+			if( characterInfo.characterMask == SOLRALIOUpgradeStoreCharacterMask.Casey )
 			{
 				if(item.id == "WEAPONSKIN_CASEY1" || item.id == "WEAPONSKIN_CASEY2")
 				{
-					ChangeCharacter.Instance().SwapCasey(item.id);
+					TurtleChange.Instance().SwapCasey(item.id);
 				}
 			}
 			
 			characterInfo.EquipItem( item.id, true  );
 			
-			if( characterInfo.characterMask != SOLRALIOUpgradeStoreCharacterMask.CASEY )
-				ChangeCharacter.Instance().Character.PlayEquipAnim();
+			if( characterInfo.characterMask != SOLRALIOUpgradeStoreCharacterMask.Casey )
+				TurtleChange.Instance().Character.PlayEquipAnim();
 			
 			characterInfo.Serialize();
 			UpdateStoreItems(); //update all UpgradeStoreListItems

@@ -22,7 +22,7 @@ public class StreetsTransitionPanel : MonoBehaviour
         streetsLogo.atlas = atlas;
         streetsLogo.spriteName = spriteName;
         // The bike logo is shown only for the Raph challenge, and the van logo for everyone else.
-        bool flag = ChallengeManager.Instance().ChallengingCharacter == ChallengeManager.ChallengeCharacter.Raph;
+        bool flag = ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.Casey;
         bikeLogo.gameObject.SetActive(flag);
         vanLogo.gameObject.SetActive(!flag);
     }

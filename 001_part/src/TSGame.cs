@@ -361,7 +361,7 @@ public class TSGame : MonoBehaviour
 	}
 
 	
-	virtual public AudioSource PlayOneShot(AudioClip audioclip, float volume, float pitch)
+	virtual public AudioSource PlayOneShot(AudioClip audioclip, float volume = 1f, float pitch = 1f)
 	{
 		AudioSource audiosource = PlayGUISound(audioclip, true);
 
@@ -410,7 +410,7 @@ public class TSGame : MonoBehaviour
 	}
 
 	
-	virtual public AudioSource PlaySound(GameObject obj, AudioClip audioclip, bool oneshot, bool createnewaudiosource, bool NoStacking)
+	virtual public AudioSource PlaySound(GameObject obj, AudioClip audioclip, bool oneshot = true, bool createnewaudiosource = false, bool NoStacking = false)
 	{
 		AudioSource audiosource = obj.GetComponent(typeof(AudioSource)) as AudioSource;
 		// With createnewaudiosource a fresh source is added on every call, so overlapping sounds

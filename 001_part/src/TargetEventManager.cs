@@ -266,7 +266,7 @@ public class TargetEventManager : MonoBehaviour
 					// 18 becomes 27, while 7 * 1.5 gives 10.
 					awarded_coins = (int) (awarded_coins*upgrade_multiplier);
 				
-                    ScoreManager.addCoin(awarded_coins);
+                    ScoreManager.instance.addCoin(awarded_coins);
                     total_segment_coins += awarded_coins;
                     
                     // Index 0 is never written because segments start at 1, and segments 7 and
@@ -426,7 +426,7 @@ public class TargetEventManager : MonoBehaviour
         {
             // Coins paid during the sequence are taken back only if the failure happens while a
             // segment is active.
-            ScoreManager.addCoin(-(total_segment_coins));
+            ScoreManager.instance.addCoin(-(total_segment_coins));
         }
         player_script.RestoreBulletAnimTime();
         TargetsTapped = 0;
@@ -460,7 +460,7 @@ public class TargetEventManager : MonoBehaviour
             // call; with modifier 1 and two calls the factor is 2, so SequenceCoinReward 50 and
             // combo 5 give 500. With no calls the factor equals 1 minus the modifier.
             TTBonus = (int)(SequenceCoinReward * ComboTotal * (tt_level_bonus - tt_level_bonus_modifier));
-            ScoreManager.addCoin(TTBonus);
+            ScoreManager.instance.addCoin(TTBonus);
         }
         Total_Coins_Earned.text = "";
 
@@ -469,7 +469,7 @@ public class TargetEventManager : MonoBehaviour
         // notPerfect counts non-perfect segments since the last recap; zero means every scored
         // segment was perfect.
         if (notPerfect == 0) {
-            AchievementManager.Instance().Notify(AchievementTypes.BOSS_LEVEL, "allPerfectsAllTheTime");
+            AchievementManager.Instance().Notify(AchievementTypes.Rating, "allPerfectsAllTheTime");
         }
         notPerfect = 0;
 

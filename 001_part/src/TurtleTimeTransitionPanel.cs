@@ -65,7 +65,7 @@ public class TurtleTimeTransitionPanel : UnityEngine.MonoBehaviour
         // Each flag is stored as 1, so the total is the number of distinct listed characters who
         // have cleared rooftops. Clearing again with the same character leaves the total
         // unchanged.
-        AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "ttClear", totalTTClears, true);
+        AchievementManager.Instance().Notify(AchievementTypes.Rating, "ttClear", totalTTClears, true);
     }
     
     private void CheckEachPlayerTurtleTimeStreets()
@@ -82,7 +82,7 @@ public class TurtleTimeTransitionPanel : UnityEngine.MonoBehaviour
         totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + (SOLRALIOUpgradeStoreCharacterMask)32, 0);
         totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + (SOLRALIOUpgradeStoreCharacterMask)128, 0);
         UnityEngine.Debug.Log("ttClearStreets + " + totalTTClearStreets);
-        AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "ttClearStreets", totalTTClearStreets, true);
+        AchievementManager.Instance().Notify(AchievementTypes.Rating, "ttClearStreets", totalTTClearStreets, true);
     }
     
     public virtual void setToOutScreenState(System.Int32 coinsGiven, TurtleTimeType turtleTimeType, System.Int32 performanceTotal)
@@ -117,30 +117,30 @@ public class TurtleTimeTransitionPanel : UnityEngine.MonoBehaviour
                 ChallengeManager.Instance().Notify("turtleTimePerfectRooftops");
                 ChallengeManager.Instance().Notify("turtleTimeGreatRooftops");
                 ChallengeManager.Instance().Notify("turtleTimeGoodRooftops");
-                AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "perfectTTR");
-                AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "greatTTR");
-                AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "goodTTR");
+                AchievementManager.Instance().Notify(AchievementTypes.Rating, "perfectTTR");
+                AchievementManager.Instance().Notify(AchievementTypes.Rating, "greatTTR");
+                AchievementManager.Instance().Notify(AchievementTypes.Rating, "goodTTR");
             }
             else if (performanceTotal > GameDataManager.Instance().integerConstants["GREAT_TT_PERFORMANCE_ROOFTOPS"])
             {
                 objectToActivateMaybe = this.wordGroups[2];
                 ChallengeManager.Instance().Notify("turtleTimeGreatRooftops");
                 ChallengeManager.Instance().Notify("turtleTimeGoodRooftops");
-                AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "greatTTR");
-                AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "goodTTR");
+                AchievementManager.Instance().Notify(AchievementTypes.Rating, "greatTTR");
+                AchievementManager.Instance().Notify(AchievementTypes.Rating, "goodTTR");
             }
             else if (performanceTotal > GameDataManager.Instance().integerConstants["GOOD_TT_PERFORMANCE_ROOFTOPS"])
             {
                 objectToActivateMaybe = this.wordGroups[1];
                 ChallengeManager.Instance().Notify("turtleTimeGoodRooftops");
-                AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "goodTTR");
+                AchievementManager.Instance().Notify(AchievementTypes.Rating, "goodTTR");
             }
             else
             {
                 objectToActivateMaybe = this.wordGroups[0];
             }
             this.CheckEachPlayerTurtleTimeRooftops();
-            AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "compleateTurtleTime");
+            AchievementManager.Instance().Notify(AchievementTypes.Rating, "compleateTurtleTime");
             break;
         }
         case TurtleTimeType.DRIVING:
@@ -151,11 +151,11 @@ public class TurtleTimeTransitionPanel : UnityEngine.MonoBehaviour
             {
                 objectToActivateMaybe = this.wordGroups[3];
                 ChallengeManager.Instance().Notify("turtleTimePerfectStreets");
-                AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "perfectTTS");
+                AchievementManager.Instance().Notify(AchievementTypes.Rating, "perfectTTS");
                 ChallengeManager.Instance().Notify("turtleTimeGreatStreets");
-                AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "greatTTS");
+                AchievementManager.Instance().Notify(AchievementTypes.Rating, "greatTTS");
                 ChallengeManager.Instance().Notify("turtleTimeGoodStreets");
-                AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "goodTTS");
+                AchievementManager.Instance().Notify(AchievementTypes.Rating, "goodTTS");
             }
             else if (coinsGiven > GameDataManager.Instance().integerConstants["GREAT_TT_COIN_POINT"])
             {
@@ -183,15 +183,15 @@ public class TurtleTimeTransitionPanel : UnityEngine.MonoBehaviour
                     }
                 }
                 ChallengeManager.Instance().Notify("turtleTimeGreatStreets");
-                AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "greatTTS");
+                AchievementManager.Instance().Notify(AchievementTypes.Rating, "greatTTS");
                 ChallengeManager.Instance().Notify("turtleTimeGoodStreets");
-                AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "goodTTS");
+                AchievementManager.Instance().Notify(AchievementTypes.Rating, "goodTTS");
             }
             else if (coinsGiven > GameDataManager.Instance().integerConstants["GOOD_TT_COIN_POINT"])
             {
                 objectToActivateMaybe = this.wordGroups[1];
                 ChallengeManager.Instance().Notify("turtleTimeGoodStreets");
-                AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "goodTTS");
+                AchievementManager.Instance().Notify(AchievementTypes.Rating, "goodTTS");
             }
             else
             {
@@ -201,7 +201,7 @@ public class TurtleTimeTransitionPanel : UnityEngine.MonoBehaviour
             break;
         }
         }
-        AchievementManager.Instance().Notify(AchievementTypes.SOLRALIO_BASICS, "compleateTurtleTime");
+        AchievementManager.Instance().Notify(AchievementTypes.Rating, "compleateTurtleTime");
         // The words are shown by a coroutine, so the panel's GameObject must be active when this
         // runs or StartCoroutine fails.
         this.StartCoroutine(this.turnOnWordsAfterAMoment(objectToActivateMaybe));

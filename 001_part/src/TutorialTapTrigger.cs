@@ -15,7 +15,7 @@ public class TutorialTapTrigger : UnityEngine.MonoBehaviour
     private TutorialPointerScript tutorial_script;
     public bool screen_message_flag;
     public UILabel screen_message_label;
-    public TutorialType tutorial_type = TutorialType.TapTutorial;
+    public TutorialType tutorial_type = TutorialType.Tap;
 
     public virtual void Start()
     {
@@ -52,8 +52,8 @@ public class TutorialTapTrigger : UnityEngine.MonoBehaviour
             this.triggerFlag_exit = true;
             // Hold and swipe prompts skip SetDuration, so they keep the pointer's current duration
             // and timer state instead of using this trigger's duration.
-            if (this.tutorial_type == TutorialType.HoldTutorial ||
-                this.tutorial_type == TutorialType.SwipeTutorial)
+            if (this.tutorial_type == TutorialType.Hold ||
+                this.tutorial_type == TutorialType.SWIPE)
             {
                 if ((bool)this.tutorial_script)
                     this.tutorial_script.DoPointer(this.tutorial_type);

@@ -12,5 +12,10 @@ public enum TutorialType
     Hold,
 	TapWallrun,
     TapDeflect,
-    TapAttack
+    TapAttack,
+    EnemyAttach,
+    SWIPE,
+    Dodge,
+    Ramp,
+    Turn
 }

@@ -137,9 +137,8 @@ public class UpgradeStoreListItem : MonoBehaviour
 
 	private bool isCurrentItemTreasuryItem()
 	{
-		return (item.itemType == SOLRALIOUpgradeStoreItemType.StickerTreasury ||
-		        item.itemType == SOLRALIOUpgradeStoreItemType.SkinTreasury || 
-		        item.itemType == SOLRALIOUpgradeStoreItemType.NunchucksTreasury);
+		return (item.itemType == SOLRALIOUpgradeStoreItemType.CoinTreasury ||
+		        item.itemType == SOLRALIOUpgradeStoreItemType.OozeTreasury);
 	}
 
 	public virtual void SetMessageText(string txt)
@@ -179,35 +178,35 @@ public class UpgradeStoreListItem : MonoBehaviour
 				loadedBundleName = bundleName;
 			});
 			break;
-		case SOLRALIOUpgradeStoreCharacterMask.Donatello:
+		case SOLRALIOUpgradeStoreCharacterMask.Don:
 			resourcePrefix = "prefabs/atlas_donatello.assetbundle";
 			yield return BundleDownloader.LoadBundle(resourcePrefix, (bundleName, bundle) =>{ 
 				characterAtlas = BundleDownloader.LoadPrefabFromBundle(bundle).GetComponent<UIAtlas>();
 				loadedBundleName = bundleName;
 			});
 			break;
-		case SOLRALIOUpgradeStoreCharacterMask.Michaelangelo:
+		case SOLRALIOUpgradeStoreCharacterMask.Mike:
 			resourcePrefix = "prefabs/atlas_michaelangelo.assetbundle";
 			yield return BundleDownloader.LoadBundle(resourcePrefix, (bundleName, bundle) =>{ 
 				characterAtlas = BundleDownloader.LoadPrefabFromBundle(bundle).GetComponent<UIAtlas>();
 				loadedBundleName = bundleName;
 			});
 			break;
-		case SOLRALIOUpgradeStoreCharacterMask.Raphael:
+		case SOLRALIOUpgradeStoreCharacterMask.Raph:
 			resourcePrefix = "prefabs/atlas_raphael.assetbundle";
 			yield return BundleDownloader.LoadBundle(resourcePrefix, (bundleName, bundle) =>{ 
 				characterAtlas = BundleDownloader.LoadPrefabFromBundle(bundle).GetComponent<UIAtlas>();
 				loadedBundleName = bundleName;
 			});
 			break;
-		case SOLRALIOUpgradeStoreCharacterMask.Leonardo:
+		case SOLRALIOUpgradeStoreCharacterMask.Leo:
 			resourcePrefix = "prefabs/atlas_leonardo.assetbundle";
 			yield return BundleDownloader.LoadBundle(resourcePrefix, (bundleName, bundle) =>{ 
 				characterAtlas = BundleDownloader.LoadPrefabFromBundle(bundle).GetComponent<UIAtlas>();
 				loadedBundleName = bundleName;
 			});
 			break;
-		case SOLRALIOUpgradeStoreCharacterMask.BonusCharacter:
+		case SOLRALIOUpgradeStoreCharacterMask.DogPound:
 			resourcePrefix = "prefabs/atlas_dogpound.assetbundle";
 			yield return BundleDownloader.LoadBundle(resourcePrefix, (bundleName, bundle) =>{ 
 				characterAtlas = BundleDownloader.LoadPrefabFromBundle(bundle).GetComponent<UIAtlas>();

@@ -25,7 +25,7 @@ public class UpgradeStoreUI : UpgradeUIBase
     public Color unselectedTabColor;
     public int selectedTabYOffset;
     private List<UpgradeStoreListItem> itemList;
-    private jf changeCharacter;
+    private TurtleChange changeCharacter;
     private CharacterSelectUI characterSelectUI;
     private UIPanel scrollingAreaPanel;
     private SpringPanel scrollingAreaSpringPanel;
@@ -72,7 +72,7 @@ public class UpgradeStoreUI : UpgradeUIBase
     /// SetupStore runs.
     /// </summary>
     private void FindObjects() {
-        this.changeCharacter = UnityEngine.Object.FindObjectOfType(typeof (jf)) as jf;
+        this.changeCharacter = UnityEngine.Object.FindObjectOfType(typeof (TurtleChange)) as TurtleChange;
         this.characterSelectUI = UnityEngine.Object.FindObjectOfType(typeof (CharacterSelectUI)) as CharacterSelectUI;
         if (this.scrollingArea != null) {
             this.scrollingAreaPanel = this.scrollingArea.gameObject.GetComponent(typeof (UIPanel)) as UIPanel;
@@ -94,11 +94,11 @@ public class UpgradeStoreUI : UpgradeUIBase
         this.ClearList();
         if (this.scrollingAreaSpringPanel != null) this.scrollingAreaSpringPanel.enabled = false;
         base.Close();
-        if (this.closedCallback != null) this.closedCallback();
+        if (this.closedCallback != null) this.closedCallback.Call(null);
     }
     /// <summary>
     /// Rebuilds the list with the items of one type that the current character may use. Without a
-    /// prefab, scroll area, data source or jf object it only clears the list and returns.
+    /// prefab, scroll area, data source or TurtleChange object it only clears the list and returns.
     /// </summary>
     public virtual void SetupStore(SOLRALIOUpgradeStoreItemType itemtype) {
         UpgradeStoreUI upgradeStoreUI = this;
@@ -209,7 +209,7 @@ public class UpgradeStoreUI : UpgradeUIBase
     /// Gadgets can be upgraded without being owned; every other type has to be owned first.
     /// </summary>
     public virtual bool CharacterMustOwnToUpgrade(UpgradeStoreItemData item) {
-        return !RuntimeServices.EqualityOperator((object) item, (object) null) && item.itemType != SOLRALIOUpgradeStoreItemType.SOLRALIO_UPGRADESTOREITEM_GADGET;
+        return !RuntimeServices.EqualityOperator((object) item, (object) null) && item.itemType != SOLRALIOUpgradeStoreItemType.Gadget;
     }
     /// <summary>
     /// With no character info, an owned upgradable item counts as upgradable. A null item has to be
@@ -253,8 +253,8 @@ public class UpgradeStoreUI : UpgradeUIBase
             switch (item.itemType) {
                 // Skins are equipped as soon as they are bought, if the character is allowed to
                 // equip them.
-                case SOLRALIOUpgradeStoreItemType.SOLRALIO_UPGRADESTOREITEM_WEAPONSKIN:
-                case SOLRALIOUpgradeStoreItemType.SOLRALIO_UPGRADESTOREITEM_CHARACTERSKIN:
+                case SOLRALIOUpgradeStoreItemType.WeaponSkin:
+                case SOLRALIOUpgradeStoreItemType.CharacterSkin:
                     if (this.CharacterCanEquip(item)) this.EquipItemOnCharacter(item);
                     break;
             }
@@ -267,7 +267,7 @@ public class UpgradeStoreUI : UpgradeUIBase
                 instance1.IncrementAchievementProgress(SOLRALIOAchievementID.SOLRALIO_ACHIEVEMENT_SPENDCOINS1.ToString(), price);
                 instance1.IncrementAchievementProgress(SOLRALIOAchievementID.SOLRALIO_ACHIEVEMENT_SPENDCOINS2.ToString(), price);
                 switch (item.itemType) {
-                    case SOLRALIOUpgradeStoreItemType.SOLRALIO_UPGRADESTOREITEM_GADGET:
+                    case SOLRALIOUpgradeStoreItemType.Gadget:
                         instance1.UpdateAchievementProgress(SOLRALIOAchievementID.SOLRALIO_ACHIEVEMENT_BUYGADGET.ToString(), 1);
                         if ((item.id == "GADGET_SMOKEBOMB")) instance1.UpdateAchievementProgress(SOLRALIOAchievementID.SOLRALIO_ACHIEVEMENT_WHOWANTSOMLETS.ToString(), 1);
                         // BUYEVERYGADGET progress is a bitmask with one bit per gadget index.
@@ -280,10 +280,10 @@ public class UpgradeStoreUI : UpgradeUIBase
                             instance1.UpdateAchievementProgress(SOLRALIOAchievementID.SOLRALIO_ACHIEVEMENT_BUYEVERYGADGET.ToString(), currentProgress);
                         }
                         break;
-                    case SOLRALIOUpgradeStoreItemType.SOLRALIO_UPGRADESTOREITEM_CHARACTERSKIN:
+                    case SOLRALIOUpgradeStoreItemType.CharacterSkin:
                         instance1.UpdateAchievementProgress(SOLRALIOAchievementID.SOLRALIO_ACHIEVEMENT_BUYCHARACTERSKIN.ToString(), 1);
                         break;
-                    case SOLRALIOUpgradeStoreItemType.SOLRALIO_UPGRADESTOREITEM_ENHANCEMENT:
+                    case SOLRALIOUpgradeStoreItemType.Enhancement:
                         instance1.UpdateAchievementProgress(SOLRALIOAchievementID.SOLRALIO_ACHIEVEMENT_BUYENHANCEMENT.ToString(), 1);
                         break;
                 }
@@ -294,22 +294,22 @@ public class UpgradeStoreUI : UpgradeUIBase
                 string itemType = "Unknown";
                 Debug.LogError((object)(" Item type is "+ item.itemType));
                 switch (item.itemType) {
-                    case SOLRALIOUpgradeStoreItemType.SOLRALIO_UPGRADESTOREITEM_GADGET:
+                    case SOLRALIOUpgradeStoreItemType.Gadget:
                         itemType = "Gadget";
                         break;
-                    case SOLRALIOUpgradeStoreItemType.SOLRALIO_UPGRADESTOREITEM_WEAPON:
+                    case SOLRALIOUpgradeStoreItemType.Weapon:
                         itemType = "Weapon";
                         break;
-                    case SOLRALIOUpgradeStoreItemType.SOLRALIO_UPGRADESTOREITEM_ENHANCEMENT:
+                    case SOLRALIOUpgradeStoreItemType.Enhancement:
                         itemType = "Enhancement";
                         break;
-                    case SOLRALIOUpgradeStoreItemType.SOLRALIO_UPGRADESTOREITEM_CHARACTER:
+                    case SOLRALIOUpgradeStoreItemType.Character:
                         itemType = "Character";
                         break;
-                    case SOLRALIOUpgradeStoreItemType.SOLRALIO_UPGRADESTOREITEM_CHARACTERSKIN:
+                    case SOLRALIOUpgradeStoreItemType.CharacterSkin:
                         itemType = "CharacterSkin";
                         break;
-                    case SOLRALIOUpgradeStoreItemType.SOLRALIO_UPGRADESTOREITEM_WEAPONSKIN:
+                    case SOLRALIOUpgradeStoreItemType.WeaponSkin:
                         itemType = "WeaponSkin";
                         break;
                     default:

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -18,6 +19,51 @@ public class UpgradeUIBase : MonoBehaviour
 	public virtual void Start()
 	{
 		started = true;
+	}
+
+	public virtual UpgradeStoreItemData Item
+	{
+		get
+		{
+			return null;
+		}
+	}
+
+	public virtual void Awake()
+	{
+	}
+
+	public virtual void Setup(UpgradeStoreItemData itm, int buyprice, int upgradeprice, int lvl, int stackcount)
+	{
+	}
+
+	public virtual void SetupPanel()
+	{
+	}
+
+	public virtual void BuyClicked()
+	{
+	}
+
+	public virtual IEnumerator BuyItem()
+	{
+		yield break;
+	}
+
+	public virtual void UpgradeClicked()
+	{
+	}
+
+	public virtual void CancelClicked()
+	{
+	}
+
+	public virtual void IconAnimationFinished()
+	{
+	}
+
+	public virtual void ShowDimmer(bool show)
+	{
 	}
 
 	/// <summary>

@@ -208,11 +208,11 @@ public class VO_Manager:MonoBehaviour
 	public virtual string GetLocalizedPrefix()
 	{
 		LanguageCode language = LORNETIALocalization.ReturnLang();
-		// Only these eight codes are mapped. The code san maps to "latam", and any other code
+		// Only these eight codes are mapped. The code LatAm maps to "latam", and any other code
 		// falls back to "en".
-		return language != LanguageCode.en ? language != LanguageCode.fr
-			? language != LanguageCode.es ? language != LanguageCode.san ? language != LanguageCode.it ? language != LanguageCode.de
-			? language != LanguageCode.nl ? language != LanguageCode.pt
+		return language != LanguageCode.EN ? language != LanguageCode.FR
+			? language != LanguageCode.ES ? language != LanguageCode.LatAm ? language != LanguageCode.IT ? language != LanguageCode.DE
+			? language != LanguageCode.NL ? language != LanguageCode.PT
 			? "en" : "pt" : "nl" : "de" : "it" : "latam" : "es" : "fr" : "en";
 	}
 	

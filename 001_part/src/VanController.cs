@@ -364,7 +364,7 @@ public class VanController : MonoBehaviour {
 		// Reenable player
 		player_controller.Resurrect(1);
 		player_controller.ResetPlayerFlags();
-		player_controller.SetState(GameState.GAME_INIT, false);
+		player_controller.SetState((int)PlayerController.States.RUN, false);
 		player_controller.ui_camera.GetComponent<Camera>().cullingMask = 34603008;
 		player_controller.enabled = false;
 		drivingCharacter.LockToVan(this);
@@ -1600,7 +1600,7 @@ public class VanController : MonoBehaviour {
             // uses bike sounds for van-only sounds.
             string res = RezPicker.IsLowRez ? "_lowrez/" : "_hirez/";
 
-			if (ChallengeManager.Instance().ChallengingCharacter == CharacterType.POWERMAN && !useShellRaiserSound)
+			if (ChallengeManager.Instance().ChallengingCharacter == SOLRALIOUpgradeStoreCharacterMask.Casey && !useShellRaiserSound)
 				StartCoroutine(TSGame.GetInstance().PlaySound(null, vanHurtSound, "Assets/" + res + "Sounds/BikeSounds/" + vanHurtSound + ".wav", true, false));
 			else
 				StartCoroutine(TSGame.GetInstance().PlaySound(null, vanHurtSound, "Assets/" + res + "Sounds/ShellRaiserSounds/" + vanHurtSound + ".wav", true, false));

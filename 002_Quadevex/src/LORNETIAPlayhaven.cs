@@ -4,7 +4,7 @@ using PlayHaven;
 
 public class LORNETIAPlayhaven : MonoBehaviour {
 	public PlayHavenManager playHaven;
-	public Purchase purchase;
+	public PlayHaven.Purchase purchase;
 	public PurchaseResolution resolution;
 	public string recordedOrderId;
 	public string recordedStore;
@@ -63,7 +63,7 @@ public class LORNETIAPlayhaven : MonoBehaviour {
 	/// first.
 	/// </summary>
 	public void setProduct(string product_id) {
-		purchase = new Purchase();
+		purchase = new PlayHaven.Purchase();
 		purchase.productIdentifier = product_id;
 	}
 	
@@ -104,7 +104,7 @@ public class LORNETIAPlayhaven : MonoBehaviour {
 	    playHaven.ProductPurchaseTrackingRequest(purchase, resolution);
 	  }
 	    
-	  void OnPurchasePresented(int requestId, Purchase purchase) {
+	  void OnPurchasePresented(int requestId, PlayHaven.Purchase purchase) {
 		if(playHaven == null) { return; }
 
 	    // The order id and store are held until setResolutionAndTrackIAP runs, so the tracked

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Quadevex;
-using NickTemplate;
+using LanvaZa;
 
 /// <summary>
 /// Shows the licence or privacy page from persistent storage in a web view. The close button is

@@ -1,0 +1,12 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public enum AchievementTypes
+{
+	Collection,
+	Defeat,
+	Action,
+	Rating,
+	Distance,
+}

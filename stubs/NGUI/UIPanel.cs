@@ -1,0 +1,13 @@
+// Stand-in for NGUI's UIPanel, the clipped drawing area of a group of widgets (outside code, not rebuilt).
+using UnityEngine;
+
+public class UIPanel : MonoBehaviour
+{
+    public float alpha = 1f;
+    // x, y: centre of the clipped area; z, w: its width and height.
+    public Vector4 clipRange;
+    // How many times the panel was asked to rebuild its geometry (nothing is drawn here).
+    public int refreshCount;
+
+    public void Refresh() { refreshCount++; }
+}

@@ -1,0 +1,66 @@
+// Stand-in for the Unity engine's Component and Behaviour (outside code, not rebuilt).
+using System;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject engGo;
+
+        public GameObject gameObject { get { return engGo; } }
+        public Transform transform { get { return engGo != null ? engGo.transform : null; } }
+        public override string name { get { return engGo != null ? engGo.name : base.name; } set { if (engGo != null) engGo.name = value; else base.name = value; } }
+        public string tag { get { return engGo.tag; } set { engGo.tag = value; } }
+        public bool CompareTag(string tag) { return engGo.CompareTag(tag); }
+
+        public T GetComponent<T>() { return engGo.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return engGo.GetComponent(type); }
+        public Component GetComponent(string type) { return engGo.GetComponent(type); }
+        public T GetComponentInChildren<T>() { return engGo.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return engGo.GetComponentInChildren<T>(includeInactive); }
+        public Component GetComponentInChildren(Type type) { return engGo.GetComponentInChildren(type); }
+        public Component GetComponentInChildren(Type type, bool includeInactive) { return engGo.GetComponentInChildren(type, includeInactive); }
+        public T GetComponentInParent<T>() { return engGo.GetComponentInParent<T>(); }
+        public Component GetComponentInParent(Type type) { return engGo.GetComponentInParent(type); }
+        public T[] GetComponents<T>() { return engGo.GetComponents<T>(); }
+        public Component[] GetComponents(Type type) { return engGo.GetComponents(type); }
+        public T[] GetComponentsInChildren<T>() { return engGo.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return engGo.GetComponentsInChildren<T>(includeInactive); }
+        public Component[] GetComponentsInChildren(Type type) { return engGo.GetComponentsInChildren(type); }
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return engGo.GetComponentsInChildren(type, includeInactive); }
+        public T[] GetComponentsInParent<T>() { return engGo.GetComponentsInParent<T>(); }
+
+        public void SendMessage(string methodName) { engGo.SendMessage(methodName); }
+        public void SendMessage(string methodName, object value) { engGo.SendMessage(methodName, value); }
+        public void SendMessage(string methodName, SendMessageOptions options) { engGo.SendMessage(methodName, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { engGo.SendMessage(methodName, value, options); }
+        public void SendMessageUpwards(string methodName) { engGo.SendMessageUpwards(methodName); }
+        public void SendMessageUpwards(string methodName, object value) { engGo.SendMessageUpwards(methodName, value); }
+        public void SendMessageUpwards(string methodName, SendMessageOptions options) { engGo.SendMessageUpwards(methodName, options); }
+        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { engGo.SendMessageUpwards(methodName, value, options); }
+        public void BroadcastMessage(string methodName) { engGo.BroadcastMessage(methodName); }
+        public void BroadcastMessage(string methodName, object parameter) { engGo.BroadcastMessage(methodName, parameter); }
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { engGo.BroadcastMessage(methodName, options); }
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { engGo.BroadcastMessage(methodName, parameter, options); }
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool engEnabled = true;
+
+        public bool enabled
+        {
+            get { return engEnabled; }
+            set
+            {
+                if (engEnabled == value) return;
+                engEnabled = value;
+                Runtime.EnabledChanged(this);
+            }
+        }
+
+        public bool isActiveAndEnabled { get { return engEnabled && engGo != null && engGo.activeInHierarchy; } }
+    }
+
+    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+}

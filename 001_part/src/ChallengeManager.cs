@@ -185,10 +185,10 @@ public class ChallengeManager : MonoBehaviour
 
                 if (challenge != null)
                 {
-                    // 511 is nine bits set, so it matches every character mask. A challenge tied
-                    // to specific characters is taken only when at least two characters are
-                    // unlocked, and is otherwise dropped from the pool.
-                    if (challenge.RequiredCharacter == (SOLRALIOUpgradeStoreCharacterMask) 511 || MoreThanOneUnlocked())
+                    // All matches every character. A challenge tied to specific characters is
+                    // taken only when at least two characters are unlocked, and is otherwise
+                    // dropped from the pool.
+                    if (challenge.RequiredCharacter == SOLRALIOUpgradeStoreCharacterMask.All || MoreThanOneUnlocked())
                     {
                         if (challenge.RandomCharSetup())
                         {

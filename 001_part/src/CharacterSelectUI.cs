@@ -352,7 +352,7 @@ public class CharacterSelectUI : MonoBehaviour
 			return;
 		}
 		SOLRALIOCharacterInfo info = CharacterManager.GetCharacterInfo();
-		if (info != null)
+		if (info != null && info.anim != null)
 		{
 			info.PlayEquipAnim();
 		}

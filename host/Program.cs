@@ -33,12 +33,15 @@ public static class Program
             if (name == "Startup") new GameObject("Startup").AddComponent<Startup>();
         };
         GameObject game = new GameObject("SOLRALIOGame");
+        game.AddComponent<LoadingSpinnerUI>();
         game.AddComponent<TSGame>();
         game.AddComponent<SaveDataManager>();
         game.AddComponent<AccountManager>();
         game.AddComponent<AchievementManager>();
         game.AddComponent<ChallengeManager>();
         game.AddComponent<Analytics>();
+        game.AddComponent<NewNotificationsManager>();
+        new GameObject("UpgradeStoreDataSource").AddComponent<UpgradeStoreDataSource>().transform.parent = game.transform;
         new GameObject("RezPicker").AddComponent<RezPicker>();
         for (int i = 0; i < maxFrames && Application.loadedLevelName != MainMenuLevel; i++)
             Engine.RunFrames(1);

@@ -85,7 +85,8 @@ public class ChallengeBar : MonoBehaviour
 	{
 		challenge = activeChallenge;
 		
-		descriptionLabel.text = LORNETIALocalization.Get(challenge.Description);
+		titleLabel.text = LORNETIALocalization.Get(challenge.Title);
+		descriptionLabel.text = challenge.Description;
 		
 		// The else at line 431 belongs to the outer if. Without allowComplete, the stamp is forced
 		// off at line 442.
@@ -164,7 +165,7 @@ public class ChallengeBar : MonoBehaviour
 	{
 		challenge = activeChallenge;
 		titleLabel.text = LORNETIALocalization.Get(challenge.Title);
-		descriptionLabel.text = LORNETIALocalization.Get(challenge.Description);
+		descriptionLabel.text = challenge.Description;
 		DisableProgressBar();
 		
 		if(challenge.MaxCount >= 1)

@@ -569,11 +569,12 @@ public class ChallengeManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Flushes to disk when the app is paused, since mobile apps may be stopped without further
-    /// notice.
+    /// Writes the ids and flushes them to disk when the app is paused, since mobile apps may be
+    /// stopped without further notice.
     /// </summary>
     public virtual void OnApplicationPause()
     {
+        Save();
         SaveToDisk();
     }
 }

@@ -206,6 +206,7 @@ public class CharacterSelectButton : UnityEngine.MonoBehaviour
 			CharacterSelectUI.Instance.ScaleOut();
 		}
 		this.CharacterManager.CharacterSelected();
+		ChallengeManager.Instance().ChallengingCharacter = this.CharacterManager.GetCharacterInfo().characterMask;
 		Analytics analytics = Analytics.GetInstance();
 		if (analytics != null)
 		{

@@ -67,8 +67,6 @@ public class CharacterSelectUI : MonoBehaviour
 	public UILabel achievementPopupDescription;
 	public float achievementPopupTime = 3f;
 
-	public AudioClip buySound;
-
 	private List<GameObject> windowStack = new List<GameObject>();
 
 	private Vector3 fullScale = Vector3.one;
@@ -333,10 +331,6 @@ public class CharacterSelectUI : MonoBehaviour
 		// Re-showing the same character swaps the unlock button for play and enables the store.
 		CharacterManager.SetCharacter(CharacterManager.CharacterID, true);
 		UpdateCoinCount();
-		if (buySound != null)
-		{
-			TSGame.GetInstance().PlaySound(gameObject, buySound, true, false, false);
-		}
 		PlayBuyAnimation();
 	}
 	#endregion

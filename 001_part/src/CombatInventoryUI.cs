@@ -455,8 +455,10 @@ public class CombatInventoryUI : MonoBehaviour
 		// finish at timeScale 0.
 		Time.timeScale = 1f;
 		CombatHUD.Instance().GadgetPanelOpen = false;
-		// A manual close also cancels the remaining automatic intro steps.
+		// A manual close also cancels the remaining automatic intro steps, and a pending open
+		// pause, which CloseDelay's late isOpen would otherwise let freeze play.
 		StopCoroutine("HandleIntro");
+		StopCoroutine("HandleOpenPause");
 		isOpen = false;
 		animGroup.Play("combat_invintory_out");
 		highlightObjectAnimation.Play("Gadgets_bracket_out");

@@ -1,10 +1,6 @@
-using System;
-using UnityEngine;
-
 /// <summary>
-/// Tells which device configuration is active, from the device's model name: the Nabi children's
-/// tablets ("NABI2-NV7A", …) and Fire TV boxes (models "AFTB", "AFTM", …, reported as
-/// "Amazon AFTB").
+/// The build's device configuration: which special build (Nabi, Fire TV) is active. RezPicker asks
+/// it at start-up. Both are off in a plain build; the build (or a test) sets them.
 /// </summary>
 public class ConfigurationManager
 {
@@ -20,26 +16,7 @@ public class ConfigurationManager
 		}
 	}
 
-	public virtual bool ActiveIsNabi
-	{
-		get { return DeviceModel().Contains("NABI"); }
-	}
+	public bool ActiveIsNabi { get; set; }
 
-	public virtual bool ActiveIsFireTV
-	{
-		get
-		{
-			foreach (string word in DeviceModel().Split(' ', '-', '_'))
-			{
-				if (word.StartsWith("AFT", StringComparison.Ordinal))
-					return true;
-			}
-			return false;
-		}
-	}
-
-	private static string DeviceModel()
-	{
-		return (SystemInfo.deviceModel ?? string.Empty).ToUpperInvariant();
-	}
+	public bool ActiveIsFireTV { get; set; }
 }

@@ -69,16 +69,13 @@ public class ContinueUI : MonoBehaviour
 		timerPaused = false;
 		passedPointOfNoRestart = false;
 		
-		StartCoroutine( HandleTimer() );
+		StartCoroutine("HandleTimer");
 		
 		if ( VanController.Instance != null )
 			VanController.Instance.OnCountdown();
 	}
 	public virtual void StopCountDown()
 	{
-		// Only the coroutine started with the string overload can be stopped by name; the
-		// HandleTimer started in StartCountDown is passed as an IEnumerator, so this call does not
-		// stop it.
 		StopCoroutine("HandleTimer");
 	}	
 	
@@ -143,8 +140,6 @@ public class ContinueUI : MonoBehaviour
 		
 		if ( AccountManager.Instance().Ooze >= continueCost)
 		{			
-			// Stopping by name has the same limit as StopCountDown, so the countdown coroutine
-			// started from an IEnumerator keeps running.
 			StopCoroutine("HandleTimer");
 			SOLRALIOPlayHaven.playerLostToBaxter = false;
 			SOLRALIOPlayHaven.playerLostToKrang = false;

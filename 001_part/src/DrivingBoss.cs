@@ -1248,6 +1248,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
 		bool isBossDead = bossTakeDamage( damageDealt );
 		if(damageReactor != null) damageReactor.ApplyDeviation(30.0F);
 		if(!isBossDead) {
+			StartCoroutine( handleBossHitByMouserAnimations() );
 			StartCoroutine( mutexBossHitSound() );
 			StartCoroutine( mutexCharacterVO() );
 		}
@@ -1578,6 +1579,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
 		if(isBossDead) {
 			becomeUnattackable();
 		} else {
+			StartCoroutine( handleBossHitByPlayerAttack() );
 			// Hit voice lines start only once the 8-second character timer has nearly run out.
 			if (characterVOExclusion < 0.1f) {
 				StartCoroutine( mutexBossHitSound() );

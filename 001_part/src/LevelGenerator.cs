@@ -841,9 +841,9 @@ public class LevelGenerator : UnityEngine.MonoBehaviour
         bridgeTypeCounts[BridgeType.TWO_LANE] = 0;
         bridgeTypeCounts[BridgeType.THREE_LANE] = 0;
     
-        // Forks go at every fullRowChunk for i from 1 up to numTrans - 1. Those rows are also
+        // Forks go at every fullRowChunk for i from 1 up to numTrans. Those rows are also
         // marked so bridges and gates stay off them.
-        for (int i = 1; i < numTrans; i++)
+        for (int i = 1; i <= numTrans; i++)
         {
             transitions.Add(i * fullRowChunk);
             chunks.Add(i * fullRowChunk);

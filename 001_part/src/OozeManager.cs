@@ -35,7 +35,7 @@ public class OozeManager : MonoBehaviour {
 		if(other.gameObject.CompareTag("Player")){
             // The saved total rises before the run's count and bonus, so the stored value updates
             // even if later calls fail.
-            SaveDataManager.Instance.SetSavedInt("Ooze", SaveDataManager.Instance.GetSavedInt("Ooze") + 1);
+            AccountManager.Instance().Ooze = AccountManager.Instance().Ooze + 1;
 
             playerScript.AddOoze ();
 			PlayerDataFunctions.instance.StartOozeMultiBonus(1);

@@ -613,12 +613,11 @@ using System.Collections.Generic;
 		else {
 			coin_multi_count = count;
 		}
-		// Caps the queued coin effects at 3; the score below still gets count - 1 added whatever
-		// the cap.
+		// Caps the queued coin effects at 3; the score below still gets the full count added
+		// whatever the cap.
 		if (coin_multi_count > 3) coin_multi_count = 3;
 		AddCoin();
-		// Adds count - 1 to the score, while the ooze version adds the full count.
-		scoreManager.addCoin(count - 1);
+		scoreManager.addCoin(count);
 		// Low-resolution builds skip the follow-up effects; the score has already been added.
 		if (RezPicker.IsLowRez) return;
 		StartCoroutine(DoCoinMultiBonus());

@@ -39,6 +39,7 @@ public class PrivacyEULAUI : MonoBehaviour
 	{
 		// Static, so shared by both screens.
 		IsOpen = true;
+		NGUITools.SetActive(gameObject, true);
 		PageUpdater component = GetComponent<PageUpdater>() as PageUpdater;
 		component.UpdatePage();
 	}

@@ -612,7 +612,7 @@ public class ResultsUI : MonoBehaviour
 
         bool allAnimsDone = false;
         float timeStarted = Time.realtimeSinceStartup;
-        while (!allAnimsDone || Time.realtimeSinceStartup > (timeStarted + 7.0f))
+        while (!allAnimsDone && Time.realtimeSinceStartup < (timeStarted + 7.0f))
         {
             if(skipClicked)
                 break;

@@ -38,17 +38,19 @@ public class RowObstacle : MonoBehaviour
 		for (int i = 0; i < row.lanes.Length; i++)
 		{
 			laneObject = null;
-			// A lane is skipped when it is null, has no fill type, or its fill type is "NOTHING".
-			if (RuntimeServices.EqualityOperator((object)row.lanes[i], (object)null) || !(row.lanes[i].fillType != null) || !(row.lanes[i].fillType != "NOTHING"))
+			// A lane is skipped when it is null. With no fill type, or the fill type "NOTHING", it
+			// places no ground object but still gets its air item.
+			if (RuntimeServices.EqualityOperator((object)row.lanes[i], (object)null))
 			{
 				continue;
 			}
+			bool hasGround = row.lanes[i].fillType != null && row.lanes[i].fillType != "NOTHING";
 			GameObject prefab = null;
-			if (!LevelGenerator.instance.preloadedObstacleDict.ContainsKey(row.lanes[i].fillType))
+			if (hasGround && !LevelGenerator.instance.preloadedObstacleDict.ContainsKey(row.lanes[i].fillType))
 			{
 				Debug.LogError((object)RuntimeServices.op_Addition(RuntimeServices.op_Addition("Trying to laod in object: MapObjects/", row.lanes[i].fillType), " but it doesn't exist!"));
 			}
-			else
+			else if (hasGround)
 			{
 				prefab = LevelGenerator.instance.preloadedObstacleDict[row.lanes[i].fillType];
 				laneObject = ObjectRecycler.Fetch(prefab, mountPoints[i].position, Quaternion.identity);

@@ -193,9 +193,11 @@ public class SOLRALIOGameCenter : MonoBehaviour
             }
 
             // Queued entries carry no player identifier, so a saved file holds an empty
-            // PlayerIdentifier attribute for them.
+            // PlayerIdentifier attribute for them (a null one would be left out, and reading the
+            // file back would fail).
             achInfo = new SOLRALIOGameCenterAchievementInfo();
             achInfo.achievementID = achievementID;
+            achInfo.playerIdentifier = string.Empty;
             achInfo.percentComplete = percentComplete;
             pendingAchievements.achievements.Add(achInfo);
         }

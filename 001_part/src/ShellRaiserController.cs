@@ -143,6 +143,8 @@ public class ShellRaiserController : MonoBehaviour
 	public void Update () 
 	{
 		updateNewAttackableEnemies(); // Note that these may get pruned over time, to eliminate things :) Things can get added to this list even if the ShellRaiser is already shooting at someone
+		// A queued shot goes once the current shot has ended and the cool-down has passed.
+		if (queuedAttack && !isShotInUse && Time.time - lastAttackStartTime >= getMinTimeBetweenShots()) tryAttack();
 	}
 	
 	public void startDrive(){ // No args, cause there doesn't need to be any on the ShellRaiser vehicle
@@ -779,15 +781,14 @@ public class ShellRaiserController : MonoBehaviour
 			
 			// Check to see if things are invalid now, and cancel yourself if so, being sure to fire off the next event if there's one queued
 			if (currentTarget == null || isTooCloseToShoot(currentTarget)) {
-				// Before clearing, the queued attack decides whether to chain into a new shot or
-				// free the gun. Without this, isShotInUse would stay set and tryAttack would only
-				// keep queuing.
+				// The cancelled shot frees the gun first, so a queued attack can chain into a new
+				// shot; without one the gun goes back to rest.
 				currentTarget = null; // not deleting the list each time, as this attack will almost certainly be cancelling due to the order of things
+				ShotReset();
 				if(queuedAttack) {
 					tryAttack();
 				}
 				else {
-					ShotReset();
 					shellraiserGunController.ReturnGunToNormalPosition();
 				}
 				yield break; // End the coroutine
@@ -800,11 +801,9 @@ public class ShellRaiserController : MonoBehaviour
 			// Without these returns the code will still function correctly, but things outside of this coroutine might behave incorrectly
 			if (currentTarget == null || isTooCloseToShoot(currentTarget)) {
 				currentTarget = null; // not deleting the list each time, as this attack will almost certainly be cancelling due to the order of things
+				ShotReset();
 				if(queuedAttack) {
 					tryAttack();
-				}
-				else {
-					ShotReset();
 				}
 				yield break; // End the coroutine
 			}

@@ -399,9 +399,9 @@ public class SpeedMeter : MonoBehaviour
 		
 		if(CheatMenuScript.Instance != null &&
 				CheatMenuScript.Instance.superEnergyOrbsActive() == true)
-                meter_level += (5 * energy_collection_value * energy_collection_modifier * level_energy_depletion_modifier[current_level]);
+                meter_level += (5 * energy_collection_value * energy_collection_modifier * level_energy_collection_modifier[current_level]);
 		else
-			meter_level += (energy_collection_value * energy_collection_modifier * level_energy_depletion_modifier[current_level]);
+			meter_level += (energy_collection_value * energy_collection_modifier * level_energy_collection_modifier[current_level]);
 		
 		TSGame.GetInstance().PlaySound( gameObject, waveEffectSound, true, false, false ); 
 	    	

@@ -34,6 +34,7 @@ public class Startup : MonoBehaviour
         TSGame instance = TSGame.GetInstance();
         instance.FadeIn(true);
         instance.ShowBusyIcon(true);
+        instance.wheelOfPizzaPrefab = Resources.Load(string.Format("{0}/Shared/WheelOfPizza", RezPicker.DirName)) as GameObject;
         Debug.Log("SharedResourcesLoaded called, loading SOLRALIO_Main_Menu");
         BundleDownloader.LoadLevelWithProgress("SOLRALIO_Main_Menu", "Startup");
     }
@@ -134,10 +135,11 @@ public class Startup : MonoBehaviour
         TFUtils.ErrorLog("Initializing AchievementManager");
         Debug.Log("Initializing AchievementManager");
         AchievementManager.Instance().Init();
+        // The account loads before challenges, whose Init pays any pending rewards into it.
+        AccountManager.Instance().Init();
         Debug.Log("Initializeing ChallengeManager");
         TFUtils.ErrorLog("Initializeing ChallengeManager");
         ChallengeManager.Instance().Init();
-        AccountManager.Instance().Init();
         Analytics.GetInstance().Init();
         // Active challenges are initialized only once the saved first character selection flag is
         // nonzero, and only after ChallengeManager.Init.

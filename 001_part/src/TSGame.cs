@@ -660,6 +660,8 @@ public class TSGame : MonoBehaviour
 			else
 				StartCoroutine(_LoadAndPlayMusic(audioClipName, audiosource, GameDataManager.Instance().loadedSoundBundleName, GameDataManager.Instance().loadedSoundBundle));
 		}
+		else
+			PlayMusic(audiosource, (AudioClip)Resources.Load(audioClipPath, typeof(AudioClip)));
 	}
 
 

@@ -641,7 +641,7 @@ public class TargetEventManager : MonoBehaviour
     {
         // Easy mode fixes slow transitions and base rotation but still reads level_b_target_count,
         // so level must be 1 to 3.
-        if (cheat_script.easyTurtleTimeActive())
+        if (cheat_script && cheat_script.easyTurtleTimeActive())
         {
             Number_of_Type_B_In_Level_1 = level_b_target_count[level - 1];
             Target1Script.TransitionSpeed = 0.1f;

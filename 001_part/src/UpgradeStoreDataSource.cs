@@ -59,7 +59,8 @@ public class UpgradeStoreDataSource : MonoBehaviour
 
 	/// <summary>
 	/// Keeps this object only when its parent holds the current TSGame instance. Any other copy,
-	/// including one created by GetInstance with no parent, is destroyed at Start.
+	/// including one created by GetInstance with no parent, is destroyed at Start. The kept one
+	/// loads the store data now if the game data is there, else once it has loaded.
 	/// </summary>
 	public virtual void Start()
 	{
@@ -78,6 +79,19 @@ public class UpgradeStoreDataSource : MonoBehaviour
 		{
 			Object.DestroyImmediate(base.gameObject);
 		}
+		else if (GameDataManager.Instance().IsLoaded())
+		{
+			LoadData();
+		}
+		else
+		{
+			GameDataManager.Instance().completionSubscribers.Add(base.gameObject);
+		}
+	}
+
+	public virtual void OnGameDataLoaded()
+	{
+		LoadData();
 	}
 
 	/// <summary>

@@ -437,9 +437,7 @@ public class WheelOfPizzaScript : UnityEngine.MonoBehaviour
     {
         for (int index = (int) (array.Length - 1); index > 0; index--)
         {
-            // Random.value can return 1.0, so index + 1 is possible here; e.g. with index 7 the
-            // product can reach 8, which would be out of range.
-            float randomIndex = UnityEngine.Mathf.Floor(UnityEngine.Random.value * (index + 1));
+            int randomIndex = UnityEngine.Random.Range(0, index + 1);
             int temp = array[index];
             array[index] = array[(int) randomIndex];
             array[(int) randomIndex] = temp;
@@ -452,7 +450,7 @@ public class WheelOfPizzaScript : UnityEngine.MonoBehaviour
     {
         for (int index = (int) (array.Length - 1); index > 0; index--)
         {
-            float randomIndex = UnityEngine.Mathf.Floor(UnityEngine.Random.value * (index + 1));
+            int randomIndex = UnityEngine.Random.Range(0, index + 1);
             string temp = array[index];
             array[index] = array[(int) randomIndex];
             array[(int) randomIndex] = temp;
@@ -737,7 +735,7 @@ public class WheelOfPizzaScript : UnityEngine.MonoBehaviour
         if (((Spins > 0) && !PrizeDecided))
         {
             // Only the in-memory count is lowered here; Update reloads "Pizza" from the save every
-            // frame, so the save must be lowered elsewhere or the count will come back.
+            // frame, so PizzaWheelUI.StartSpin lowers the save once this returns true.
             Spins--;
             SpinsLabel.text = "x " + Spins;
             if ((RedArrowSprite != null))

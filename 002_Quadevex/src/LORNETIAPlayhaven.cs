@@ -111,9 +111,9 @@ public class LORNETIAPlayhaven : MonoBehaviour {
 	    // purchase carries the details the service gave when it offered it.
 	    recordedOrderId = purchase.orderId;
 	    recordedStore = purchase.store;
-	    // SendMessage calls every component on this GameObject that has a method with this exact
-	    // name.
-	    SendMessage("makeLORNETIAPlayHavenPurchasePurchase",purchase.productIdentifier);
+	    // StoreManager is a plain singleton, not a component of this object, so it is called
+	    // directly rather than sent a message.
+	    StoreManager.Instance().makeLORNETIAPlayHavenPurchasePurchase(purchase.productIdentifier);
 	  }	  
 	  
 	    public bool IsDiscountProduct(string productID) {

@@ -143,6 +143,8 @@ public class RezPicker : MonoBehaviour {
 
 		DetectAmazonDevice();
 		DetectAmazonFree();
+		DetectIfNabi();
+		DetectIfFireTV();
 
 		Debug.Log(IsLowRez ? "LowRez Assets Loading" : "HiRez Assets Loading");
 		Debug.Log("Low Res ? " + IsLowRez.ToString());

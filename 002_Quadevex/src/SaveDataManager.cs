@@ -26,6 +26,8 @@ public class SaveDataManager : MonoBehaviour {
     public void Awake()
     {
         instance = this;
+        AGSClient.ServiceReadyEvent += this.serviceReadyHandler;
+        AGSClient.ServiceNotReadyEvent += this.serviceNotReadyHandler;
 
 	    // With no stored list, Split yields one empty entry. The sync and save loops skip empty
 	    // keys.

@@ -57,7 +57,7 @@ namespace UnityEngine
             if (routine == null) return null;
             if (owner.engGo == null || !owner.engGo.inScene || !owner.engGo.activeInHierarchy || owner.destroyed)
             {
-                Debug.LogError("Coroutine couldn't be engStarted because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be engStarted because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
             Coroutine c = new Coroutine { owner = owner, root = routine, methodName = methodName };

@@ -75,6 +75,7 @@ namespace UnityEngine
             DropTempDataPath();
             PlayerPrefs.Unload();
             Input.Reset();
+            StandInSettings.Reset();
             Logs.Clear();
         }
 

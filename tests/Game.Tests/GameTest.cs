@@ -19,6 +19,8 @@ public abstract class GameTest : IDisposable
         dataPath = Path.Combine(Path.GetTempPath(), "gametest_" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dataPath);
         Engine.PersistentDataPath = dataPath;
+        GoogleIAB.Reset();
+        AGSAchievementsClient.Progress.Clear();
     }
 
     public virtual void Dispose()

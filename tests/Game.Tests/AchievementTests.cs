@@ -16,7 +16,6 @@ public class AchievementTests : GameTest
     void BootToMenu()
     {
         Assert.True(Program.Boot(600));
-        new GameObject("NewNotificationsManager").AddComponent<NewNotificationsManager>();
         achievements = AchievementManager.Instance();
     }
 

@@ -133,7 +133,6 @@ public class PagesTextBadgesTests : GameTest
     void MenuWithBadge(NewNotificationsManager.MainNotificationArea area, STORE_TAB tab)
     {
         Assert.True(Program.Boot(600));
-        new GameObject("NewNotifications").AddComponent<NewNotificationsManager>();
         GameObject manager = new GameObject("CharacterManager");
         manager.SetActive(false);
         TurtleChange turtles = manager.AddComponent<TurtleChange>();

@@ -65,8 +65,6 @@ static class StoreScene
     public static void Build(int coins)
     {
         Assert.True(Program.Boot(600));
-        if (Object.FindObjectOfType<UpgradeStoreDataSource>() == null)
-            Add<UpgradeStoreDataSource>(GameObject.Find("SOLRALIOGame"), "UpgradeStoreDataSource");
         SaveDataManager.Instance.SetSavedInt("SOLRALIOCharacterSelectedForFirstTime", 1);
         SaveDataManager.Instance.SetSavedInt("SOLRALIOCharacterSelection", 1);
         AccountManager.Instance().Coins = coins;
@@ -91,7 +89,6 @@ static class StoreScene
         Select.playButtonLableAnim = Add<Animation>(menu, "a1"); Select.storeButtonLableAnim = Add<Animation>(menu, "a2");
         Select.unlockButtonLabelAnim = Add<Animation>(menu, "a3"); Select.playIconRootAnim = Add<Animation>(menu, "a4");
         Select.unlockIconRootAnim = Add<Animation>(menu, "a5"); Select.coinCountLabel = Add<UILabel>(menu, "Coins");
-        Add<NewNotificationsManager>(menu, "NewNotificationsManager");
 
         TurtleChange turtles = Add<TurtleChange>(menu, "TurtleChange");
         turtles.characterSelectUI = Select;

@@ -13,13 +13,7 @@ public class UpgradeTests : GameTest
     void StartRun()
     {
         Assert.True(Program.Boot(600));
-        if (Object.FindObjectOfType<UpgradeStoreDataSource>() == null) // the store data source the persistent game object holds
-        {
-            GameObject store = new GameObject("UpgradeStoreDataSource");
-            store.transform.parent = GameObject.Find("SOLRALIOGame").transform;
-            store.AddComponent<UpgradeStoreDataSource>();
-            Engine.RunFrames(1);
-        }
+        Engine.RunFrames(1);
         GameObject select = new GameObject("CharacterSelect");
         leo = select.AddComponent<SOLRALIOCharacterInfo>();
         leo.skinNodeNames = new string[0];

@@ -1,34 +1,9 @@
 using System;
-using UnityEngine;
 
 /// <summary>
-/// Marks the pizza count label of the HUD (PizzaManager writes its UILabel), so scripts find that object without a name lookup. The last marker woken is the one
-/// GetMarker returns; it is forgotten when destroyed.
+/// Marks the pizza count label of the HUD (PizzaManager writes its UILabel).
 /// </summary>
 [Serializable]
-public class PizzaDisplayMarker : MonoBehaviour
+public class PizzaDisplayMarker : HudMarker<PizzaDisplayMarker>
 {
-	[NonSerialized]
-	private static PizzaDisplayMarker marker;
-
-	public virtual void Awake()
-	{
-		marker = this;
-	}
-
-	public virtual void OnDestroy()
-	{
-		if (marker == this)
-		{
-			marker = null;
-		}
-	}
-
-	/// <summary>
-	/// The marked object, or null while no marker exists.
-	/// </summary>
-	public static GameObject GetMarker()
-	{
-		return marker != null ? marker.gameObject : null;
-	}
 }

@@ -9,6 +9,5 @@ using UnityEngine;
 [Serializable]
 public class BridgeConnector : MonoBehaviour
 {
-	public Transform startPoint;
 	public Transform endPoint;
 }

@@ -14,15 +14,12 @@ using UnityEngine;
 [Serializable]
 public class GameDataManager
 {
-    public const string DEFINITIONS_PATH = "Definitions/";
+    private const string DEFINITIONS_PATH = "Definitions/";
 
     private static GameDataManager instance;
 
     private bool loadStarted = false;
     private bool loaded = false;
-
-    /// <summary>The raw sets of the last Load.</summary>
-    public DefinitionResponse definitions;
 
     /// <summary>Objects told OnGameDataLoaded when a load finishes; the list is emptied then.</summary>
     public List<GameObject> completionSubscribers = new List<GameObject>();
@@ -31,9 +28,9 @@ public class GameDataManager
     public Dictionary<string, int> integerConstants = new Dictionary<string, int>();
     public Dictionary<string, string> stringConstants = new Dictionary<string, string>();
     /// <summary>Interpolation points per key: difficulty level to value, ascending.</summary>
-    public Dictionary<string, SortedDictionary<int, float>> interpolationConstants = new Dictionary<string, SortedDictionary<int, float>>();
+    private Dictionary<string, SortedDictionary<int, float>> interpolationConstants = new Dictionary<string, SortedDictionary<int, float>>();
     /// <summary>Per chain, per state: the next states with their weights.</summary>
-    public Dictionary<string, Dictionary<string, Dictionary<string, float>>> markovChains = new Dictionary<string, Dictionary<string, Dictionary<string, float>>>();
+    private Dictionary<string, Dictionary<string, Dictionary<string, float>>> markovChains = new Dictionary<string, Dictionary<string, Dictionary<string, float>>>();
 
     public Dictionary<string, UpgradeStoreItemData> storeData = new Dictionary<string, UpgradeStoreItemData>();
     /// <summary>Keyed by referenceID followed by the level, e.g. "leoClimb2".</summary>
@@ -88,7 +85,7 @@ public class GameDataManager
         loadStarted = true;
         loaded = false;
 
-        definitions = new DefinitionResponse();
+        DefinitionResponse definitions = new DefinitionResponse();
         foreach (FieldInfo field in typeof(DefinitionResponse).GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
             if (field.FieldType != typeof(string))
@@ -120,7 +117,7 @@ public class GameDataManager
     }
 
     /// <summary>Fills every table from the sets of a DefinitionResponse, replacing what was there.</summary>
-    public virtual void ParseDefinitions(DefinitionResponse response)
+    private void ParseDefinitions(DefinitionResponse response)
     {
         ParseConstants(Parse(response.Constants));
         ParseInterpolationConstants(Parse(response.InterpolationConstants));

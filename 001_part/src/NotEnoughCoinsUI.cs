@@ -21,9 +21,4 @@ public class NotEnoughCoinsUI : UpgradeUIBase
 			coinsLabel.text = AccountManager.Instance().Coins.ToString();
 		}
 	}
-
-	public virtual void OkClicked()
-	{
-		Close();
-	}
 }

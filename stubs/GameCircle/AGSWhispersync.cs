@@ -8,12 +8,9 @@ public class AGSWhispersyncClient
 
     public static event Action OnNewCloudDataEvent;
 
-    // How many times the game asked to synchronize.
-    public static int SynchronizeCount;
-
     public static AGSGameDataMap GetGameData() { return gameData; }
 
-    public static void Synchronize() { SynchronizeCount++; }
+    public static void Synchronize() { }
 
     // Not called by the game: the host or a test announces that cloud data arrived.
     public static void RaiseNewCloudData() { if (OnNewCloudDataEvent != null) OnNewCloudDataEvent(); }

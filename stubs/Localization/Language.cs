@@ -16,13 +16,6 @@ public static class Language
         Load(current);
     }
 
-    // Not called by the game: lets the host or a test pick the language (English by default).
-    public static void SwitchLanguage(LanguageCode code)
-    {
-        current = code;
-        Load(code);
-    }
-
     public static LanguageCode CurrentLanguage() { return current; }
 
     public static bool ContainsKey(string key) { return key != null && strings.ContainsKey(key); }

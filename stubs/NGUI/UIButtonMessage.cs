@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UIButtonMessage : MonoBehaviour
 {
-    public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
+    public enum Trigger { OnClick, OnPress, OnRelease }
 
     // Game input takes a tap only while this is true; the host or a test may set it.
     public static bool CanPress = true;

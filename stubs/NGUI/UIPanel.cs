@@ -6,8 +6,6 @@ public class UIPanel : MonoBehaviour
     public float alpha = 1f;
     // x, y: centre of the clipped area; z, w: its width and height.
     public Vector4 clipRange;
-    // How many times the panel was asked to rebuild its geometry (nothing is drawn here).
-    public int refreshCount;
 
-    public void Refresh() { refreshCount++; }
+    public void Refresh() { }
 }

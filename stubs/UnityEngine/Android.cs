@@ -40,8 +40,6 @@ namespace UnityEngine
 			return (T)result;
 		}
 
-		public void Call(string methodName, params object[] args) => Call<object>(methodName, args);
-
 		public T Get<T>(string fieldName)
 		{
 			if (!fields.TryGetValue(fieldName, out object v)) throw new AndroidJavaException("java.lang.NoSuchFieldError: no field " + fieldName + " in " + className);
@@ -67,12 +65,7 @@ namespace UnityEngine
 
 namespace UnityEngine.iOS
 {
-	public enum DeviceGeneration
-	{
-		Unknown = 0, iPhone = 1, iPhone3G = 2, iPhone3GS = 3, iPodTouch1Gen = 4, iPodTouch2Gen = 5, iPodTouch3Gen = 6,
-		iPad1Gen = 7, iPhone4 = 8, iPodTouch4Gen = 9, iPad2Gen = 10, iPhone4S = 11, iPad3Gen = 12, iPhone5 = 13,
-		iPodTouch5Gen = 14, iPadMini1Gen = 15, iPad4Gen = 16, iPhone5C = 17, iPhone5S = 18
-	}
+	public enum DeviceGeneration { }
 }
 
 namespace UnityEngine.SocialPlatforms.GameCenter

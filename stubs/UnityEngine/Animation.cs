@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
@@ -48,8 +48,6 @@ namespace UnityEngine
 			set { baseTime = value; startClock = Time.time; }
 		}
 
-		public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
-
 		public float speed
 		{
 			get => stateSpeed;
@@ -91,7 +89,6 @@ namespace UnityEngine
 		}
 
 		public WrapMode wrapMode { get; set; }
-		public bool playAutomatically { get; set; } = true;
 
 		/// <summary>The default clip; setting it also adds it to the clips when missing.</summary>
 		public AnimationClip clip
@@ -136,7 +133,6 @@ namespace UnityEngine
 		public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) => Play(animation, mode);
 
 		public void Stop() { foreach (AnimationState s in states) s.Stop(); }
-		public void Stop(string name) => this[name]?.Stop();
 
 		public IEnumerator GetEnumerator() => new List<AnimationState>(states).GetEnumerator();
 	}

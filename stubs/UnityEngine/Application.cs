@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-
     public static class Application
     {
         static string levelName = "";
@@ -27,8 +25,6 @@ namespace UnityEngine
         public static string loadedLevelName { get { return levelName; } }
         public static int loadedLevel { get { return levelIndex; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
 
@@ -55,13 +51,9 @@ namespace UnityEngine
         }
 
         public static void LoadLevel(string name) { Runtime.QueueLoad(name, 0, false); }
-        public static void LoadLevel(int index) { Runtime.QueueLoad(index.ToString(), index, false); }
         public static AsyncOperation LoadLevelAsync(string name) { return Runtime.QueueLoad(name, 0, false); }
         public static void LoadLevelAdditive(string name) { Runtime.QueueLoad(name, 0, true); }
         public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Runtime.QueueLoad(name, 0, true); }
-
-        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
-        public static void Quit() { Debug.Log("Application.Quit"); }
     }
 
     public static class Time
@@ -79,16 +71,12 @@ namespace UnityEngine
         internal static void LevelLoaded() { sinceLoad = 0f; }
 
         public static float deltaTime { get { return dt; } }
-        public static float unscaledDeltaTime { get { return Engine.FrameStep; } }
         public static float time { get { return t; } }
         public static float timeSinceLevelLoad { get { return sinceLoad; } }
         public static float realtimeSinceStartup { get { return real; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get { return scale; } set { scale = value; } }
-        public static int frameCount { get { return Engine.frameCount; } }
     }
-
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Debug
     {
@@ -100,15 +88,10 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write("", message); }
-        public static void Log(object message, Object context) { Write("", message); }
         public static void LogWarning(object message) { Write("[Warning] ", message); }
-        public static void LogWarning(object message, Object context) { Write("[Warning] ", message); }
         public static void LogError(object message) { Write("[Error] ", message); }
-        public static void LogError(object message, Object context) { Write("[Error] ", message); }
         public static void LogException(Exception exception) { Write("[Exception] ", exception); }
         public static void Break() { Write("", "Debug.Break"); }
         public static void DrawLine(Vector3 start, Vector3 end) { Write("[DrawLine] ", start + " -> " + end); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { DrawLine(start, end); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { DrawLine(start, end); }
     }
 }

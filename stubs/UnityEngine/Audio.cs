@@ -7,11 +7,7 @@ namespace UnityEngine
 		public float length { get; set; }
 	}
 
-	public class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
-	}
+	public class AudioListener : Behaviour { }
 
 	/// <summary>
 	/// Playback state only, no sound. A playing source counts as playing until its clip's length has
@@ -26,8 +22,6 @@ namespace UnityEngine
 		public bool loop { get; set; }
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
 
 		float Elapsed => offset + (Time.realtimeSinceStartup - startClock) * System.Math.Abs(pitch);
 
@@ -40,8 +34,6 @@ namespace UnityEngine
 			}
 		}
 
-		public float time { get => playing ? (loop && clip != null && clip.length > 0f ? Elapsed % clip.length : Elapsed) : offset; set { offset = value; startClock = Time.realtimeSinceStartup; } }
-
 		/// <summary>Plays the clip from its start.</summary>
 		public void Play()
 		{
@@ -52,8 +44,6 @@ namespace UnityEngine
 		}
 
 		public void Pause() { if (!isPlaying) return; offset = Elapsed; playing = false; }
-
-		public void UnPause() { if (playing || clip == null) return; startClock = Time.realtimeSinceStartup; playing = true; }
 
 		public void Stop() { playing = false; offset = 0f; }
 

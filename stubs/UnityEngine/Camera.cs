@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, Depth = 3 }
 
 	/// <summary>
 	/// A camera's settings and its screen/world mapping: the camera sits at its transform, looks along
@@ -12,14 +12,11 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public int cullingMask { get; set; } = -1;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
-		public float depth { get; set; }
 		/// <summary>Viewport rect, in 0..1 of the screen.</summary>
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 

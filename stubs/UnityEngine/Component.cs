@@ -17,18 +17,10 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return engGo.GetComponent(type); }
         public Component GetComponent(string type) { return engGo.GetComponent(type); }
         public T GetComponentInChildren<T>() { return engGo.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return engGo.GetComponentInChildren<T>(includeInactive); }
         public Component GetComponentInChildren(Type type) { return engGo.GetComponentInChildren(type); }
-        public Component GetComponentInChildren(Type type, bool includeInactive) { return engGo.GetComponentInChildren(type, includeInactive); }
-        public T GetComponentInParent<T>() { return engGo.GetComponentInParent<T>(); }
-        public Component GetComponentInParent(Type type) { return engGo.GetComponentInParent(type); }
-        public T[] GetComponents<T>() { return engGo.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return engGo.GetComponents(type); }
         public T[] GetComponentsInChildren<T>() { return engGo.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return engGo.GetComponentsInChildren<T>(includeInactive); }
         public Component[] GetComponentsInChildren(Type type) { return engGo.GetComponentsInChildren(type); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return engGo.GetComponentsInChildren(type, includeInactive); }
-        public T[] GetComponentsInParent<T>() { return engGo.GetComponentsInParent<T>(); }
 
         public void SendMessage(string methodName) { engGo.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { engGo.SendMessage(methodName, value); }
@@ -36,10 +28,8 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options) { engGo.SendMessage(methodName, value, options); }
         public void SendMessageUpwards(string methodName) { engGo.SendMessageUpwards(methodName); }
         public void SendMessageUpwards(string methodName, object value) { engGo.SendMessageUpwards(methodName, value); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { engGo.SendMessageUpwards(methodName, options); }
         public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { engGo.SendMessageUpwards(methodName, value, options); }
         public void BroadcastMessage(string methodName) { engGo.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object parameter) { engGo.BroadcastMessage(methodName, parameter); }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { engGo.BroadcastMessage(methodName, options); }
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { engGo.BroadcastMessage(methodName, parameter, options); }
     }
@@ -58,8 +48,6 @@ namespace UnityEngine
                 Runtime.EnabledChanged(this);
             }
         }
-
-        public bool isActiveAndEnabled { get { return engEnabled && engGo != null && engGo.activeInHierarchy; } }
     }
 
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }

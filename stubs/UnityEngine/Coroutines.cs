@@ -20,15 +20,11 @@ namespace UnityEngine
     {
         internal bool done;
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool finished;
@@ -60,7 +56,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be engStarted because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            Coroutine c = new Coroutine { owner = owner, methodName = methodName };
             c.stack.Push(routine);
             running.Add(c);
             Step(c);
@@ -135,14 +131,6 @@ namespace UnityEngine
         {
             foreach (Coroutine c in running.ToArray()) if (c.owner == owner && c.methodName == methodName) Finish(c);
         }
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in running.ToArray()) if (c.owner == owner && c.root == routine) Finish(c);
-        }
-        internal static void Stop(MonoBehaviour owner, Coroutine routine)
-        {
-            if (routine != null && routine.owner == owner) Finish(routine);
-        }
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (Coroutine c in running.ToArray()) if (c.owner == owner) Finish(c);
@@ -161,11 +149,6 @@ namespace UnityEngine
         {
             foreach (Invocation i in invokes) if (i.owner == owner && (method == null || i.method == method)) i.cancelled = true;
             invokes.RemoveAll(i => i.cancelled);
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (Invocation i in invokes) if (!i.cancelled && i.owner == owner && (method == null || i.method == method)) return true;
-            return false;
         }
         internal static void RunInvokes()
         {

@@ -153,22 +153,6 @@ namespace UnityEngine
         }
 
         // ---- components and activation
-        internal static Type FindType(string name)
-        {
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type t = a.GetType(name, false);
-                if (t != null) return t;
-            }
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type[] types;
-                try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
-                foreach (Type t in types) if (t != null && t.Name == name && typeof(Component).IsAssignableFrom(t)) return t;
-            }
-            return null;
-        }
-
         internal static Component AddComponent(GameObject go, Type type)
         {
             if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
@@ -178,8 +162,7 @@ namespace UnityEngine
             }
             if (type == typeof(Transform)) return go.transform;
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && go.GetComponent(req) == null) AddComponent(go, req);
+                if (rc.m_Type0 != null && go.GetComponent(rc.m_Type0) == null) AddComponent(go, rc.m_Type0);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.engGo = go;
             go.components.Add(c);
@@ -341,12 +324,6 @@ namespace UnityEngine
                 while (i >= 0 && t != null && t.gameObject.name == parts[i]) { t = t.parent; i--; }
                 if (i < 0 && (!rooted || t == null)) return go;
             }
-            return null;
-        }
-
-        internal static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in scene) if (!go.destroyed && go.activeInHierarchy && go.tag == tag) return go;
             return null;
         }
 

@@ -4,17 +4,13 @@ namespace UnityEngine
 	/// <summary>Nothing is drawn and no one clicks: Button answers false.</summary>
 	public static class GUI
 	{
-		public static Color color { get; set; } = Color.white;
 		public static bool Button(Rect position, string text) => false;
-		public static bool Button(Rect position, Texture image) => false;
 		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, Texture image) { }
 	}
 
 	/// <summary>Editor-only drawing aids: nothing is drawn.</summary>
 	public static class Gizmos
 	{
-		public static Color color { get; set; } = Color.white;
 		public static void DrawCube(Vector3 center, Vector3 size) { }
 	}
 
@@ -23,17 +19,11 @@ namespace UnityEngine
 	public class GUITexture : GUIElement
 	{
 		public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public Texture texture { get; set; }
 		/// <summary>Pixel offsets and size of the texture on screen.</summary>
 		public Rect pixelInset { get; set; }
 	}
 
-	public class GUIText : GUIElement
-	{
-		public string text { get; set; }
-		public Color color { get; set; } = Color.white;
-		public Font font { get; set; }
-	}
+	public class GUIText : GUIElement { }
 
 	public class GUILayer : Behaviour { }
 }

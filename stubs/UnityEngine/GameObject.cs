@@ -10,15 +10,10 @@ namespace UnityEngine
         internal bool selfActive = true;
         internal bool inScene;
         internal bool keepOnLoad;
-        internal bool pendingDestroy;
         Transform tf;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, bool scene)
         {
@@ -62,13 +57,10 @@ namespace UnityEngine
         }
 
         public static GameObject Find(string name) { return Runtime.FindGameObject(name); }
-        public static GameObject FindWithTag(string tag) { return Runtime.FindWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return Runtime.FindWithTag(tag); }
 
         // ---- components
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType) { return Runtime.AddComponent(this, componentType); }
-        public Component AddComponent(string className) { return AddComponent(Runtime.FindType(className)); }
 
         internal static bool Matches(Component c, Type type) { return c != null && !c.destroyed && type.IsInstanceOfType(c); }
 
@@ -84,7 +76,6 @@ namespace UnityEngine
                 if (c != null && !c.destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
             return null;
         }
-        public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
         public Component[] GetComponents(Type type)
         {
             List<Component> res = new List<Component>();
@@ -93,7 +84,6 @@ namespace UnityEngine
         }
 
         public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
         public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
@@ -122,24 +112,6 @@ namespace UnityEngine
             foreach (Component c in components) if (Matches(c, type)) res.Add(c);
             foreach (Transform child in tf.children) child.engGo.CollectInChildren(type, includeInactive, res);
         }
-        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = tf; t != null; t = t.parent)
-            {
-                if (!t.engGo.activeInHierarchy) continue;
-                Component c = t.engGo.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-        public T[] GetComponentsInParent<T>()
-        {
-            List<Component> res = new List<Component>();
-            for (Transform t = tf; t != null; t = t.parent)
-                if (t.engGo.activeInHierarchy) res.AddRange(t.engGo.GetComponents(typeof(T)));
-            return Cast<T>(res.ToArray());
-        }
 
         static T[] Cast<T>(Component[] a)
         {
@@ -155,7 +127,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options) { Messages.Send(this, methodName, value, options); }
         public void SendMessageUpwards(string methodName) { Messages.SendUpwards(this, methodName, Messages.NoArg, SendMessageOptions.RequireReceiver); }
         public void SendMessageUpwards(string methodName, object value) { Messages.SendUpwards(this, methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { Messages.SendUpwards(this, methodName, Messages.NoArg, options); }
         public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { Messages.SendUpwards(this, methodName, value, options); }
         public void BroadcastMessage(string methodName) { Messages.Broadcast(this, methodName, Messages.NoArg, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string methodName, object parameter) { Messages.Broadcast(this, methodName, parameter, SendMessageOptions.RequireReceiver); }

@@ -17,10 +17,6 @@ namespace UnityEngine
 		public float yMin { get => y; set { float ym = yMax; y = value; height = ym - y; } }
 		public float xMax { get => x + width; set => width = value - x; }
 		public float yMax { get => y + height; set => height = value - y; }
-		public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
-
-		public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		public bool Contains(Vector3 point) => Contains((Vector2)point);
 
 		public static bool operator ==(Rect a, Rect b) => a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
 		public static bool operator !=(Rect a, Rect b) => !(a == b);
@@ -36,8 +32,6 @@ namespace UnityEngine
 
 		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
-		public Vector3 center { get => m_Center; set => m_Center = value; }
-		public Vector3 extents { get => m_Extents; set => m_Extents = value; }
 		public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
 		public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
 		public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
@@ -45,9 +39,6 @@ namespace UnityEngine
 		public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
 		public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
 		public void Encapsulate(Bounds bounds) { Encapsulate(bounds.min); Encapsulate(bounds.max); }
-
-		public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
-		public bool Intersects(Bounds o) { Vector3 a = min, b = max, c = o.min, d = o.max; return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z; }
 
 		public override string ToString() => string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents);
 	}
@@ -61,7 +52,6 @@ namespace UnityEngine
 
 		public Vector3 origin { get => m_Origin; set => m_Origin = value; }
 		public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
-		public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
 		public override string ToString() => string.Format("Origin: {0}, Dir: {1}", m_Origin, m_Direction);
 	}
 
@@ -69,11 +59,8 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; set; }
-		public Transform transform => collider != null ? collider.transform : null;
-		public Rigidbody rigidbody => collider != null ? collider.GetComponent<Rigidbody>() : null;
 	}
 
 	/// <summary>A 4x4 matrix, row-major indexing [row, column].</summary>
@@ -97,13 +84,6 @@ namespace UnityEngine
 			for (int i = 0; i < 3; i++) { r[i, 0] = cx[i]; r[i, 1] = cy[i]; r[i, 2] = cz[i]; r[i, 3] = pos[i]; }
 			return r;
 		}
-
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			Vector3 o = Vector3.zero;
-			for (int i = 0; i < 3; i++) o[i] = this[i, 0] * p.x + this[i, 1] * p.y + this[i, 2] * p.z + this[i, 3];
-			return o;
-		}
 	}
 
 	public struct LayerMask
@@ -111,15 +91,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, int> layers = new Dictionary<string, int> {
 			{ "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 } };
 
-		public int value { get; set; }
-
-		public static implicit operator int(LayerMask mask) => mask.value;
-		public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
-
 		/// <summary>The layer index of a named layer, or -1 when no layer has that name.</summary>
 		public static int NameToLayer(string layerName) => layerName != null && layers.TryGetValue(layerName, out int i) ? i : -1;
-
-		/// <summary>Names a user layer (the project's layer settings; set by the host or a test).</summary>
-		public static void SetLayerName(int layer, string layerName) => layers[layerName] = layer;
 	}
 }

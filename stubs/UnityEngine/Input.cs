@@ -8,16 +8,13 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Space = 32, Escape = 27, A = 97, C = 99, D = 100, J = 106, P = 112, Menu = 319, JoystickButton0 = 330
+		Space = 32, Escape = 27, A = 97, C = 99, D = 100, J = 106, P = 112, Menu = 319, JoystickButton0 = 330
 	}
 
 	public struct Touch
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -29,22 +26,18 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		static readonly bool[] mouseHeld = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static List<Touch> touchList = new List<Touch>();
 
 		public static Vector3 mousePosition { get; set; }
 		public static Vector3 acceleration { get; set; }
 
-		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-		public static bool GetMouseButton(int button) => mouseHeld[button];
-		public static bool GetMouseButtonDown(int button) => mouseDown[button];
-		public static bool GetMouseButtonUp(int button) => mouseUp[button];
+		public static bool GetMouseButtonDown(int button) => false;
+		public static bool GetMouseButtonUp(int button) => false;
 		/// <summary>The axis value as set (-1..1, no smoothing); 0 for an axis never set.</summary>
 		public static float GetAxisRaw(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
-		public static float GetAxis(string axisName) => GetAxisRaw(axisName);
 
 		public static int touchCount => touchList.Count;
 		public static Touch[] touches => touchList.ToArray();
@@ -63,12 +56,6 @@ namespace UnityEngine
 			else if (held.Remove(key)) up.Add(key);
 		}
 
-		public static void SetMouseButton(int button, bool pressed)
-		{
-			if (pressed) { if (!mouseHeld[button]) mouseDown[button] = true; mouseHeld[button] = true; }
-			else { if (mouseHeld[button]) mouseUp[button] = true; mouseHeld[button] = false; }
-		}
-
 		public static void SetAxis(string axisName, float value) => axes[axisName] = value;
 
 		public static void SetTouches(params Touch[] newTouches) => touchList = new List<Touch>(newTouches ?? new Touch[0]);
@@ -78,13 +65,11 @@ namespace UnityEngine
 		{
 			down.Clear();
 			up.Clear();
-			Array.Clear(mouseDown, 0, 3);
-			Array.Clear(mouseUp, 0, 3);
 			touchList.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
 			for (int i = 0; i < touchList.Count; i++)
 			{
 				Touch t = touchList[i];
-				if (t.phase == TouchPhase.Began || t.phase == TouchPhase.Moved) { t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; }
+				if (t.phase == TouchPhase.Began || t.phase == TouchPhase.Moved) t.phase = TouchPhase.Stationary;
 				touchList[i] = t;
 			}
 		}
@@ -93,7 +78,6 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			held.Clear(); down.Clear(); up.Clear(); axes.Clear(); touchList.Clear();
-			Array.Clear(mouseHeld, 0, 3); Array.Clear(mouseDown, 0, 3); Array.Clear(mouseUp, 0, 3);
 			mousePosition = Vector3.zero;
 			acceleration = Vector3.zero;
 		}

@@ -42,8 +42,6 @@ namespace UnityEngine
             return one ?? none;
         }
 
-        internal static bool Has(MonoBehaviour target, string name) { return Find(target.GetType(), name).Length > 0; }
-
         // Calls the named method on one behaviour; an IEnumerator result is engStarted as a coroutine (and that Coroutine returned).
         internal static object Call(MonoBehaviour target, string name, object arg, bool startCoroutine, out bool found)
         {

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's Object base class (outside code, not rebuilt).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -30,14 +29,12 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
 
         public static Object Instantiate(Object original) { return Runtime.Instantiate(original, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Runtime.Instantiate(original, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Runtime.Instantiate(original, null, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Runtime.Instantiate(original, position, rotation); }
 
         public static void Destroy(Object obj) { Runtime.Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { Runtime.Destroy(obj, t); }
         public static void DestroyImmediate(Object obj) { Runtime.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Runtime.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { Runtime.DontDestroyOnLoad(target); }
 
         public static Object FindObjectOfType(Type type) { Object[] all = Runtime.FindObjects(type); return all.Length > 0 ? all[0] : null; }

@@ -13,9 +13,6 @@ namespace UnityEngine
 		public float duration { get; set; } = 5f;
 		public bool loop { get; set; } = true;
 		public bool enableEmission { get; set; } = true;
-		public float emissionRate { get; set; } = 10f;
-		/// <summary>Particles emitted with Emit since the last Clear.</summary>
-		public int particleCount { get; private set; }
 
 		public bool isPlaying
 		{
@@ -26,8 +23,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isStopped => !isPlaying;
-
 		public void Play() => Play(true);
 		public void Play(bool withChildren)
 		{
@@ -37,11 +32,9 @@ namespace UnityEngine
 		public void Stop() => Stop(true);
 		public void Stop(bool withChildren) { foreach (ParticleSystem ps in Targets(withChildren)) ps.playing = false; }
 
-		public void Clear() => Clear(true);
-		public void Clear(bool withChildren) { foreach (ParticleSystem ps in Targets(withChildren)) ps.particleCount = 0; }
+		public void Clear() { }
 
-		/// <summary>Emits count particles at once, playing or not.</summary>
-		public void Emit(int count) { if (count > 0) particleCount += count; }
+		public void Emit(int count) { }
 
 		ParticleSystem[] Targets(bool withChildren) => withChildren && gameObject != null ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 	}

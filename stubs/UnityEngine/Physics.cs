@@ -7,9 +7,6 @@ namespace UnityEngine
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = -5) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = -5) => false;
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = -5) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = -5) => false;
 	}
 
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
@@ -17,7 +14,6 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
 		public bool isKinematic { get; set; }
 		public bool useGravity { get; set; } = true;
 		public float mass { get; set; } = 1f;
@@ -34,15 +30,12 @@ namespace UnityEngine
 				case ForceMode.VelocityChange: velocity += force; break;
 			}
 		}
-
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
-		public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
 
 		/// <summary>World-space box around the collider (rotation is not applied).</summary>
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
@@ -73,9 +66,6 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
-		public Collider thisCollider { get; set; }
-		public Collider otherCollider { get; set; }
 	}
 
 	/// <summary>What a collision message carries; built by whoever sends OnCollisionEnter (a test).</summary>
@@ -83,9 +73,6 @@ namespace UnityEngine
 	{
 		public Collider collider { get; set; }
 		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
-		public Vector3 relativeVelocity { get; set; }
 		public GameObject gameObject => collider != null ? collider.gameObject : null;
-		public Transform transform => collider != null ? collider.transform : null;
-		public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
 	}
 }

@@ -20,7 +20,6 @@ namespace UnityEngine
 		/// <summary>An int in [min, max): max is excluded; min when they are equal; (max, min] when max &lt; min.</summary>
 		public static int Range(int min, int max) => max == min ? min : (max > min ? s_Rng.Next(min, max) : s_Rng.Next(max + 1, min + 1));
 
-		public static float RandomRange(float min, float max) => Range(min, max);
 		public static int RandomRange(int min, int max) => Range(min, max);
 	}
 }

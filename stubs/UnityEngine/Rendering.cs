@@ -9,18 +9,11 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 	}
 
-	public class Texture2D : Texture
-	{
-		public Texture2D() { }
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
+	public class Texture2D : Texture { }
 
 	public class Shader : Object
 	{
-		static readonly Dictionary<string, Matrix4x4> globalMatrices = new Dictionary<string, Matrix4x4>();
-
-		public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) => globalMatrices[propertyName] = mat;
-		public static Matrix4x4 GetGlobalMatrix(string propertyName) => globalMatrices.TryGetValue(propertyName, out Matrix4x4 m) ? m : Matrix4x4.identity;
+		public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) { }
 	}
 
 	public class Material : Object
@@ -34,7 +27,6 @@ namespace UnityEngine
 		public int renderQueue { get; set; } = 2000;
 
 		public Material() { }
-		public Material(Shader shader) { this.shader = shader; }
 		/// <summary>A copy of source, as the engine makes for a renderer's own material.</summary>
 		public Material(Material source)
 		{
@@ -65,8 +57,6 @@ namespace UnityEngine
 			get => shared.Length > 0 ? shared[0] : null;
 			set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; instanced = false; }
 		}
-
-		public Material[] sharedMaterials { get => (Material[])shared.Clone(); set { shared = (Material[])(value ?? new Material[0]).Clone(); instanced = false; } }
 
 		/// <summary>This renderer's own materials: the first read copies the shared ones, as the engine does.</summary>
 		public Material[] materials
@@ -102,17 +92,7 @@ namespace UnityEngine
 
 	public class LineRenderer : Renderer
 	{
-		Vector3[] positions = new Vector3[2];
-
-		public int positionCount
-		{
-			get => positions.Length;
-			set { Vector3[] p = new Vector3[value]; System.Array.Copy(positions, p, System.Math.Min(value, positions.Length)); positions = p; }
-		}
-
-		public void SetVertexCount(int count) => positionCount = count;
-		public void SetPosition(int index, Vector3 position) => positions[index] = position;
-		public Vector3 GetPosition(int index) => positions[index];
+		public void SetPosition(int index, Vector3 position) { }
 	}
 
 	public class Mesh : Object
@@ -158,7 +138,6 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
 	}
 
 	public class Font : Object { }

@@ -12,7 +12,6 @@ namespace UnityEngine
         public TextAsset() { data = new byte[0]; }
         internal TextAsset(string name, byte[] data) { this.name = name; this.data = data; }
         public string text { get { return Encoding.UTF8.GetString(data); } }
-        public byte[] bytes { get { return data; } }
         public override string ToString() { return text; }
     }
 
@@ -34,7 +33,6 @@ namespace UnityEngine
         }
 
         public static Object Load(string path) { return Load(path, null); }
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (path == null) return null;
@@ -91,16 +89,9 @@ namespace UnityEngine
         readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         readonly List<string> names = new List<string>();
 
-        AssetBundle(string name) { this.name = name; names.Add(name.ToLowerInvariant()); }
-
-        /// <summary>A bundle read from a file; its assets are the project's TextAssets of that name, else blank placeholders.</summary>
-        public static AssetBundle LoadFromFile(string path) { return new AssetBundle(Path.GetFileNameWithoutExtension(path)); }
-        public static AssetBundle CreateFromFile(string path) { return LoadFromFile(path); }
-
         public Object mainAsset { get { return LoadAsset(name); } }
 
         public Object LoadAsset(string name) { return LoadAsset(name, null); }
-        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
         public Object LoadAsset(string name, Type type)
         {
             string key = name + "|" + (type != null ? type.FullName : "");
@@ -111,8 +102,6 @@ namespace UnityEngine
             if (!names.Contains(name.ToLowerInvariant())) names.Add(name.ToLowerInvariant());
             return a;
         }
-        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, null); }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {
             AssetBundleRequest r = new AssetBundleRequest { asset = LoadAsset(name, type) };
@@ -120,12 +109,6 @@ namespace UnityEngine
             return r;
         }
         public string[] GetAllAssetNames() { return names.ToArray(); }
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            if (unloadAllLoadedObjects) foreach (Object o in assets.Values) o.destroyed = true;
-            assets.Clear();
-            destroyed = true;
-        }
     }
 
     public class AssetBundleRequest : AsyncOperation

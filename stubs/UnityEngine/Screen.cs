@@ -28,8 +28,6 @@ namespace UnityEngine
 			Physics.gravity = new Vector3(0f, -9.81f, 0f);
 			RenderSettings.ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
 			RenderSettings.skybox = null;
-			AudioListener.volume = 1f;
-			AudioListener.pause = false;
 		}
 	}
 }

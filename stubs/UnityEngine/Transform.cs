@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's Transform (outside code, not rebuilt).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -71,14 +70,12 @@ namespace UnityEngine
         public Vector3 up { get { return rotation * new Vector3(0f, 1f, 0f); } }
 
         public Vector3 InverseTransformPoint(Vector3 p) { return p - position; }
-        public Vector3 TransformPoint(Vector3 p) { return position + p; }
         public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 worldPosition)
         {
             Vector3 d = worldPosition - position;
             if (d.x != 0f || d.y != 0f || d.z != 0f) rotation = Quaternion.LookRotation(d);
         }
-        public void Translate(Vector3 translation) { position = position + translation; }
         public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles.x, eulerAngles.y, eulerAngles.z); }
         public void Rotate(float xAngle, float yAngle, float zAngle) { localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle); }
 
@@ -86,8 +83,6 @@ namespace UnityEngine
         public int GetChildCount() { return children.Count; }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentTf) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
 
         public Transform Find(string n)
         {
@@ -101,6 +96,5 @@ namespace UnityEngine
             }
             return cur;
         }
-        public Transform FindChild(string n) { return Find(n); }
     }
 }

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         readonly Task<byte[]> fetch;
@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             if (url != null && (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase)))
             {
                 fetch = client.GetByteArrayAsync(url);
@@ -40,13 +39,9 @@ namespace UnityEngine
             finished = true;
         }
 
-        public string url { get; }
         public bool isDone { get { Poll(); return finished; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { Poll(); return err; } }
         public byte[] bytes { get { Poll(); return data ?? new byte[0]; } }
         public string text { get { Poll(); return data != null ? Encoding.UTF8.GetString(data) : ""; } }
-        public AssetBundle assetBundle { get { return isDone && err == null ? AssetBundle.LoadFromFile(url) : null; } }
-        public void Dispose() { }
     }
 }

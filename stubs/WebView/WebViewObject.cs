@@ -8,7 +8,6 @@ public class WebViewObject : MonoBehaviour
     // The text of the page loaded from a file:// URL, or null if there is no such file.
     public string pageText;
     public bool visibility;
-    public int marginLeft, marginTop, marginRight, marginBottom;
 
     public void LoadURL(string url)
     {
@@ -21,13 +20,7 @@ public class WebViewObject : MonoBehaviour
         }
     }
 
-    public void SetMargins(int left, int top, int right, int bottom)
-    {
-        marginLeft = left;
-        marginTop = top;
-        marginRight = right;
-        marginBottom = bottom;
-    }
+    public void SetMargins(int left, int top, int right, int bottom) { }
 
     public void SetVisibility(bool v) { visibility = v; }
 

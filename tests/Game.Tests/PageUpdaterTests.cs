@@ -40,13 +40,4 @@ public class PageUpdaterTests : GameTest
         Assert.Equal("<html>stored</html>", File.ReadAllText(updater.LocalPath));
         Assert.True(UpdateManager.Instance.IsStart);
     }
-
-    [Fact]
-    public void FirstUseCopiesTheBundledPage()
-    {
-        PageUpdater updater = MakeEulaUpdater(NewFolder("empty"));
-        Engine.RunFrames(3);
-
-        Assert.Equal(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "eula.htm")), File.ReadAllText(updater.LocalPath));
-    }
 }

@@ -33,8 +33,11 @@ public static class Program
             if (name == "Startup") new GameObject("Startup").AddComponent<Startup>();
         };
         GameObject game = new GameObject("SOLRALIOGame");
+        game.SetActive(false); // the scene sets its objects' fields before they wake
         game.AddComponent<LoadingSpinnerUI>();
-        game.AddComponent<TSGame>();
+        GameObject fade = new GameObject("Fade");
+        fade.transform.parent = game.transform;
+        game.AddComponent<TSGame>().fade_texture = fade.AddComponent<GUITexture>();
         game.AddComponent<SaveDataManager>();
         game.AddComponent<AccountManager>();
         game.AddComponent<AchievementManager>();
@@ -42,6 +45,7 @@ public static class Program
         game.AddComponent<Analytics>();
         game.AddComponent<NewNotificationsManager>();
         new GameObject("UpgradeStoreDataSource").AddComponent<UpgradeStoreDataSource>().transform.parent = game.transform;
+        game.SetActive(true);
         new GameObject("RezPicker").AddComponent<RezPicker>();
         for (int i = 0; i < maxFrames && Application.loadedLevelName != MainMenuLevel; i++)
             Engine.RunFrames(1);

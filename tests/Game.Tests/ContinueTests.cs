@@ -157,7 +157,6 @@ public class ContinueTests : GameTest
         Assert.Equal(amount, ScoreManager.instance.coinCount);
         Assert.Equal(2, SaveDataManager.Instance.GetSavedInt("Pizza"));
 
-        TSGame.GetInstance().fade_texture = new GameObject("Fade").AddComponent<GUITexture>(); // the fade the boot scene holds
         Engine.RunFrames(60);
         wheel.ContinueButton.SendMessage("OnClick");
         Engine.RunFrames(200);

@@ -28,11 +28,7 @@ public class ShellTests : GameTest
     static TSGame BootGame()
     {
         Assert.True(Program.Boot(600));
-        TSGame game = TSGame.GetInstance();
-        GameObject fade = new GameObject("Fade");
-        fade.transform.parent = game.transform;
-        game.fade_texture = fade.AddComponent<GUITexture>();
-        return game;
+        return TSGame.GetInstance();
     }
 
     [Fact]

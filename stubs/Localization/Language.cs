@@ -20,10 +20,12 @@ public static class Language
 
     public static bool ContainsKey(string key) { return key != null && strings.ContainsKey(key); }
 
+    // Text that is not a "!!" key comes back unchanged when no translation holds it.
     public static string Get(string key)
     {
         string value;
-        return key != null && strings.TryGetValue(key, out value) ? value : null;
+        if (key == null) return null;
+        return strings.TryGetValue(key, out value) ? value : key.StartsWith("!!") ? null : key;
     }
 
     static void Load(LanguageCode code)

@@ -100,6 +100,7 @@ public class AchievementTests : GameTest
         menu.AchievementsClicked();
         Engine.RunFrames(2);
         AchievementListItem row = Row("ACH_PIZZA_1");
+        Assert.Equal("Collect 3 pizzas", row.descriptionLabel.text);
         Assert.True(row.rewardButtonGroup.activeSelf);
         int coins = AccountManager.Instance().Coins;
         row.rewardButtonGroup.SendMessage("OnClick");
@@ -110,6 +111,7 @@ public class AchievementTests : GameTest
         Assert.Equal(paid, SaveDataManager.Instance.GetSavedInt("Coins", 0));
         Assert.Equal("ACH_PIZZA_2", row.GetAchievement().id);
         Assert.Equal("3 / 10", row.countLabelTop.text);
+        Assert.Equal("Collect 10 pizzas", row.descriptionLabel.text);
         menu.AchievementsClicked();
         Assert.Equal("3 / 10", Row("ACH_PIZZA_2").countLabelTop.text);
         Assert.Null(Row("ACH_PIZZA_1"));

@@ -168,7 +168,10 @@ public class StoreTests : GameTest
         StoreScene.Build(1100);
         GameDataManager.Instance().storeData["GADGET_LASER"].buyPrice = "100";
         StoreScene.Open("OnGadgetClicked");
-        StoreScene.Click(StoreScene.Row("GADGET_LASER").buyButton);
+        UpgradeStoreListItem laser = StoreScene.Row("GADGET_LASER");
+        Assert.Equal("Laser Bot", laser.nameLabel.text);
+        Assert.Equal("Shoots enemies in front of you.", laser.descriptionLabel.text);
+        StoreScene.Click(laser.buyButton);
         Assert.Equal(1000, PlayerPrefs.GetInt("Coins"));
         Assert.Equal(1, StoreScene.Saved("gadget", "GADGET_LASER", "stackCount"));
 

@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The garage screen, where the vehicle's upgrades are bought. currentVehicle is the vehicle
-/// shown; the store filters its items by it in place of a character. The store reports back here
-/// with StoreOpened and StoreClosed.
+/// shown; the store filters its items by it in place of a character. The store is opened here
+/// and reports back with StoreOpened and StoreClosed.
 /// </summary>
 [Serializable]
 public class GarageSelectUI : MonoBehaviour
@@ -18,6 +18,8 @@ public class GarageSelectUI : MonoBehaviour
 	}
 
 	public SOLRALIOUpgradeStoreCharacterMask currentVehicle = SOLRALIOUpgradeStoreCharacterMask.ShellRaiser;
+
+	public StoreUI storeUI;
 
 	/// <summary>
 	/// The garage's own buttons, hidden while the store covers the screen.
@@ -53,6 +55,25 @@ public class GarageSelectUI : MonoBehaviour
 				NGUITools.SetActive(controls[i], show);
 			}
 		}
+	}
+
+	/// <summary>
+	/// The store button's handler (NGUI sends it by name): moves the camera to the garage store and
+	/// opens the store on the vehicle's items.
+	/// </summary>
+	public virtual void StoreClicked()
+	{
+		if (storeUI == null)
+		{
+			return;
+		}
+		if (CameraMovement.Instance != null && CameraMovement.Instance.Destination != 8)
+		{
+			CameraMovement.Instance.MoveToNewPosition(8);
+		}
+		ShowControls(false);
+		NGUITools.SetActive(storeUI.gameObject, true);
+		storeUI.Setup(true);
 	}
 
 	/// <summary>

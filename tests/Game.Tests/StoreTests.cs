@@ -219,4 +219,38 @@ public class StoreTests : GameTest
         Assert.Equal(-1, StoreScene.Saved("Leo", "WEAPONSKIN_KATANA3", "equipped"));
         Assert.Equal(1, StoreScene.Saved("Leo", "WEAPONSKIN_KATANA2", "equipped"));
     }
+
+    [Fact]
+    public void TheGarageStoreSellsTheVehicleItemsAndClosesBackToTheGarage()
+    {
+        StoreScene.Build(5000);
+        GarageSelectUI garage = new GameObject("GarageSelectUI").AddComponent<GarageSelectUI>();
+        garage.storeUI = StoreScene.Store;
+        StoreScene.Store.garageSelectUI = garage;
+        garage.controls = new[] { new GameObject("GarageStoreButton") };
+        CameraMovement camera = new GameObject("Camera").AddComponent<CameraMovement>();
+        camera.enabled = false;
+        camera.Destination = 7;
+        camera.animationContainerParentObject = camera.gameObject;
+        camera.gameObject.AddComponent<Animation>();
+        StoreScene.Store.cameraMovement = camera;
+        StoreScene.Store.shellRaiserUpgradeFx = camera.gameObject.AddComponent<ParticleSystem>();
+        StoreScene.Store.shellRaiserUpgradeFXAnim = camera.gameObject.GetComponent<Animation>();
+        StoreScene.Store.storePanelAnim.AddClip(new AnimationClip { length = 0.5f }, "store_itemgroup_outro");
+
+        garage.gameObject.SendMessage("StoreClicked");
+        Engine.RunFrames(60);
+        Assert.False(garage.controls[0].activeSelf);
+        Assert.Null(StoreScene.Row("ENHANCEMENT_LEO1"));
+        StoreScene.Click(StoreScene.Row("ENHANCEMENT_SHELLRAISER1").upgradeButton);
+        Assert.Equal(5000 - int.Parse(GameDataManager.Instance().enhancementData["shellraiserArmor2"].costCoins), PlayerPrefs.GetInt("Coins"));
+        Assert.Equal(2, StoreScene.Saved("shellraiserItem", "ENHANCEMENT_SHELLRAISER1", "level"));
+
+        Input.SetKey(KeyCode.Escape, true);
+        Engine.RunFrames(1);
+        Input.SetKey(KeyCode.Escape, false);
+        Engine.RunFrames(60);
+        Assert.False(StoreScene.Store.gameObject.activeSelf);
+        Assert.True(garage.controls[0].activeSelf);
+    }
 }

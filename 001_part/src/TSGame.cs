@@ -454,8 +454,8 @@ public class TSGame : MonoBehaviour
 	
 	virtual public IEnumerator PlayVOSound(AudioSource audiosource, string audioClipName, string audioClipPath, bool oneshot, bool NoStacking, AudioInfo audioInfo)
 	{
-		// When bundles are off nothing is played. The first request loads the bundle and stores it
-		// for later calls.
+		// When bundles are off the clip comes from Resources by its path. The first request loads
+		// the bundle and stores it for later calls.
 		if (BundleDownloader.UseBundles) {
 			if (GameDataManager.Instance().loadedVOSoundBundle == null)
 			{
@@ -470,6 +470,13 @@ public class TSGame : MonoBehaviour
 			}
 			else
 				StartCoroutine(_LoadAndPlaySound(audioClipName, audiosource, oneshot, NoStacking, GameDataManager.Instance().loadedSoundBundleName, GameDataManager.Instance().loadedSoundBundle, null));
+		}
+		else
+		{
+			AudioClip clip = (AudioClip)Resources.Load(audioClipPath, typeof(AudioClip));
+			if (audioInfo != null)
+				audioInfo.clip = clip;
+			PlaySound(audiosource, clip, oneshot, NoStacking);
 		}
 		
 		yield break;

@@ -47,8 +47,11 @@ namespace UnityEngine
 
 		public void Stop() { playing = false; offset = 0f; }
 
-		/// <summary>Fires a clip without touching this source's own clip or state.</summary>
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
+		/// <summary>The stand-in's record of the last clip fired with PlayOneShot (not the engine's API).</summary>
+		public AudioClip oneShotClip { get; private set; }
+
+		/// <summary>Fires a clip without touching this source's own clip or playing state.</summary>
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { oneShotClip = clip; }
 
 		/// <summary>Plays a clip at a point: a temporary "One shot audio" object that goes when the clip ends.</summary>
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)

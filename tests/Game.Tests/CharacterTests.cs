@@ -59,6 +59,7 @@ public class CharacterTests : GameTest
         scene.SetActive(false);
         VOBundle bundle = Add<VOBundle>(scene, "Menu_VO_Manager");
         bundle.entries.Add(new VOBundle.Entry { key = "vo_raph_character_selected", clipNames = { "raph_pick" }, clipPaths = { "vo/raph_pick" } });
+        bundle.entries.Add(new VOBundle.Entry { key = "vo_april_character_selected", clipNames = { "april_pick" }, clipPaths = { "VO/vo_april_character_selected_01" } });
         bundle.gameObject.AddComponent<Menu_VO_Manager>();
         Add<Camera>(scene, "Main Camera");
 
@@ -201,6 +202,8 @@ public class CharacterTests : GameTest
         Assert.Equal(6000 - 5000, AccountManager.Instance().Coins);
         Assert.Equal(0, Saved("SOLRALIOCharacterInfo_April_IsLocked"));
         Assert.True(ui.playButton.activeSelf && !ui.lockedButton.activeSelf);
+        select.gameObject.SendMessage("OnClick");
+        Assert.Equal("vo_april_character_selected_01", VoiceOverManager.Instance.GetComponent<AudioSource>().oneShotClip.name);
     }
 
     [Fact]

@@ -168,7 +168,7 @@ public class DrivingTests : GameTest
         Probe rider = Child(rightMounts[1], "Foot").gameObject.AddComponent<Probe>();
         float startZ = van.transform.position.z;
 
-        // Left from the middle lane, one lane however far the finger goes, in LANE_CHANGE_TIME (5 s).
+        // Left from the middle lane, one lane however far the finger goes, in LANE_CHANGE_TIME (0.25 s).
         Finger(TouchPhase.Began, 600);
         Finger(TouchPhase.Moved, 300);
         Finger(TouchPhase.Moved, 0);
@@ -293,6 +293,13 @@ public class DrivingTests : GameTest
         Engine.RunFrames(120);
         Assert.True(meter.GetSpeed() < before - 5f - 3.5f);
         Assert.Empty(GameObject.FindObjectsOfType<DrivingEnemyRangedAttack>());
+
+        // Two quick lane changes, within its losingGripTime (3 s), shake the rider off.
+        Press(KeyCode.A);
+        Engine.RunFrames(30);
+        Press(KeyCode.D);
+        Engine.RunFrames(60);
+        Assert.True(jumper == null);
         Assert.Equal("", Errors());
     }
 

@@ -184,9 +184,14 @@ public class Achievement
 	{
 		currentCount = 0;
 		// Both the _COUNT and _CURRENT_COUNT keys are zeroed; the constructor reads only
-		// _CURRENT_COUNT. The best count and its saved value stay as they are.
+		// _CURRENT_COUNT. The best count and its saved value stay as they are unless resetBest is set.
 		SaveDataManager.Instance.SetSavedInt(data.id + "_COUNT", currentCount);
 		SaveDataManager.Instance.SetSavedInt(data.id + "_CURRENT_COUNT", 0);
+		if(resetBest)
+		{
+			bestCount = 0;
+			SaveDataManager.Instance.SetSavedInt(data.id + "_BEST_COUNT", 0);
+		}
 	}
 
 	public virtual void Track()

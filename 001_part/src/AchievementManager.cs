@@ -181,13 +181,15 @@ public class AchievementManager : MonoBehaviour
 		
 		foreach(string id in actives)
 		{
-			// Each saved id must still exist in allAchievements, or the indexer throws.
-			activeAchievements[id] = allAchievements[id];
+			// Saved ids that are no longer in allAchievements are skipped.
+			if(allAchievements.ContainsKey(id))
+				activeAchievements[id] = allAchievements[id];
 		}
 
 		foreach(string id in completed)
 		{
-			completedAchievements[id] = allAchievements[id];
+			if(allAchievements.ContainsKey(id))
+				completedAchievements[id] = allAchievements[id];
 		}
 
 		// The active set becomes the available map here, replacing the entries just loaded from

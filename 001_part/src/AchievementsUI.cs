@@ -277,6 +277,7 @@ public class AchievementsUI : MonoBehaviour
 
     public virtual void OnEnable()
     {
+        if (scrollingScript != null) scrollingScript.enabled = true;
         StartCoroutine(ResizePanel());
     }
 

@@ -122,7 +122,8 @@ public class ChallengeManager : MonoBehaviour
         {
             foreach (KeyValuePair<string, Challenge> completedChallengePair in completedChallenges)
             {
-                if (availableChallengePair.Value.id == completedChallengePair.Value.id)
+                if (availableChallengePair.Value.id == completedChallengePair.Value.id &&
+                    completedChallengePair.Value.OneTimeChallenge)
                 {
                     idsToRemove.Add(availableChallengePair.Key);
                     break;
@@ -352,6 +353,13 @@ public class ChallengeManager : MonoBehaviour
 
             // The replacement is added even if the active count is already at the maximum.
             Challenge nextChallenge = this.GetNextChallenge();
+
+            if (nextChallenge != null &&
+                !((nextChallenge.RequiredCharacter == SOLRALIOUpgradeStoreCharacterMask.All || MoreThanOneUnlocked()) &&
+                  nextChallenge.RandomCharSetup()))
+            {
+                nextChallenge = null;
+            }
 
             if (nextChallenge != null)
             {

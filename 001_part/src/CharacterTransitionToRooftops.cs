@@ -62,11 +62,10 @@ public class CharacterTransitionToRooftops : MonoBehaviour {
 			musicManager.PlayLevelTransition();
 		// End bad hack
 		yield return new WaitForSeconds(0.7f);
-		// The wait below still reads middleAnimation.length, so a missing clip is only skipped
-		// here, not there.
+		// A missing clip is skipped both here and in the wait below.
 		if(middleAnimation != null)
 			animatedCharacter.Play(middleAnimation.name);
-		yield return new WaitForSeconds(middleAnimation.length);
+		yield return new WaitForSeconds(middleAnimation != null ? middleAnimation.length : 0f);
 		animatedCharacter.enabled = false;
 		Analytics analytics = Analytics.GetInstance();
 		Transition_Manager transition_manager = (Transition_Manager) ObjectRecycler.GOFind("Transition_Manager").GetComponent(typeof(Transition_Manager));

@@ -527,8 +527,8 @@ public class DrivingBoss : ShellRaiserTargetableObject {
         // mines.
         int numMinesToSpawn = UnityEngine.Random.value >= GameDataManager.Instance().floatConstants["CHANCE_TO_SPAWN_ONE_MINE_INSTEAD_OF_TWO"] ? 2 : 1;
         int numMousersToSpawn = UnityEngine.Random.value >= GameDataManager.Instance().floatConstants["CHANCE_TO_SPAWN_ONE_MOUSER_INSTEAD_OF_TWO"] ? 2 : 1;
-        int mineKeyLane = UnityEngine.Random.Range(0, 2);
-        int mouserKeyLane = UnityEngine.Random.Range(0, 2);
+        int mineKeyLane = UnityEngine.Random.Range(0, 3);
+        int mouserKeyLane = UnityEngine.Random.Range(0, 3);
 
         float timeBeforeMineDrops = adjustWaitTimeForSpeed(gameDataManager.floatConstants["TIME_BEFORE_MINE_DROP"], currentBossSequence);
         yield return StartCoroutine(waitForTimeOrHitAnimationToFinish(timeBeforeMineDrops));
@@ -744,7 +744,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
         GameObject newLaserShot = (GameObject)Instantiate(laserShotPrefab, laserShotMountPoint.position, laserShotMountPoint.rotation) as GameObject;
 
         Destroy(newLaserShot, 0.9F);
-        laserfireEffectLeft.SetActive(true);
+        laserfireEffectRight.SetActive(true);
         playAnimationAtSpeed(laserFireAnimation, laserSpeed);  
 
         if (shouldDropTwoMousers) {
@@ -1268,6 +1268,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
     }
 
     bool bossTakeDamage(float damage) {
+        if (healthRemaining <= 0) return true;
 
         float finalDamage = damage * PlayerController.Instance.boss_dmg_modifier;
 

@@ -135,7 +135,8 @@ public class DrivingEnemyController : ShellRaiserTargetableObject
 		
 		
 		// The reticle stays hidden until becomeAttackable runs.
-		target.gameObject.active = false;
+		if ( target != null )
+			target.gameObject.active = false;
 		
 		
 		

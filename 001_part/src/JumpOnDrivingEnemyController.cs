@@ -116,7 +116,8 @@ public class JumpOnDrivingEnemyController : FlyOffDrivingEnemyController {
       }
     }
     ComplexGuiUtilities.reparentObject(ourTransform, null, 7);
-    playAnimation(fallingOffAnimation);
+    if (fallingOffAnimation != null)
+      playAnimation(fallingOffAnimation);
      if (fallingOffAnimation != null)
       UnityEngine.Object.Destroy(gameObject, fallingOffAnimation.length);
      else

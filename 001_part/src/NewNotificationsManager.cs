@@ -139,10 +139,15 @@ public class NewNotificationsManager : MonoBehaviour
 	void unsetSpecificNotificationID(string id)
 	{
 			string currentSavedData = SaveDataManager.Instance.GetSavedString(CHARACTER_SPECIFIC_NOTIFICATION, string.Empty);
-			// Replace removes every occurrence of the id, including duplicates and text inside
-			// longer ids. Collapsing "::" keeps delimiters single, e.g. ":a1:b2" minus "a1"
-			// becomes ":b2".
-			currentSavedData = currentSavedData.Replace(id, string.Empty).Replace(ID_DELIMITER+ID_DELIMITER,ID_DELIMITER);
+			// Rebuilding from the split entries removes every whole-entry match of the id, including
+			// duplicates, and keeps delimiters single, e.g. ":a1:b2" minus "a1" becomes ":b2".
+			string rebuiltData = string.Empty;
+			foreach(string savedID in currentSavedData.Split(ID_DELIMITER.ToCharArray()))
+			{
+				if(savedID.Length >= 1 && savedID != id)
+					rebuiltData += ID_DELIMITER + savedID;
+			}
+			currentSavedData = rebuiltData;
 			SaveDataManager.Instance.SetSavedString(CHARACTER_SPECIFIC_NOTIFICATION, currentSavedData);
 	}
 	

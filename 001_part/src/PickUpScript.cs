@@ -89,7 +89,7 @@ public class PickUpScript : UnityEngine.MonoBehaviour
                     if (PlayerDataFunctions.coin_sound_index >= sound_list.Length) {
                         PlayerDataFunctions.coin_sound_index = 0;
                     }
-                    UnityEngine.AudioSource.PlayClipAtPoint(sound_list[UnityEngine.Random.Range(0, sound_list.Length)], UnityEngine.Vector3.zero);
+                    UnityEngine.AudioSource.PlayClipAtPoint(sound_list[UnityEngine.Random.Range(0, sound_list.Length)], ((UnityEngine.Component)transform).transform.position);
                 } else {
                     TSGame.GetInstance().PlaySound(((UnityEngine.Component)(this)).gameObject, PickUpSound, true, false, false);
                 }

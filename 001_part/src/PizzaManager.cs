@@ -101,13 +101,14 @@ public class PizzaManager : UnityEngine.MonoBehaviour
                 } else {
                     track_flag = false;
                 }
-                return;
             } else {
                 // This branch can run on several frames before Destroy takes effect at the end of
                 // the frame, which can give repeated HUD effects and fade calls.
                 ObjectRecycler.Instantiate(hud_effect, ((UnityEngine.Component)this).transform.position, UnityEngine.Quaternion.identity);
                 ((UILabel)((display_text.GetComponent(typeof(UILabel))))).text = "X " + SaveDataManager.Instance.GetSavedInt("Pizza");
-                ((AlphaFadeScript)((display_icon.GetComponent(typeof(AlphaFadeScript))))).StartFade(0);
+                if (display_icon != (UnityEngine.MonoBehaviour)null) {
+                    ((AlphaFadeScript)((display_icon.GetComponent(typeof(AlphaFadeScript))))).StartFade(0);
+                }
                 ((AlphaFadeTextScript)((display_text.GetComponent(typeof(AlphaFadeTextScript))))).StartFade(0);
                 UnityEngine.Object.Destroy(((UnityEngine.Component)this).gameObject);
             }

@@ -549,7 +549,7 @@ public class PlayerController : MonoBehaviour
 	/// </summary>
 	public virtual void OnApplicationPause(bool focus)
 	{
-		if (!focus && init_flag && !handle_end_run_active && CombatHUD.Instance() != null && CombatHUD.Instance().IsPauseButtonEnabled())
+		if (focus && init_flag && !handle_end_run_active && CombatHUD.Instance() != null && CombatHUD.Instance().IsPauseButtonEnabled())
 		{
 			PauseGame(true);
 			SaveDataManager.Instance.Save();			
@@ -2159,12 +2159,12 @@ public class PlayerController : MonoBehaviour
 			Vector3 origin = playerRay.origin;
 			origin.y = playerObject.transform.position.y + 0.7f;
 			playerRay.origin = origin;
-			// This branch runs when the ray misses, so playerRayHit still holds the earlier
-			// head-ray hit, which supplies the wall z.
+			// This branch runs when the ray misses, so the earlier head-ray hit supplies the
+			// wall z.
 			if (!Physics.Raycast(playerRay, out playerRayHit, 0.22f, col_mask))
 			{
 				Vector3 position = playerObject.transform.position;
-				position.z = playerRayHit.point.z - playerObject.transform.forward.z * 0.22f;
+				position.z = playerHeadRayHit.point.z - playerObject.transform.forward.z * 0.22f;
 				playerObject.transform.position = position;
 				playerObject.GetComponent<Rigidbody>().useGravity = false;
 				lock_motion = true;

@@ -21,7 +21,7 @@ public class PostgameTimeSliceSpawnerScript : MonoBehaviour
             ActiveSlice.transform.parent = transform.parent;
         }
 
-        if (SaveDataManager.Instance.GetSavedInt("TimeSlices") == 1)
+        if (SaveDataManager.Instance.GetSavedInt("TimeSlices") == 1 && !GetComponent<AudioSource>().isPlaying)
         {
             GetComponent<AudioSource>().Play();
         }

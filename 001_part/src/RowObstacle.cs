@@ -86,7 +86,7 @@ public class RowObstacle : MonoBehaviour
 				// give 2 * 9.317767 = 18.635534.
 				movingObstacle.Setup((float)(row.lanes[i].startPoint - row.lanes[i].endPoint) * rowDistance);
 			}
-			if (row.lanes[i].enemyType != null && null != laneObject && null != obstacle.enemyMount && row.lanes[i].enemyType != "NOTHING")
+			if (row.lanes[i].enemyType != null && null != laneObject && null != obstacle && null != obstacle.enemyMount && row.lanes[i].enemyType != "NOTHING")
 			{
 				GameObject enemyPrefab = null;
 				if (!LevelGenerator.instance.preloadedObstacleDict.ContainsKey(row.lanes[i].enemyType))

@@ -219,10 +219,11 @@ public class SOLRALIOAchievements : LORNETIAAchievements
 				if (achievementInfo != null)
 				{
 					achievementInfo.targetProgress = 0;
-					// The target is the number of entries in the table, counting this one and the
-					// entries whose target is 0.
+					// The target is the number of other entries in the table whose target is above 0.
 					foreach (LORNETIAAchievementInfo achievement in achievementsTable)
 					{
+						if (achievement.achievementID == achievementInfo.achievementID || achievement.targetProgress <= 0)
+							continue;
 						achievementInfo.targetProgress += 1;
 					}
 				}

@@ -84,7 +84,7 @@ public class ShellrasierGunController : MonoBehaviour
         // turns the gun by at most maxGunRotationSpeed degrees per second.
         while (gunTransform.localEulerAngles.sqrMagnitude > (float)0 && gunTransform != null && VanController.Instance != null && VanController.Instance.transform != null)
         {
-            gunTransform.localRotation = Quaternion.RotateTowards(gunTransform.rotation, Quaternion.identity, maxGunRotationSpeed * Time.deltaTime);
+            gunTransform.localRotation = Quaternion.RotateTowards(gunTransform.localRotation, Quaternion.identity, maxGunRotationSpeed * Time.deltaTime);
             yield return null;
         }
         // Snaps the gun exactly to rest in case the loop ended early or left a small leftover

@@ -398,9 +398,10 @@ public class SpawnBuildings : MonoBehaviour{
 			this.easy_index = 0;
 			RandomizeBuiltinArray(EasyAreas);
 			// After the reshuffle, areas equal to the last one or still active are skipped so the
-			// same object is not moved while in use; this never ends if every area is active or
-			// there is only one area.
-			while( last_easy == EasyAreas[easy_index] || EasyAreas[easy_index].activeInHierarchy)
+			// same object is not moved while in use; the search stops after one pass if every area
+			// is active or there is only one area.
+			int easy_tries = 0;
+			while( (last_easy == EasyAreas[easy_index] || EasyAreas[easy_index].activeInHierarchy) && easy_tries++ < EasyAreas.Length)
 			{
 				easy_index++;
 				if(easy_index >= EasyAreas.Length)
@@ -441,9 +442,10 @@ public class SpawnBuildings : MonoBehaviour{
 			this.parkour_index = 0;
 			RandomizeBuiltinArray(ParkourAreas);
 
-			// Same skip as for easy areas, so this loop also never ends when every parkour area is
-			// active or there is only one.
-			while( last_parkour == ParkourAreas[parkour_index] || ParkourAreas[parkour_index].activeInHierarchy)
+			// Same skip as for easy areas, so this loop also stops after one pass when every parkour
+			// area is active or there is only one.
+			int parkour_tries = 0;
+			while( (last_parkour == ParkourAreas[parkour_index] || ParkourAreas[parkour_index].activeInHierarchy) && parkour_tries++ < ParkourAreas.Length)
 			{
 				parkour_index++;
 				if(parkour_index >= ParkourAreas.Length)

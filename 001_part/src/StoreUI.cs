@@ -105,16 +105,16 @@ public class StoreUI : MonoBehaviour
 		CharacterUIElement matchingElement = characterBars.Find(searchElement => searchElement.name == characterMaskName);				
 		
 		// matchingElement is a default value when no bar name matches, so its element is null and
-		// the lines after this block would fail.
+		// no bar is shown.
 		if(matchingElement.element != null)
 		{
 			matchingElement.element.SetActive(true);
 			matchingElement.element.transform.position = new Vector3(selectUIBar.transform.position.x,selectUIBar.transform.position.y,20);
 			currentCharacterMenu = matchingElement.element;
-		}
 		
-		matchingElement.element.GetComponent<CharacterBar>().SetLevel(characterMask);
-		StartCoroutine("AnimateTheBarIntoPlace", matchingElement.element);
+			matchingElement.element.GetComponent<CharacterBar>().SetLevel(characterMask);
+			StartCoroutine("AnimateTheBarIntoPlace", matchingElement.element);
+		}
 	}
 	
 	public virtual IEnumerator AnimateTheBarIntoPlace(GameObject characterMenu)
@@ -215,12 +215,12 @@ public class StoreUI : MonoBehaviour
 	/// <summary>
 	/// Rebuilds the list for a tab over several frames: clears old rows, loads the character atlas
 	/// when a skin tab needs it, then adds one row per visible item for the current character or
-	/// vehicle. Returns at once if the tab is already current, so re-clicking the open tab does
-	/// nothing.
+	/// vehicle. Returns at once if the tab is already current and fully built, so re-clicking the
+	/// open tab does nothing.
 	/// </summary>
 	public virtual IEnumerator OnTabChanged( STORE_TAB tab )
 	{
-		if( currentTab == tab )
+		if( currentTab == tab && !populatingList )
 			yield break;
 		// The one-frame wait lets a coroutine stopped by StopAllCoroutines in a tab handler finish
 		// unwinding before list state is touched again.

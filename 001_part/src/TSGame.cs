@@ -469,7 +469,7 @@ public class TSGame : MonoBehaviour
 				}, true);
 			}
 			else
-				StartCoroutine(_LoadAndPlaySound(audioClipName, audiosource, oneshot, NoStacking, GameDataManager.Instance().loadedSoundBundleName, GameDataManager.Instance().loadedSoundBundle, null));
+				StartCoroutine(_LoadAndPlaySound(audioClipName, audiosource, oneshot, NoStacking, GameDataManager.Instance().loadedVOSoundBundleName, GameDataManager.Instance().loadedVOSoundBundle, audioInfo));
 		}
 		else
 		{
@@ -800,6 +800,7 @@ public class TSGame : MonoBehaviour
 			// then the fade is done, but the callback may still need executing
 			// e.g. could have called FadeColorToBlack() twice
 			
+			fade_callback = null;
 			if (_callback != null)
 				_callback();
 		}

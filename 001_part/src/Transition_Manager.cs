@@ -160,7 +160,7 @@ public class Transition_Manager : MonoBehaviour{
 		}
 		if (type == EventTransitionType.Boss)
 		{
-			this.DisplayTransitionScreens(this.boss_screens, true, disappearDelayTime);
+			this.DisplayTransitionScreens(this.boss_screens, false, disappearDelayTime);
 			TSGame.GetInstance().ShowBusyIcon(false);
 		}
 		else if (type == EventTransitionType.Boss_Recap)

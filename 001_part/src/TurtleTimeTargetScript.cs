@@ -26,6 +26,7 @@ public class TurtleTimeTargetScript : UnityEngine.MonoBehaviour
     public UITexture Ring;
     bool Fail;
     private bool Tapped;
+    private bool TypeBScaled;
     private float Lifetime;
     private float FailTimer;
     private int Performance;
@@ -48,13 +49,14 @@ public class TurtleTimeTargetScript : UnityEngine.MonoBehaviour
         bool a = true;
         this.Reset();
 
-        // Scaling happens on every enable, so a TypeB target that is re-enabled without resetting
-        // StartSize and EndSize shrinks again each time. For example, with a factor of 0.5,
-        // StartSize goes 1, then 0.5, then 0.25.
-        if (this.TypeB == a)
+        // Scaling happens only on the first enable, so a TypeB target that is re-enabled keeps
+        // its scaled StartSize and EndSize. For example, with a factor of 0.5, StartSize goes
+        // 1, then stays 0.5.
+        if (this.TypeB == a && !this.TypeBScaled)
         {
             this.StartSize *= this.TypeBScaleFactor;
             this.EndSize *= this.TypeBScaleFactor;
+            this.TypeBScaled = true;
         }
 
         this.FailSprite.SetActive(false);
@@ -134,6 +136,8 @@ public class TurtleTimeTargetScript : UnityEngine.MonoBehaviour
                 {
                     this.FailSprite.transform.position = this.transform.position;
                     this.FailSprite.SetActive(true);
+                    this.Fail = true;
+                    this.FailTimer = 0;
                     // Reset runs before DoFail, so the target is already back at the origin and
                     // re-armed when the manager reacts to the miss.
                     this.Reset();
@@ -220,9 +224,9 @@ public class TurtleTimeTargetScript : UnityEngine.MonoBehaviour
                     this.Reset();
             }
 
-            // Keyboard and gamepad presses hit only while the target is active. There is no Tapped
-            // check here, so repeated presses after a hit call OnClick again.
-            if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Space) || UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.JoystickButton0))
+            // Keyboard and gamepad presses hit only while the target is active. Presses after a
+            // hit are ignored until Reset clears Tapped.
+            if (!this.Tapped && (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Space) || UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.JoystickButton0)))
                 this.OnClick();
         }
     }

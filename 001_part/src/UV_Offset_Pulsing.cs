@@ -14,8 +14,8 @@ public class UV_Offset_Pulsing : MonoBehaviour
 	{
 		float offset;
 		
-		// The offset rises one unit per second of play time, scrolling the texture along V.
-		offset = Time.time * 1f;
+		// The offset rises by speed units per second of play time, scrolling the texture along V.
+		offset = Time.time * speed;
 		
 		// With several materials, only the first two are scrolled.
 		if(GetComponent<Renderer>().materials.Length > 1)

@@ -719,7 +719,7 @@ public class VanController : MonoBehaviour {
 	}
 	
 	public virtual void OnLeaveTurnArea() {
-        if (LevelGenerator.instance.currentTutorialStep > -1) turnArea.OnEnable(); //this is a hack to fix the last hill, because we are hilll sidey by the wall
+        if (LevelGenerator.instance.currentTutorialStep > -1 && turnArea != null) turnArea.OnEnable(); //this is a hack to fix the last hill, because we are hilll sidey by the wall
 		turnArea = null;
 		hasTurned = false;
 	}
@@ -1455,6 +1455,10 @@ public class VanController : MonoBehaviour {
 			SendMessage("stopDriving");
 			// Waits for the full turtle time recap before centring the van for the exit.
 			yield return finishTurtleTime(false);
+			// The recap returns the van to normal play, so the exit state and a stopped drain are set again.
+			StopCoroutine("handleResumeEnergyDrainAfterSeconds");
+			SpeedMeter.GetInstance().AllowDrain(false);
+			gameState = GameState.LEAVING_LEVEL;
 		} else {
 			SpeedMeter.GetInstance().AllowDrain(false);
 		}

@@ -161,9 +161,12 @@ public class SaveDataManager : MonoBehaviour {
             }
             if (s != null && s != string.Empty)
             {
-                // There is no empty-value check for ints, so every tracked int key takes the cloud
-                // number.
-                PlayerPrefs.SetInt(s, amazonDataMap.GetLatestNumber(s).AsInt());
+                // A tracked int key takes the cloud number only when the cloud has a value for it.
+                AGSSyncableNumber cloudNum = amazonDataMap.GetLatestNumber(s);
+                if (cloudNum.IsSet())
+                {
+                    PlayerPrefs.SetInt(s, cloudNum.AsInt());
+                }
             }
         }
     }

@@ -42,9 +42,11 @@ public class AGSGameDataMap
 public class AGSSyncableNumber
 {
     double number;
+    bool isSet;
 
-    public void Set(int value) { number = value; }
+    public void Set(int value) { number = value; isSet = true; }
     public int AsInt() { return (int)number; }
+    public bool IsSet() { return isSet; }
 }
 
 public class AGSSyncableString

@@ -78,8 +78,7 @@ public class ChallengeManager : MonoBehaviour
     /// <summary>
     /// The order matters. All definitions must load before the saved ids are looked up, and
     /// available must be pruned before pending ones are completed, so that replacement draws skip
-    /// ids that are already taken. A saved id that is missing from challengesData throws
-    /// KeyNotFoundException.
+    /// ids that are already taken. Saved ids that are missing from challengesData are skipped.
     /// </summary>
     public virtual void Init()
     {
@@ -101,17 +100,20 @@ public class ChallengeManager : MonoBehaviour
                     SaveDataManager.Instance.GetSavedString(COMPLETED_CHALLENGES_KEY, "{}"));
         pendingChallenges = JsonMapper.ToObject<List<String>>(
                 SaveDataManager.Instance.GetSavedString(PENDING_CHALLENGES_KEY, "{}"));
+        pendingChallenges.RemoveAll(id => !allChallenges.ContainsKey(id));
 
         foreach (string activeChallengeKey in activeChallengesSaveString)
         {
             // Restored active entries point at the allChallenges objects, so their progress starts
             // fresh from the definition.
-            activeChallenges[activeChallengeKey] = allChallenges[activeChallengeKey];
+            if (allChallenges.ContainsKey(activeChallengeKey))
+                activeChallenges[activeChallengeKey] = allChallenges[activeChallengeKey];
         }
 
         foreach (string completedChallengeKey in completedChallengesSaveString)
         {
-            completedChallenges[completedChallengeKey] = allChallenges[completedChallengeKey];
+            if (allChallenges.ContainsKey(completedChallengeKey))
+                completedChallenges[completedChallengeKey] = allChallenges[completedChallengeKey];
         }
 
         // Ids are collected first and removed after the loop, because removing from a dictionary

@@ -713,7 +713,7 @@ public class ResultsUI : MonoBehaviour
 
 	public void OnApplicationPause (bool focus)
 	{
-		if( !focus && load_in_progress )
+		if( focus && load_in_progress )
 		{
 			// app is being backgrounded in the middle of a load.
 			// we need to kill the load operation. Prolly should move this into singleton code at some point

@@ -38,8 +38,10 @@ public class AccountTests : GameTest
         AGSClient.SetServiceReady(true);
         AGSGameDataMap cloud = AGSWhispersyncClient.GetGameData();
         cloud.GetLatestNumber("Runs").Set(9);
+        SaveDataManager.Instance.SetSavedInt("Wins", 4);
         AGSWhispersyncClient.RaiseNewCloudData();
         Assert.Equal(9, SaveDataManager.Instance.GetSavedInt("Runs", 0));
+        Assert.Equal(4, SaveDataManager.Instance.GetSavedInt("Wins", 0));   // no cloud value: kept
         SaveDataManager.Instance.Save();
         Assert.Contains("Name,", cloud.GetLatestString("SERIALIZED_STRING_KEYS_TO_WISPERSYNC").GetValue());
     }

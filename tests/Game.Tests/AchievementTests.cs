@@ -92,6 +92,10 @@ public class AchievementTests : GameTest
         Assert.True(NewNotificationsManager.Instance.isGeneralNotificationSet(NewNotificationsManager.MainNotificationArea.ACHIEVEMENTS));
         Assert.Empty(AGSAchievementsClient.Progress);
         Engine.ApplicationPause(true);
+        // An id saved by an earlier version whose achievement is no longer loaded is skipped.
+        PlayerPrefs.SetString("ACTIVE_ACHIEVEMENTS", "[\"ACH_GONE\"]");
+        PlayerPrefs.SetString("COMPLETED_ACHIEVEMENTS", "[\"ACH_GONE\"]");
+        PlayerPrefs.Save();
         Engine.Reset();
         Engine.PersistentDataPath = dataPath;
         BootToMenu();

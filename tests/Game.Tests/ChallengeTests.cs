@@ -145,6 +145,14 @@ public class ChallengeTests : GameTest
         Restart();
         Assert.Equal(1234 + 100, AccountManager.Instance().Coins);
         Assert.Equal(3, ChallengeManager.Instance().ActiveChallengeList.Count(c => !c.Completed));
+
+        // Every challenge repeats: with all of them completed before, and an id saved by an
+        // earlier version that is no longer loaded, a later boot still draws three.
+        PlayerPrefs.SetString("COMPLETED_CHALLENGES", LitJson.JsonMapper.ToJson(GameDataManager.Instance().challengesData.Keys.ToList()));
+        PlayerPrefs.SetString("ACTIVE_CHALLENGES", "[\"CHALLENGE_GONE\"]");
+        PlayerPrefs.SetString("PENDING_CHALLENGES", "[\"CHALLENGE_GONE\"]");
+        Restart();
+        Assert.Equal(3, ChallengeManager.Instance().ActiveChallengeList.Count);
     }
 
     [Fact]

@@ -384,6 +384,8 @@ public class DrivingTests : GameTest
         for (int i = 0; i < 19; i++) hand.SendMessage("HitByPlayerShot", 10f);
         Assert.True(boss.isBossDead());
         Assert.Equal(2, GameSceneRoot.instance.gameDifficultyLevel);
+        hand.SendMessage("HitByPlayerShot", 10f);   // a shot landing after his death
+        Assert.Equal(2, GameSceneRoot.instance.gameDifficultyLevel);
 
         // His next attack follows the chain's weights from the current one ("Smash,1": Mines,1
         // 0.4, Blast,1 0.4, Smash,2 0.2); an attack's sequence (speed) is drawn by weight (2 : 1).

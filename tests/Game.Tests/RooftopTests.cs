@@ -138,7 +138,7 @@ public class RooftopTests : GameTest
         SaveDataManager.Instance.SetSavedInt("Run Count", 1);
         SpawnBuildings spawner = Make<SpawnBuildings>("Spawner");
         (spawner.level_list, spawner.GadgetAreas, spawner.TransitionArea) = (new[] { "SOLRALIO_Level1" }, new[] { Area("Gadget") }, Area("Transition"));
-        (spawner.EasyAreas, spawner.ParkourAreas) = (new[] { Area("Easy1"), Area("Easy2") }, new[] { Area("Parkour1"), Area("Parkour2") });
+        (spawner.EasyAreas, spawner.ParkourAreas) = (new[] { Area("Easy1") }, new[] { Area("Parkour1"), Area("Parkour2") });
         spawner.TutorialAreas = spawner.ComboAreas = new GameObject[0];
         Engine.RunFrames(1);
         spawner.Init();
@@ -149,7 +149,8 @@ public class RooftopTests : GameTest
         GameObject trigger = gadget.GetComponent<BuildingManager>().trigger;
         trigger.SendMessage("OnTriggerEnter", Make<BoxCollider>("Crate"));
         Assert.DoesNotContain(spawner.EasyAreas, a => a.activeSelf);
-        trigger.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+        // A district with one easy area: the spawn that wraps its index round must end.
+        Assert.True(System.Threading.Tasks.Task.Run(() => trigger.SendMessage("OnTriggerEnter", player.GetComponent<Collider>())).Wait(10000));
         trigger.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
         Assert.Equal(62f, Assert.Single(spawner.EasyAreas, a => a.activeSelf).transform.position.z);
 
@@ -232,6 +233,11 @@ public class RooftopTests : GameTest
         Assert.True(targets[4].FailSprite.activeSelf);
         Assert.Equal(Vector3.zero, targets[4].transform.position);
         Assert.Contains("[Error] DoFail called", Engine.Logs);
+        // Placed again, the target takes its fail marker back to the origin a second later.
+        Assert.NotEqual(Vector3.zero, targets[4].FailSprite.transform.position);
+        targets[4].transform.position = Vector3.right;
+        Engine.RunFrames(61);
+        Assert.Equal(Vector3.zero, targets[4].FailSprite.transform.position);
         // DoFail then hands the miss to PlayerController.RestoreBulletAnimTime, whose turtle-time
         // state needs the whole scene.
         Assert.All(Engine.Logs.FindAll(l => l.StartsWith("[Exception]")), l => Assert.Contains("PlayerController.RestoreBulletAnimTime", l));

@@ -48,6 +48,11 @@ public class ShellTests : GameTest
         Assert.Equal(1, inDone);
         Assert.Equal(1, outDone);
         Assert.False(game.fade_texture.enabled);
+
+        // A fade to where the screen already is calls back at once, and only once.
+        game.FadeIn(() => inDone++);
+        Engine.RunFrames(10);
+        Assert.Equal(2, inDone);
     }
 
     [Fact]

@@ -30,7 +30,7 @@ public class StoreUI : MonoBehaviour
 	private List<UpgradeStoreListItem> itemList = new List<UpgradeStoreListItem>();
 
 	private STORE_TAB currentTab = STORE_TAB.NONE;
-	private SOLRALIOUpgradeStoreCharacterMask currentCharacter = (SOLRALIOUpgradeStoreCharacterMask)0;
+	private SOLRALIOUpgradeStoreCharacterMask currentCharacter = SOLRALIOUpgradeStoreCharacterMask.None;
 	
 	private UIAtlas characterAtlas = null;
 	string loadedBundleName = string.Empty;
@@ -278,7 +278,7 @@ public class StoreUI : MonoBehaviour
 		if( characterObject != null )
 			info = characterObject.GetComponent( typeof ( SOLRALIOCharacterInfo ) ) as SOLRALIOCharacterInfo;
 		
-		SOLRALIOUpgradeStoreCharacterMask characterMask = (SOLRALIOUpgradeStoreCharacterMask)0;
+		SOLRALIOUpgradeStoreCharacterMask characterMask = SOLRALIOUpgradeStoreCharacterMask.None;
 		if( info != null )
 			characterMask = info.characterMask;
 

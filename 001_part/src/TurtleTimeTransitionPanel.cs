@@ -55,13 +55,13 @@ public class TurtleTimeTransitionPanel : UnityEngine.MonoBehaviour
         // Each key is the prefix plus the string form of a SOLRALIOUpgradeStoreCharacterMask value, so
         // these keys must match the string that ChallengingCharacter produces in line 50. A
         // character whose value is not listed here is saved but never counted.
-        totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + (SOLRALIOUpgradeStoreCharacterMask)1, 0);
-        totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + (SOLRALIOUpgradeStoreCharacterMask)2, 0);
-        totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + (SOLRALIOUpgradeStoreCharacterMask)4, 0);
-        totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + (SOLRALIOUpgradeStoreCharacterMask)8, 0);
-        totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + (SOLRALIOUpgradeStoreCharacterMask)16, 0);
-        totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + (SOLRALIOUpgradeStoreCharacterMask)32, 0);
-        totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + (SOLRALIOUpgradeStoreCharacterMask)128, 0);
+        totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + SOLRALIOUpgradeStoreCharacterMask.Don, 0);
+        totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + SOLRALIOUpgradeStoreCharacterMask.Leo, 0);
+        totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + SOLRALIOUpgradeStoreCharacterMask.Mike, 0);
+        totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + SOLRALIOUpgradeStoreCharacterMask.Raph, 0);
+        totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + SOLRALIOUpgradeStoreCharacterMask.DogPound, 0);
+        totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + SOLRALIOUpgradeStoreCharacterMask.April, 0);
+        totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + SOLRALIOUpgradeStoreCharacterMask.Casey, 0);
         // Each flag is stored as 1, so the total is the number of distinct listed characters who
         // have cleared rooftops. Clearing again with the same character leaves the total
         // unchanged.
@@ -74,13 +74,13 @@ public class TurtleTimeTransitionPanel : UnityEngine.MonoBehaviour
         // rooftop clears are counted independently.
         SaveDataManager.Instance.SetSavedInt("TTClearStreets_" + ChallengeManager.Instance().ChallengingCharacter, 1);
         System.Int32 totalTTClearStreets = 0;
-        totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + (SOLRALIOUpgradeStoreCharacterMask)1, 0);
-        totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + (SOLRALIOUpgradeStoreCharacterMask)2, 0);
-        totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + (SOLRALIOUpgradeStoreCharacterMask)4, 0);
-        totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + (SOLRALIOUpgradeStoreCharacterMask)8, 0);
-        totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + (SOLRALIOUpgradeStoreCharacterMask)16, 0);
-        totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + (SOLRALIOUpgradeStoreCharacterMask)32, 0);
-        totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + (SOLRALIOUpgradeStoreCharacterMask)128, 0);
+        totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + SOLRALIOUpgradeStoreCharacterMask.Don, 0);
+        totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + SOLRALIOUpgradeStoreCharacterMask.Leo, 0);
+        totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + SOLRALIOUpgradeStoreCharacterMask.Mike, 0);
+        totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + SOLRALIOUpgradeStoreCharacterMask.Raph, 0);
+        totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + SOLRALIOUpgradeStoreCharacterMask.DogPound, 0);
+        totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + SOLRALIOUpgradeStoreCharacterMask.April, 0);
+        totalTTClearStreets += SaveDataManager.Instance.GetSavedInt("TTClearStreets_" + SOLRALIOUpgradeStoreCharacterMask.Casey, 0);
         UnityEngine.Debug.Log("ttClearStreets + " + totalTTClearStreets);
         AchievementManager.Instance().Notify(AchievementTypes.Rating, "ttClearStreets", totalTTClearStreets, true);
     }

@@ -109,8 +109,8 @@ public class UpgradeManager : MonoBehaviour
 		target_event_manager = (TargetEventManager)ObjectRecycler.GOFind("TargetEventManager").GetComponent(typeof(TargetEventManager));
 		speed_meter_script = (SpeedMeter)ObjectRecycler.GOFind("SpeedMeter").GetComponent(typeof(SpeedMeter));
 		// The two values read here are held only in locals and never used later in this method.
-		string savedString = SaveDataManager.Instance.GetSavedString(RuntimeServices.op_Addition(RuntimeServices.op_Addition("SOLRALIOCharacterInfo_", (object)(SOLRALIOUpgradeStoreCharacterMask)2), "_itemid18"));
-		int savedInt = SaveDataManager.Instance.GetSavedInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("SOLRALIOCharacterInfo_", (object)(SOLRALIOUpgradeStoreCharacterMask)2), "_equipped18"));
+		string savedString = SaveDataManager.Instance.GetSavedString(RuntimeServices.op_Addition(RuntimeServices.op_Addition("SOLRALIOCharacterInfo_", SOLRALIOUpgradeStoreCharacterMask.Leo), "_itemid18"));
+		int savedInt = SaveDataManager.Instance.GetSavedInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("SOLRALIOCharacterInfo_", SOLRALIOUpgradeStoreCharacterMask.Leo), "_equipped18"));
 		character_object = ObjectRecycler.GOFind("CharacterSelect");
 		if ((bool)character_object)
 		{

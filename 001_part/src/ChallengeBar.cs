@@ -88,8 +88,8 @@ public class ChallengeBar : MonoBehaviour
 		titleLabel.text = LORNETIALocalization.Get(challenge.Title);
 		descriptionLabel.text = challenge.Description;
 		
-		// The else at line 431 belongs to the outer if. Without allowComplete, the stamp is forced
-		// off at line 442.
+		// The else below belongs to the outer if. Without allowComplete, the stamp is forced off at
+		// the end.
 		if(allowComplete)
 			if(challenge.Completed)
 			{

@@ -49,8 +49,8 @@ public class ChallengeProgressBar : MonoBehaviour
 			float speed = 0.5f * targetProgress;
 			if(speed < 7)
 				speed = 7;
-            // The loop stops when the fill reaches the target fraction. Line 576 truncates the
-            // progress, so the labels count up in whole units.
+            // The loop stops when the fill reaches the target fraction. The cast to int below
+            // truncates the progress, so the labels count up in whole units.
             while(fillSprite.fillAmount < goal)
 			{
 				lerpProgress += (Time.deltaTime * speed);

@@ -1272,7 +1272,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
 
         float finalDamage = damage * PlayerController.Instance.boss_dmg_modifier;
 
-        // 162391: Super Easy Mode still doesn't kill Baxter in one hit
+        // Super Easy Mode still doesn't kill Baxter in one hit
         finalDamage *= ( CheatMenuScript.Instance.superEasyBossActive() ) ? 5.0f : 1.0f;
 
         // Stored as a fraction of total health. For example, 10 damage on 200 total health adds

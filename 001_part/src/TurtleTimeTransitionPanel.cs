@@ -53,7 +53,7 @@ public class TurtleTimeTransitionPanel : UnityEngine.MonoBehaviour
         SaveDataManager.Instance.SetSavedInt("TTClear_" + ChallengeManager.Instance().ChallengingCharacter, 1);
         System.Int32 totalTTClears = 0;
         // Each key is the prefix plus the string form of a SOLRALIOUpgradeStoreCharacterMask value, so
-        // these keys must match the string that ChallengingCharacter produces in line 50. A
+        // these keys must match the string that ChallengingCharacter produces in the flag above. A
         // character whose value is not listed here is saved but never counted.
         totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + SOLRALIOUpgradeStoreCharacterMask.Don, 0);
         totalTTClears += SaveDataManager.Instance.GetSavedInt("TTClear_" + SOLRALIOUpgradeStoreCharacterMask.Leo, 0);

@@ -28,7 +28,7 @@ public class BulletBranchScript : MonoBehaviour
                 // Spawn position is the parent's world position plus the marker's local offset, so
                 // markers must be direct children of the parent; the marker's own rotation is
                 // ignored.
-                GameObject gameObject2 = ObjectRecycler.Instantiate(this.EnemyObject, new Vector3(((Component)((Component)this).transform.parent).transform.position.x + localPosition.x, ((Component)((Component)this).transform.parent).transform.position.y + localPosition.y, ((Component)((Component)this).transform.parent).transform.position.z + localPosition.z), ((Component)this).transform.rotation);
+                GameObject gameObject2 = ObjectRecycler.Instantiate(this.EnemyObject, new Vector3(transform.parent.position.x + localPosition.x, transform.parent.position.y + localPosition.y, transform.parent.position.z + localPosition.z), transform.rotation);
                 var rot = gameObject2.transform.rotation;
                 // Writes the raw quaternion y component, not a Euler angle of 180 degrees.
                 rot.y = 180;
@@ -51,7 +51,7 @@ public class BulletBranchScript : MonoBehaviour
             var pos = playerObject.transform.position;
             // Snaps the player to this trigger's height so the event object, placed at the
             // player's position, shares that level.
-            pos.y = ((Component)this).gameObject.transform.position.y;
+            pos.y = gameObject.transform.position.y;
             playerObject.transform.position = pos;
             this.player_engine.SetState(0, false);
             this.playerScript.bullet_flag = true;

@@ -10,7 +10,7 @@ public class Camera2World : MonoBehaviour
 	/// </summary>
 	public virtual void Update()
 	{
-		Shader.SetGlobalMatrix("_Camera2World", ((Component)this).GetComponent<Camera>().cameraToWorldMatrix);
+		Shader.SetGlobalMatrix("_Camera2World", GetComponent<Camera>().cameraToWorldMatrix);
 	}
 
 	public virtual void Main()

@@ -61,7 +61,7 @@ public class PickUpScript : UnityEngine.MonoBehaviour
             // Spin is an int, so after very long runs it can wrap around to negative; eulerAngles
             // accepts any value, so the spin carries on.
             Spin += 3;
-            ((UnityEngine.Component)transform).transform.eulerAngles = new UnityEngine.Vector3(((float)spin_angle), ((float)Spin), 0f);
+            transform.eulerAngles = new UnityEngine.Vector3(((float)spin_angle), ((float)Spin), 0f);
         }
         if (VanController.Instance != (UnityEngine.MonoBehaviour)null) {
         } else {
@@ -70,10 +70,10 @@ public class PickUpScript : UnityEngine.MonoBehaviour
             if ((targetPlayer.transform.position.z - transform.position.z) > 10) {
                 // The object name is the pool key, so a renamed instance falls back to
                 // ObjectRecycler.
-                if (TALROLORObjectRecycler.Instance.IsPoolRegistered(((UnityEngine.Object)(this)).name)) {
-                    TALROLORObjectRecycler.Instance.FreeInstance(((UnityEngine.Object)(this)).name, ((UnityEngine.Component)this).gameObject);
+                if (TALROLORObjectRecycler.Instance.IsPoolRegistered(name)) {
+                    TALROLORObjectRecycler.Instance.FreeInstance(name, gameObject);
                 } else {
-                    ObjectRecycler.Release(((UnityEngine.Component)this).gameObject);
+                    ObjectRecycler.Release(gameObject);
                 }
             }
         }
@@ -82,24 +82,24 @@ public class PickUpScript : UnityEngine.MonoBehaviour
     public virtual void OnTriggerEnter(UnityEngine.Collider other)
     {
         if (other.CompareTag("Player")) {
-            ObjectRecycler.Fetch(PickUpSparkle, ((UnityEngine.Component)transform).transform.position, UnityEngine.Quaternion.identity);
+            ObjectRecycler.Fetch(PickUpSparkle, transform.position, UnityEngine.Quaternion.identity);
             if (TSGame.GetInstance()) {
                 if (sound_list.Length != 0) {
                     // Only the shared index is clamped here; the clip itself is picked at random.
                     if (PlayerDataFunctions.coin_sound_index >= sound_list.Length) {
                         PlayerDataFunctions.coin_sound_index = 0;
                     }
-                    UnityEngine.AudioSource.PlayClipAtPoint(sound_list[UnityEngine.Random.Range(0, sound_list.Length)], ((UnityEngine.Component)transform).transform.position);
+                    UnityEngine.AudioSource.PlayClipAtPoint(sound_list[UnityEngine.Random.Range(0, sound_list.Length)], transform.position);
                 } else {
                     TSGame.GetInstance().PlaySound(((UnityEngine.Component)(this)).gameObject, PickUpSound, true, false, false);
                 }
             }
             // Recycling happens last so the sparkle and sound get this object's position and
             // gameObject while it is still active.
-            if (TALROLORObjectRecycler.Instance.IsPoolRegistered(((UnityEngine.Object)(this)).name)) {
-                TALROLORObjectRecycler.Instance.FreeInstance(((UnityEngine.Object)(this)).name, ((UnityEngine.Component)this).gameObject);
+            if (TALROLORObjectRecycler.Instance.IsPoolRegistered(name)) {
+                TALROLORObjectRecycler.Instance.FreeInstance(name, gameObject);
             } else {
-                ObjectRecycler.Release(((UnityEngine.Component)this).gameObject);
+                ObjectRecycler.Release(gameObject);
             }
         }
     }
@@ -110,19 +110,19 @@ public class PickUpScript : UnityEngine.MonoBehaviour
     /// </summary>
     public virtual void ForcePickup(UnityEngine.GameObject other)
     {
-        ObjectRecycler.Fetch(PickUpSparkle, ((UnityEngine.Component)transform).transform.position, UnityEngine.Quaternion.identity);
+        ObjectRecycler.Fetch(PickUpSparkle, transform.position, UnityEngine.Quaternion.identity);
         if (sound_list.Length != 0) {
             if (PlayerDataFunctions.coin_sound_index >= sound_list.Length) {
                 PlayerDataFunctions.coin_sound_index = 0;
             }
-            TSGame.PlayRandomSound(((UnityEngine.Component)this).gameObject, sound_list);
+            TSGame.PlayRandomSound(gameObject, sound_list);
         } else {
             TSGame.GetInstance().PlaySound(((UnityEngine.Component)(this)).gameObject, PickUpSound, true, false, false);
         }
-        if (TALROLORObjectRecycler.Instance.IsPoolRegistered(((UnityEngine.Object)(this)).name)) {
-            TALROLORObjectRecycler.Instance.FreeInstance(((UnityEngine.Object)(this)).name, ((UnityEngine.Component)this).gameObject);
+        if (TALROLORObjectRecycler.Instance.IsPoolRegistered(name)) {
+            TALROLORObjectRecycler.Instance.FreeInstance(name, gameObject);
         } else {
-            ObjectRecycler.Release(((UnityEngine.Component)this).gameObject);
+            ObjectRecycler.Release(gameObject);
         }
     }
 }

@@ -69,7 +69,7 @@ public class PizzaManager : UnityEngine.MonoBehaviour
             }
         }
         if (cam2 == (UnityEngine.MonoBehaviour)null) {
-            cam2 = global::NGUITools.FindCameraForLayer(((UnityEngine.Component)this).gameObject.layer);
+            cam2 = global::NGUITools.FindCameraForLayer(gameObject.layer);
         }
     }
 
@@ -90,37 +90,37 @@ public class PizzaManager : UnityEngine.MonoBehaviour
                 // Within 1.5 units the flight stops and the next frame runs the finish branch.
                 if (UnityEngine.Vector3.Distance(worldPos, gameObject.transform.position) >= 1.5) {
                     dir.Normalize();
-                    UnityEngine.Vector3 position = ((UnityEngine.Component)transform).transform.position;
+                    UnityEngine.Vector3 position = transform.position;
                     position.y += ((dir.y) * speed * UnityEngine.Time.deltaTime);
                     UnityEngine.Vector3 movedPosition = position;
-                    ((UnityEngine.Component)transform).transform.position = movedPosition;
-                    UnityEngine.Vector3 position2 = ((UnityEngine.Component)transform).transform.position;
+                    transform.position = movedPosition;
+                    UnityEngine.Vector3 position2 = transform.position;
                     position2.z += ((dir.z) * speed * UnityEngine.Time.deltaTime);
                     UnityEngine.Vector3 movedPosition2 = position2;
-                    ((UnityEngine.Component)transform).transform.position = movedPosition2;
+                    transform.position = movedPosition2;
                 } else {
                     track_flag = false;
                 }
             } else {
                 // This branch can run on several frames before Destroy takes effect at the end of
                 // the frame, which can give repeated HUD effects and fade calls.
-                ObjectRecycler.Instantiate(hud_effect, ((UnityEngine.Component)this).transform.position, UnityEngine.Quaternion.identity);
+                ObjectRecycler.Instantiate(hud_effect, transform.position, UnityEngine.Quaternion.identity);
                 ((UILabel)((display_text.GetComponent(typeof(UILabel))))).text = "X " + SaveDataManager.Instance.GetSavedInt("Pizza");
                 if (display_icon != (UnityEngine.MonoBehaviour)null) {
                     ((AlphaFadeScript)((display_icon.GetComponent(typeof(AlphaFadeScript))))).StartFade(0);
                 }
                 ((AlphaFadeTextScript)((display_text.GetComponent(typeof(AlphaFadeTextScript))))).StartFade(0);
-                UnityEngine.Object.Destroy(((UnityEngine.Component)this).gameObject);
+                UnityEngine.Object.Destroy(gameObject);
             }
         }
         // These checks still run during the flight, so falling more than 10 units behind the
         // player or tracking past 2.5 seconds also ends the pickup.
         if ((playerObject.transform.position.z - transform.position.z) > 10) {
-            UnityEngine.Object.Destroy(((UnityEngine.Component)this).gameObject);
+            UnityEngine.Object.Destroy(gameObject);
         }
         if (start_display_track) {
             if ((UnityEngine.Time.time - start_time) > 2.5f) {
-                UnityEngine.Object.Destroy(((UnityEngine.Component)this).gameObject);
+                UnityEngine.Object.Destroy(gameObject);
             }
         }
     }
@@ -145,7 +145,7 @@ public class PizzaManager : UnityEngine.MonoBehaviour
             if ((PlayerDataFunctions.vo_manager != (UnityEngine.MonoBehaviour)null)) {
                 playerScript.Play_VO(VO_Type.Pizza);
             }
-            ObjectRecycler.Instantiate(hud_effect, ((UnityEngine.Component)this).transform.position, UnityEngine.Quaternion.identity);
+            ObjectRecycler.Instantiate(hud_effect, transform.position, UnityEngine.Quaternion.identity);
             // When shouldDieOnPickup is set the object is only deactivated, and
             // start_display_track stays false; no HUD flight happens.
             if (shouldDieOnPickup) {

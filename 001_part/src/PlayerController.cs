@@ -466,10 +466,10 @@ public class PlayerController : MonoBehaviour
 		bEventScript.Init();
 		camScript = camObject.GetComponent(typeof(SideCam)) as SideCam;
 		linkScript = camObject.GetComponent(typeof(LinkToObjectScript)) as LinkToObjectScript;
-		statusScript = ((Component)this).gameObject.GetComponent(typeof(StatusManager)) as StatusManager;
+		statusScript = gameObject.GetComponent(typeof(StatusManager)) as StatusManager;
 		// The player starts at the fixed intro spot, which Do_Intro also holds the player at.
 		playerObject.transform.position = new Vector3(0f, -3.83f, 120);
-		scoreScript = (ScoreManager)((Component)this).gameObject.GetComponent(typeof(ScoreManager));
+		scoreScript = (ScoreManager)gameObject.GetComponent(typeof(ScoreManager));
 		scoreScript.Init();
 		target_event_manager = TargetEventManager.GetInstance();
 		target_event_manager.Init();
@@ -513,7 +513,7 @@ public class PlayerController : MonoBehaviour
 					CombatHUD.Instance().Init();
 				}
 		BulletManager.GetInstance().Init();
-		playerData = ((Component)this).gameObject.GetComponent(typeof(PlayerDataFunctions)) as PlayerDataFunctions;
+		playerData = gameObject.GetComponent(typeof(PlayerDataFunctions)) as PlayerDataFunctions;
 		playerData.Init();
 		SetupWeaponTrail();
 		DeactivateSwords();
@@ -747,7 +747,7 @@ public class PlayerController : MonoBehaviour
 		}
 		if (jumpFlag)
 		{
-			playerObject.GetComponent<Rigidbody>().AddForce(((Component)this).transform.up * playerData.jump_power, ForceMode.Force);
+			playerObject.GetComponent<Rigidbody>().AddForce(transform.up * playerData.jump_power, ForceMode.Force);
 		}
 		if ((bool)playerData.time_wave_object)
 		{
@@ -1370,8 +1370,8 @@ public class PlayerController : MonoBehaviour
 		lock_motion = true;
 		playerObject.GetComponent<Rigidbody>().useGravity = true;
 		playerObject.GetComponent<Rigidbody>().velocity = Vector3.zero;
-		playerObject.GetComponent<Rigidbody>().AddForce(((Component)this).transform.forward * 4f, ForceMode.Impulse);
-		playerObject.GetComponent<Rigidbody>().AddForce(((Component)this).transform.up * 4f, ForceMode.Impulse);
+		playerObject.GetComponent<Rigidbody>().AddForce(transform.forward * 4f, ForceMode.Impulse);
+		playerObject.GetComponent<Rigidbody>().AddForce(transform.up * 4f, ForceMode.Impulse);
 		playerData.PlaySound(jumpSound, false);
 		doubleJumpFlag = false;
 	}
@@ -1386,8 +1386,8 @@ public class PlayerController : MonoBehaviour
 		lock_motion = true;
 		playerObject.GetComponent<Rigidbody>().useGravity = true;
 		playerObject.GetComponent<Rigidbody>().velocity = Vector3.zero;
-		playerObject.GetComponent<Rigidbody>().AddForce(((Component)this).transform.forward * 2f, ForceMode.Impulse);
-		playerObject.GetComponent<Rigidbody>().AddForce(((Component)this).transform.up * 4f, ForceMode.Impulse);
+		playerObject.GetComponent<Rigidbody>().AddForce(transform.forward * 2f, ForceMode.Impulse);
+		playerObject.GetComponent<Rigidbody>().AddForce(transform.up * 4f, ForceMode.Impulse);
 		playerData.PlaySound(jumpSound, false);
 		doubleJumpFlag = false;
 		playerData.GetSpeedMeter().SubSpeed(0);
@@ -1438,24 +1438,24 @@ public class PlayerController : MonoBehaviour
 	{
 		lock_motion = true;
 		playerObject.GetComponent<Rigidbody>().velocity = Vector3.zero;
-		playerObject.GetComponent<Rigidbody>().AddForce(((Component)this).transform.forward * 2f, ForceMode.Impulse);
-		playerObject.GetComponent<Rigidbody>().AddForce(((Component)this).transform.up * 3f, ForceMode.Impulse);
+		playerObject.GetComponent<Rigidbody>().AddForce(transform.forward * 2f, ForceMode.Impulse);
+		playerObject.GetComponent<Rigidbody>().AddForce(transform.up * 3f, ForceMode.Impulse);
 	}
 
 	public virtual void DoGroundHitPhysics()
 	{
 		lock_motion = true;
 		playerObject.GetComponent<Rigidbody>().velocity = Vector3.zero;
-		playerObject.GetComponent<Rigidbody>().AddForce(((Component)this).transform.forward * 1.5f, ForceMode.Impulse);
-		playerObject.GetComponent<Rigidbody>().AddForce(((Component)this).transform.up * 2.5f, ForceMode.Impulse);
+		playerObject.GetComponent<Rigidbody>().AddForce(transform.forward * 1.5f, ForceMode.Impulse);
+		playerObject.GetComponent<Rigidbody>().AddForce(transform.up * 2.5f, ForceMode.Impulse);
 	}
 
 	public virtual void DoBombPhysics()
 	{
 		lock_motion = true;
 		playerObject.GetComponent<Rigidbody>().velocity = Vector3.zero;
-		playerObject.GetComponent<Rigidbody>().AddForce(((Component)this).transform.forward * 2f, ForceMode.Impulse);
-		playerObject.GetComponent<Rigidbody>().AddForce(((Component)this).transform.up * 6f, ForceMode.Impulse);
+		playerObject.GetComponent<Rigidbody>().AddForce(transform.forward * 2f, ForceMode.Impulse);
+		playerObject.GetComponent<Rigidbody>().AddForce(transform.up * 6f, ForceMode.Impulse);
 	}
 
 	/// <summary>
@@ -1640,7 +1640,7 @@ public class PlayerController : MonoBehaviour
 		attackTimer = Time.time;
 		playerObject.GetComponent<Rigidbody>().useGravity = true;
 		playerObject.GetComponent<Rigidbody>().velocity = Vector3.zero;
-		playerObject.GetComponent<Rigidbody>().AddForce(((Component)this).transform.forward * power, ForceMode.Impulse);
+		playerObject.GetComponent<Rigidbody>().AddForce(transform.forward * power, ForceMode.Impulse);
 	}
 
 	/// <summary>
@@ -1682,9 +1682,9 @@ public class PlayerController : MonoBehaviour
 				{
 					enemy.GetComponent<Rigidbody>().mass = 0.3f;
 					enemy.GetComponent<Rigidbody>().velocity = Vector3.zero;
-					enemy.GetComponent<Rigidbody>().AddForce(((Component)this).transform.forward * 2.5f, ForceMode.Impulse);
-					enemy.GetComponent<Rigidbody>().AddForce(((Component)this).transform.up * 2f, ForceMode.Impulse);
-					enemy.GetComponent<Rigidbody>().AddForce(((Component)this).transform.right * 1.5f, ForceMode.Impulse);
+					enemy.GetComponent<Rigidbody>().AddForce(transform.forward * 2.5f, ForceMode.Impulse);
+					enemy.GetComponent<Rigidbody>().AddForce(transform.up * 2f, ForceMode.Impulse);
+					enemy.GetComponent<Rigidbody>().AddForce(transform.right * 1.5f, ForceMode.Impulse);
 				}
 				else
 				{
@@ -1707,7 +1707,7 @@ public class PlayerController : MonoBehaviour
 		{
 			use_enemy_physics_hit = true;
 		}
-		((EnemyManager)enemy.GetComponent(typeof(EnemyManager))).DoCollisionLogic(((Component)this).gameObject);
+		((EnemyManager)enemy.GetComponent(typeof(EnemyManager))).DoCollisionLogic(gameObject);
 	}
 
 	public virtual void DoEnemyAttackLogic(GameObject enemy)
@@ -1718,7 +1718,7 @@ public class PlayerController : MonoBehaviour
 		    // disables its collider and scales the player's speed by combo_hit_speed_reduction.
 		    if (((EnemyManager)enemy.GetComponent(typeof(EnemyManager))).ApplyModifier(hit_modifier) > 0 && !one_hit_kill)
 			{
-				enemy.GetComponent<Rigidbody>().AddForce(((Component)this).transform.forward * 0.2f, ForceMode.Impulse);
+				enemy.GetComponent<Rigidbody>().AddForce(transform.forward * 0.2f, ForceMode.Impulse);
 				enemy.GetComponent<Rigidbody>().mass = 1f;
 				playerObject.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 1f);
 			}
@@ -1740,9 +1740,9 @@ public class PlayerController : MonoBehaviour
 					{
 						enemy.GetComponent<Rigidbody>().mass = 0.3f;
 						enemy.GetComponent<Rigidbody>().velocity = Vector3.zero;
-						enemy.GetComponent<Rigidbody>().AddForce(((Component)this).transform.forward * 2.5f, ForceMode.Impulse);
-						enemy.GetComponent<Rigidbody>().AddForce(((Component)this).transform.up * 2f, ForceMode.Impulse);
-						enemy.GetComponent<Rigidbody>().AddForce(((Component)this).transform.right * 1.5f, ForceMode.Impulse);
+						enemy.GetComponent<Rigidbody>().AddForce(transform.forward * 2.5f, ForceMode.Impulse);
+						enemy.GetComponent<Rigidbody>().AddForce(transform.up * 2f, ForceMode.Impulse);
+						enemy.GetComponent<Rigidbody>().AddForce(transform.right * 1.5f, ForceMode.Impulse);
 					}
 					else
 					{
@@ -1756,7 +1756,7 @@ public class PlayerController : MonoBehaviour
 		{
 			use_enemy_physics_hit = true;
 		}
-		((EnemyManager)enemy.GetComponent(typeof(EnemyManager))).DoCollisionLogic(((Component)this).gameObject);
+		((EnemyManager)enemy.GetComponent(typeof(EnemyManager))).DoCollisionLogic(gameObject);
 	}
 
 	/// <summary>
@@ -1768,8 +1768,8 @@ public class PlayerController : MonoBehaviour
 		bullet_fail_called = false;
 		animationTarget[player_states[current_state]].speed = 0.01f;
 		playerData.bt_script.SetAnimSpeed(0.01f);
-		((Component)this).GetComponent<AudioSource>().loop = false;
-		TSGame.GetInstance().PlaySound(((Component)this).gameObject, bullet_manager.GetSound(0), false, false, false);
+		GetComponent<AudioSource>().loop = false;
+		TSGame.GetInstance().PlaySound(gameObject, bullet_manager.GetSound(0), false, false, false);
 		target_event_manager.DisplayTargets(count);
 	}
 
@@ -1790,10 +1790,10 @@ public class PlayerController : MonoBehaviour
 			{
 				grabSound.Pause();
 			}
-			if (((Component)this).GetComponent<AudioSource>().isPlaying)
+			if (GetComponent<AudioSource>().isPlaying)
 			{
 				audio_playing_at_pause = true;
-				((Component)this).GetComponent<AudioSource>().Pause();
+				GetComponent<AudioSource>().Pause();
 			}
 			if ((bool)playerData && (bool)playerData.gadget_object && (bool)playerData.gadget_object.GetComponent<AudioSource>())
 			{
@@ -1808,7 +1808,7 @@ public class PlayerController : MonoBehaviour
 		{
 			if (audio_playing_at_pause)
 			{
-				((Component)this).GetComponent<AudioSource>().Play();
+				GetComponent<AudioSource>().Play();
 			}
 			if ((bool)playerData && (bool)playerData.gadget_object && (bool)playerData.gadget_object.GetComponent<AudioSource>())
 			{
@@ -1862,15 +1862,15 @@ public class PlayerController : MonoBehaviour
 	{
 		if (flag)
 		{
-			((Component)this).GetComponent<AudioSource>().volume = 1f;
+			GetComponent<AudioSource>().volume = 1f;
 			((Component)stepSound).GetComponent<AudioSource>().volume = 1f;
 			((Component)grabSound).GetComponent<AudioSource>().volume = 1f;
 			return;
 		}
-		((Component)this).GetComponent<AudioSource>().Stop();
+		GetComponent<AudioSource>().Stop();
 		((Component)stepSound).GetComponent<AudioSource>().Stop();
 		((Component)grabSound).GetComponent<AudioSource>().Stop();
-		((Component)this).GetComponent<AudioSource>().volume = 0f;
+		GetComponent<AudioSource>().volume = 0f;
 		((Component)stepSound).GetComponent<AudioSource>().volume = 0f;
 		((Component)grabSound).GetComponent<AudioSource>().volume = 0f;
 	}
@@ -1948,7 +1948,7 @@ public class PlayerController : MonoBehaviour
 		EnemyManager enemyManager = (EnemyManager)enemy.GetComponent(typeof(EnemyManager));
 		enemy.GetComponent<Rigidbody>().useGravity = false;
 		enemy.GetComponent<Rigidbody>().velocity = Vector3.zero;
-		enemyManager.DoCollisionLogic(((Component)this).gameObject);
+		enemyManager.DoCollisionLogic(gameObject);
 		if (enemyManager.player_react_type == 1)
 		{
 			DoBombPhysics();
@@ -1972,7 +1972,7 @@ public class PlayerController : MonoBehaviour
 		EnemyManager enemyManager = (EnemyManager)enemy.GetComponent(typeof(EnemyManager));
 		enemy.GetComponent<Rigidbody>().useGravity = false;
 		enemy.GetComponent<Rigidbody>().velocity = Vector3.zero;
-		enemyManager.DoCollisionLogic(((Component)this).gameObject);
+		enemyManager.DoCollisionLogic(gameObject);
 		DoAirHitPhysics();
 		SetState(14, false);
 		playerData.GetSpeedMeter().SubSpeed(1);
@@ -2131,7 +2131,7 @@ public class PlayerController : MonoBehaviour
 		ActivateBodyTrail();
 		lock_motion = false;
 		playerObject.GetComponent<Rigidbody>().velocity = Vector3.zero;
-		playerObject.GetComponent<Rigidbody>().AddForce(((Component)this).transform.up * 6f, ForceMode.Impulse);
+		playerObject.GetComponent<Rigidbody>().AddForce(transform.up * 6f, ForceMode.Impulse);
 		SetState(9, false);
 		// The time multiplier bonus is granted once per wall run. DoRunLogic clears wallRunFlag on
 		// the next run frame.
@@ -2342,11 +2342,11 @@ public class PlayerController : MonoBehaviour
 		}
 		else
 		{
-			float closestDistance = Vector3.Distance(((Component)this).gameObject.transform.position, spawn_points[0].transform.position);
+			float closestDistance = Vector3.Distance(gameObject.transform.position, spawn_points[0].transform.position);
 			GameObject closest = spawn_points[0];
 			for (int i = 0; i < spawn_points.Length; i++)
 			{
-				float distance = Vector3.Distance(((Component)this).gameObject.transform.position, spawn_points[i].transform.position);
+				float distance = Vector3.Distance(gameObject.transform.position, spawn_points[i].transform.position);
 				if (!(closestDistance <= distance))
 				{
 					closest = spawn_points[i];
@@ -2383,7 +2383,7 @@ public class PlayerController : MonoBehaviour
 			{
 				lastPosition.y = safe_reset_y;
 			}
-			((Component)this).GetComponent<AudioSource>().Stop();
+			GetComponent<AudioSource>().Stop();
 			fall_transition_flag = true;
 			playerData.GetSpeedMeter().SetDrain(100f);
 			UpdateFallingAchievements();
@@ -2427,7 +2427,7 @@ public class PlayerController : MonoBehaviour
 		{
 			playerObject.transform.position = spawnPoint.transform.position;
 		}
-		playerData.effectScript.DoEffect(1, ((Component)this).transform.position);
+		playerData.effectScript.DoEffect(1, transform.position);
 		ResetPlayerFlags();
 		SetState(0, false);
 		playerData.GetSpeedMeter().SubSpeed(0);
@@ -2584,8 +2584,8 @@ public class PlayerController : MonoBehaviour
 		}
 		if (OnAnimationTime(player_states[state], sound_start) && playerData.bt_script.bt_state == 1)
 		{
-			((Component)this).GetComponent<AudioSource>().loop = false;
-			TSGame.GetInstance().PlaySound(((Component)this).gameObject, bullet_manager.GetSound(sound_index), false, false, false);
+			GetComponent<AudioSource>().loop = false;
+			TSGame.GetInstance().PlaySound(gameObject, bullet_manager.GetSound(sound_index), false, false, false);
 			playerData.bt_script.bt_state = 2;
 		}
 		if (OnAnimationEnd(player_states[state]))
@@ -2659,8 +2659,8 @@ public class PlayerController : MonoBehaviour
 		}
 		if (OnAnimationTime(player_states[current_state], bullet_manager.GetSoundStart(5)) && playerData.bt_script.bt_state == 1)
 		{
-			((Component)this).GetComponent<AudioSource>().loop = false;
-			TSGame.GetInstance().PlaySound(((Component)this).gameObject, bullet_manager.GetSound(6), false, false, false);
+			GetComponent<AudioSource>().loop = false;
+			TSGame.GetInstance().PlaySound(gameObject, bullet_manager.GetSound(6), false, false, false);
 			playerData.bt_script.bt_state = 2;
 		}
 		if (OnAnimationEnd(player_states[current_state]))
@@ -3172,7 +3172,7 @@ public class PlayerController : MonoBehaviour
 
 	public virtual void Do_Wall_Slide()
 	{
-		if (!((Component)this).GetComponent<AudioSource>().isPlaying && !isPaused)
+		if (!GetComponent<AudioSource>().isPlaying && !isPaused)
 		{
 			playerData.PlaySound(slideSound, true);
 		}
@@ -3200,7 +3200,7 @@ public class PlayerController : MonoBehaviour
 
 	public virtual void Do_Wall_Run()
 	{
-		if (!((Component)this).GetComponent<AudioSource>().isPlaying && !isPaused)
+		if (!GetComponent<AudioSource>().isPlaying && !isPaused)
 		{
 			playerData.PlaySound(wallRunSound, true);
 		}
@@ -3247,7 +3247,7 @@ public class PlayerController : MonoBehaviour
 	public virtual void Do_Climb_Scramble()
 	{
 		animationTarget[player_states[current_state]].speed = climb_speed_modifier;
-		if (!((Component)this).GetComponent<AudioSource>().isPlaying && !isPaused)
+		if (!GetComponent<AudioSource>().isPlaying && !isPaused)
 		{
 			playerData.PlaySound(climbSound, true);
 		}
@@ -3310,7 +3310,7 @@ public class PlayerController : MonoBehaviour
 	/// </summary>
 	public virtual void Do_Slope_Slide()
 	{
-		if (!((Component)this).GetComponent<AudioSource>().isPlaying && !isPaused)
+		if (!GetComponent<AudioSource>().isPlaying && !isPaused)
 		{
 			playerData.PlaySound(slideSound, true);
 		}
@@ -3539,10 +3539,10 @@ public class PlayerController : MonoBehaviour
 		if (OnAnimationEnd(player_states[current_state]))
 		{
 			FlashScreen.Flash(true);
-			playerData.effectScript.DoEffect(6, ((Component)this).transform.position);
+			playerData.effectScript.DoEffect(6, transform.position);
 			if ((bool)playerData.gadget_object)
 			{
-				TSGame.GetInstance().PlaySound(((Component)this).gameObject, playerData.gadget_object.GetComponent<AudioSource>().clip, true, true, false);
+				TSGame.GetInstance().PlaySound(gameObject, playerData.gadget_object.GetComponent<AudioSource>().clip, true, true, false);
 			}
 			if ((bool)shadow)
 			{
@@ -3614,12 +3614,12 @@ public class PlayerController : MonoBehaviour
 	{
 		// The contact point is stored in the player's local space. Its z and y signs drive the
 		// climb and land choices in the jump states.
-		currentContactPoint = ((Component)this).gameObject.transform.InverseTransformPoint(theCollision.contacts[0].point);
+		currentContactPoint = gameObject.transform.InverseTransformPoint(theCollision.contacts[0].point);
 		if (theCollision.gameObject.CompareTag("Bomb"))
 		{
 			StartBlink();
 			Transform bombTransform = theCollision.gameObject.transform;
-			Debug.Log("We hit bomb: " + ComplexGuiUtilities.getFullHierarchyName(bombTransform) + " which is located at: " + bombTransform.position + ", we are at: " + ((Component)this).transform.position);
+			Debug.Log("We hit bomb: " + ComplexGuiUtilities.getFullHierarchyName(bombTransform) + " which is located at: " + bombTransform.position + ", we are at: " + transform.position);
 			DoBombLogic(theCollision.gameObject);
 			return;
 		}
@@ -3696,7 +3696,7 @@ public class PlayerController : MonoBehaviour
 		if (((Component)other).gameObject.CompareTag("Bomb"))
 		{
 			Transform bombTransform = ((Component)other).transform;
-			Debug.Log("We hit bomb: " + ComplexGuiUtilities.getFullHierarchyName(bombTransform) + " which is located at: " + bombTransform.position + ", we are at: " + ((Component)this).transform.position);
+			Debug.Log("We hit bomb: " + ComplexGuiUtilities.getFullHierarchyName(bombTransform) + " which is located at: " + bombTransform.position + ", we are at: " + transform.position);
 			StartBlink();
 			DoBombLogic(((Component)other).gameObject);
 			return;
@@ -3813,7 +3813,7 @@ public class PlayerController : MonoBehaviour
 		SetDeadState(33);
 		if (bEventScript.CheckBoss())
 		{
-			lastPosition = ((Component)this).transform.position;
+			lastPosition = transform.position;
 			Analytics instance = Analytics.GetInstance();
 			if (instance != null)
 				Analytics.BossFightsLost++;
@@ -3961,8 +3961,8 @@ public class PlayerController : MonoBehaviour
 			playerData.time_wave_object = null;
 			lock_motion = true;
 			SetState(5, false);
-			playerObject.GetComponent<Rigidbody>().AddForce(((Component)this).transform.forward * 7f, ForceMode.Impulse);
-			playerObject.GetComponent<Rigidbody>().AddForce(((Component)this).transform.up * 5f, ForceMode.Impulse);
+			playerObject.GetComponent<Rigidbody>().AddForce(transform.forward * 7f, ForceMode.Impulse);
+			playerObject.GetComponent<Rigidbody>().AddForce(transform.up * 5f, ForceMode.Impulse);
 			((Collider)boxCollider).enabled = true;
 		}
 		else if (type == 2)
@@ -4007,7 +4007,7 @@ public class PlayerController : MonoBehaviour
 		LevelInfo levelInfo = GameSceneRoot.instance.getNextLevelInfo();
 		Debug.Log("newLevelInfo = " + levelInfo.levelName + ", " + levelInfo.isBoss);
 		StartCoroutine(HandleSmokeBombMusic(levelInfo.isBoss));
-		((Component)this).SendMessage("instantlyLoadNextLevel", (object)levelInfo);
+		SendMessage("instantlyLoadNextLevel", (object)levelInfo);
 	}
 
 	private IEnumerator HandleSmokeBombMusic(bool isBoss)
@@ -4132,9 +4132,9 @@ public class PlayerController : MonoBehaviour
 
 	public virtual void StopPlayerAudio()
 	{
-		if (((Component)this).GetComponent<AudioSource>().isPlaying)
+		if (GetComponent<AudioSource>().isPlaying)
 		{
-			((Component)this).GetComponent<AudioSource>().Stop();
+			GetComponent<AudioSource>().Stop();
 		}
 		if (stepSound.isPlaying)
 		{
@@ -4220,7 +4220,7 @@ public class PlayerController : MonoBehaviour
 		buildingScript.movePlayerStartPosition(100f);
 		GameObject building = buildingScript.SpawnBuilding(buildingPos, false, false, false);
 		spawn_points = ((BuildingSpawnTrigger)((BuildingManager)building.GetComponent(typeof(BuildingManager))).trigger.GetComponent(typeof(BuildingSpawnTrigger))).spawn_points;
-		((Component)this).gameObject.transform.position = spawn_points[0].transform.position;
+		gameObject.transform.position = spawn_points[0].transform.position;
 		ResetPlayerFlags();
 		SetState(0, false);
 	}
@@ -4292,14 +4292,14 @@ public class PlayerController : MonoBehaviour
 		GameObject building = buildingScript.SpawnBuilding(buildingPos, true, false, false);
 		((BuildingSpawnTrigger)((BuildingManager)building.GetComponent(typeof(BuildingManager))).trigger.GetComponent(typeof(BuildingSpawnTrigger))).display_gadget_buttons = true;
 		spawn_points = ((BuildingSpawnTrigger)((BuildingManager)building.GetComponent(typeof(BuildingManager))).trigger.GetComponent(typeof(BuildingSpawnTrigger))).spawn_points;
-		((Component)this).gameObject.transform.position = spawn_points[0].transform.position;
-		DistanceTraveledScript.Distance = ((Component)this).gameObject.transform.position.z - ScoreManager.distance_start;
+		gameObject.transform.position = spawn_points[0].transform.position;
+		DistanceTraveledScript.Distance = gameObject.transform.position.z - ScoreManager.distance_start;
 		if (use_smoke_bomb)
 		{
-			playerData.effectScript.DoEffect(6, ((Component)this).transform.position);
+			playerData.effectScript.DoEffect(6, transform.position);
 			if ((bool)playerData.gadget_object)
 			{
-				TSGame.GetInstance().PlaySound(((Component)this).gameObject, playerData.gadget_object.GetComponent<AudioSource>().clip, true, true, false);
+				TSGame.GetInstance().PlaySound(gameObject, playerData.gadget_object.GetComponent<AudioSource>().clip, true, true, false);
 			}
 		}
 	}
@@ -4342,16 +4342,16 @@ public class PlayerController : MonoBehaviour
 		GameObject building = buildingScript.SpawnBuilding(buildingPos, true, false, false);
 		((BuildingSpawnTrigger)((BuildingManager)building.GetComponent(typeof(BuildingManager))).trigger.GetComponent(typeof(BuildingSpawnTrigger))).display_gadget_buttons = false;
 		spawn_points = ((BuildingSpawnTrigger)((BuildingManager)building.GetComponent(typeof(BuildingManager))).trigger.GetComponent(typeof(BuildingSpawnTrigger))).spawn_points;
-		((Component)this).gameObject.transform.position = spawn_points[0].transform.position;
-		DistanceTraveledScript.Distance = ((Component)this).gameObject.transform.position.z - ScoreManager.distance_start;
+		gameObject.transform.position = spawn_points[0].transform.position;
+		DistanceTraveledScript.Distance = gameObject.transform.position.z - ScoreManager.distance_start;
 		ResetPlayerFlags();
 		SetState(0, false);
 		if (use_smoke_bomb)
 		{
-			playerData.effectScript.DoEffect(6, ((Component)this).transform.position);
+			playerData.effectScript.DoEffect(6, transform.position);
 			if ((bool)playerData.gadget_object)
 			{
-				TSGame.GetInstance().PlaySound(((Component)this).gameObject, playerData.gadget_object.GetComponent<AudioSource>().clip, true, true, false);
+				TSGame.GetInstance().PlaySound(gameObject, playerData.gadget_object.GetComponent<AudioSource>().clip, true, true, false);
 			}
 		}
 	}
@@ -4395,7 +4395,7 @@ public class PlayerController : MonoBehaviour
 		}
 		else
 		{
-			((Component)this).gameObject.layer = 8;
+			gameObject.layer = 8;
 			player_skin.enabled = true;
 		}
 	}
@@ -4474,11 +4474,11 @@ public class PlayerController : MonoBehaviour
 				Debug.LogError("newBuilding is null!!!!");
 			else if (type == EventTransitionType.LevelChange && newBuilding != null)
 			{
-				((Component)this).transform.position = newBuilding.transform.position + new Vector3(0f, -2f, -8f);
+				transform.position = newBuilding.transform.position + new Vector3(0f, -2f, -8f);
 				SpawnBuildings.GetInstance().updatePlayerStartPosition();
 				((Behaviour)this).enabled = false;
-				((Component)this).SendMessage("NewBuildingPosition", (object)newBuilding.transform.position);
-				newBuilding.BroadcastMessage("forceSpawnNow", (object)((Component)this).GetComponent<Collider>());
+				SendMessage("NewBuildingPosition", (object)newBuilding.transform.position);
+				newBuilding.BroadcastMessage("forceSpawnNow", (object)GetComponent<Collider>());
 			}
 			bEventScript.Reset();
 		}
@@ -4525,9 +4525,9 @@ public class PlayerController : MonoBehaviour
 		Debug.Log("Going back to Rooftop Running, re-enabling PlayerController");
 		((Behaviour)this).enabled = true;
 		TTLoadLevel = true;
-		((Component)this).transform.parent = ((Component)GameSceneRoot.instance).gameObject.transform;
-		((Component)this).transform.localRotation = Quaternion.identity;
-		((Component)this).GetComponent<Collider>().isTrigger = false;
+		transform.parent = ((Component)GameSceneRoot.instance).gameObject.transform;
+		transform.localRotation = Quaternion.identity;
+		GetComponent<Collider>().isTrigger = false;
 		if (nextLevelInfo.isBoss)
 		{
 			StartCoroutine("SetUpBoss");

@@ -92,12 +92,10 @@ public class PizzaManager : UnityEngine.MonoBehaviour
                     dir.Normalize();
                     UnityEngine.Vector3 position = transform.position;
                     position.y += ((dir.y) * speed * UnityEngine.Time.deltaTime);
-                    UnityEngine.Vector3 movedPosition = position;
-                    transform.position = movedPosition;
+                    transform.position = position;
                     UnityEngine.Vector3 position2 = transform.position;
                     position2.z += ((dir.z) * speed * UnityEngine.Time.deltaTime);
-                    UnityEngine.Vector3 movedPosition2 = position2;
-                    transform.position = movedPosition2;
+                    transform.position = position2;
                 } else {
                     track_flag = false;
                 }

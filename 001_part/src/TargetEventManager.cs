@@ -171,14 +171,11 @@ public class TargetEventManager : MonoBehaviour
     }
 
     public virtual void Update() {
-
-        bool mode_activated =(bool) true;
-
         if( activated == false )
         {
             // After the recap the coin label is cleared and the combo reset once
             // score_display_duration seconds pass.
-            if(display_score == mode_activated)
+            if(display_score)
             {
                 score_timer += Time.deltaTime;
                 if( score_timer > score_display_duration )
@@ -191,7 +188,7 @@ public class TargetEventManager : MonoBehaviour
             }
 
             // Setting UpdateNow while idle reapplies the difficulty settings on the next frame.
-            if(UpdateNow == mode_activated)
+            if(UpdateNow)
             {
                 UpdateNow = false;
                 UpdateVariables();
@@ -528,7 +525,6 @@ public class TargetEventManager : MonoBehaviour
 
     public virtual void UpdateVariables()
     {
-        bool mode_set_true = (bool) true;
         Target1Script.TypeB = false;
         Target2Script.TypeB = false;
         Target3Script.TypeB = false;
@@ -599,27 +595,27 @@ public class TargetEventManager : MonoBehaviour
         }
         
         // TypeB targets shrink by TypeBScaleFactor; with 0.5 they start at 0.275 and end at 0.1.
-        if( Target1Script.TypeB == mode_set_true )
+        if( Target1Script.TypeB )
         {
             Target1Script.StartSize = TargetStartSize*TypeBScaleFactor;
             Target1Script.EndSize = TargetEndSize*TypeBScaleFactor;
         }
-        if( Target2Script.TypeB == mode_set_true )
+        if( Target2Script.TypeB )
         {
             Target2Script.StartSize = TargetStartSize*TypeBScaleFactor;
             Target2Script.EndSize = TargetEndSize*TypeBScaleFactor;
         }
-        if( Target3Script.TypeB == mode_set_true )
+        if( Target3Script.TypeB )
         {
             Target3Script.StartSize = TargetStartSize*TypeBScaleFactor;
             Target3Script.EndSize = TargetEndSize*TypeBScaleFactor;
         }
-        if( Target4Script.TypeB == mode_set_true )
+        if( Target4Script.TypeB )
         {
             Target4Script.StartSize = TargetStartSize*TypeBScaleFactor;
             Target4Script.EndSize = TargetEndSize*TypeBScaleFactor;
         }
-        if( Target5Script.TypeB == mode_set_true )
+        if( Target5Script.TypeB )
         {
             Target5Script.StartSize = TargetStartSize*TypeBScaleFactor;
             Target5Script.EndSize = TargetEndSize*TypeBScaleFactor;

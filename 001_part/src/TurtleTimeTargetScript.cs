@@ -46,13 +46,12 @@ public class TurtleTimeTargetScript : UnityEngine.MonoBehaviour
 
     public virtual void OnEnable()
     {
-        bool a = true;
         this.Reset();
 
         // Scaling happens only on the first enable, so a TypeB target that is re-enabled keeps
         // its scaled StartSize and EndSize. For example, with a factor of 0.5, StartSize goes
         // 1, then stays 0.5.
-        if (this.TypeB == a && !this.TypeBScaled)
+        if (this.TypeB && !this.TypeBScaled)
         {
             this.StartSize *= this.TypeBScaleFactor;
             this.EndSize *= this.TypeBScaleFactor;
@@ -75,8 +74,6 @@ public class TurtleTimeTargetScript : UnityEngine.MonoBehaviour
 
     public virtual void Update()
     {
-        bool a = true;
-
         if (PlayerController.isPaused)
             return;
 
@@ -86,7 +83,7 @@ public class TurtleTimeTargetScript : UnityEngine.MonoBehaviour
         {
             // The fail marker is left at the target's spot for about one second, then moved back
             // to the origin.
-            if (this.Fail == a)
+            if (this.Fail)
             {
                 this.FailTimer += UnityEngine.Time.deltaTime;
 

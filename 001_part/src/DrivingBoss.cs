@@ -714,8 +714,8 @@ public class DrivingBoss : ShellRaiserTargetableObject {
         laserChargeUpEffectRight.SetActive(true);
         // Shot strings are 1-based lane digits, "1" to "3"; subtracting 1 gives the index into
         // laserShotPositions and the van lane. lastShotString starts at "1", lane index 0.
-        int lastShotInt = Int32.Parse(lastShotString) - Int32.Parse("1");
-        int currentShotInt = Int32.Parse(currentShotString) - Int32.Parse("1");
+        int lastShotInt = Int32.Parse(lastShotString) - 1;
+        int currentShotInt = Int32.Parse(currentShotString) - 1;
 
         crossFadeAnimationAtSpeed(laserIdleAnimation, laserSpeed);
 
@@ -929,7 +929,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
             becomeUnattackable();
 
             if (currentStateString.Length == 1) {
-                positionIndexInt = Int32.Parse(currentStateString[0].ToString()) - Int32.Parse("1");
+                positionIndexInt = Int32.Parse(currentStateString[0].ToString()) - 1;
 
                 becomeAttackable(animationSide, positionIndexInt);
             }
@@ -937,11 +937,11 @@ public class DrivingBoss : ShellRaiserTargetableObject {
             // For two lanes, the left hand takes the lower lane and the right hand the higher,
             // matching the sorted string.
             if (currentStateString.Length >= 2) {
-                positionIndexInt = Int32.Parse(currentStateString[0].ToString()) - Int32.Parse("1");
+                positionIndexInt = Int32.Parse(currentStateString[0].ToString()) - 1;
 
                 becomeAttackable(TargetableSide.LEFT, positionIndexInt);
 
-                positionIndexInt = Int32.Parse(currentStateString[1].ToString()) - Int32.Parse("1");
+                positionIndexInt = Int32.Parse(currentStateString[1].ToString()) - 1;
 
                 becomeAttackable(TargetableSide.RIGHT, positionIndexInt);
             }
@@ -1209,7 +1209,7 @@ public class DrivingBoss : ShellRaiserTargetableObject {
 
     bool checkForHitsInAttackState(string state) {
         for (int i = 0; i < state.Length; i++) {
-            if (VanController.Instance.getCurrentLane() == Int32.Parse(state[i].ToString()) - Int32.Parse("1")) {
+            if (VanController.Instance.getCurrentLane() == Int32.Parse(state[i].ToString()) - 1) {
                 return true;
             }
         }

@@ -188,16 +188,11 @@ public class ChallengeManager : MonoBehaviour
 
                 if (challenge != null)
                 {
-                    // All matches every character. A challenge tied to specific characters is
-                    // taken only when at least two characters are unlocked, and is otherwise
-                    // dropped from the pool.
-                    if (challenge.RequiredCharacter == SOLRALIOUpgradeStoreCharacterMask.All || MoreThanOneUnlocked())
+                    // A challenge that CanActivate refuses is dropped from the pool.
+                    if (CanActivate(challenge))
                     {
-                        if (challenge.RandomCharSetup())
-                        {
-                            activeChallenges[challenge.id] = challenge;
-                            i++;
-                        }
+                        activeChallenges[challenge.id] = challenge;
+                        i++;
                     }
                 }
                 else
@@ -210,6 +205,17 @@ public class ChallengeManager : MonoBehaviour
         AddChallengesToList();
         Save();
         SaveToDisk();
+    }
+
+    /// <summary>
+    /// All matches every character. A challenge tied to specific characters is taken only when at
+    /// least two characters are unlocked, and a random-character one only when a character can be
+    /// picked for it.
+    /// </summary>
+    bool CanActivate(Challenge challenge)
+    {
+        return (challenge.RequiredCharacter == SOLRALIOUpgradeStoreCharacterMask.All || MoreThanOneUnlocked()) &&
+               challenge.RandomCharSetup();
     }
 
     public virtual void AddChallengesToList()
@@ -356,9 +362,7 @@ public class ChallengeManager : MonoBehaviour
             // The replacement is added even if the active count is already at the maximum.
             Challenge nextChallenge = this.GetNextChallenge();
 
-            if (nextChallenge != null &&
-                !((nextChallenge.RequiredCharacter == SOLRALIOUpgradeStoreCharacterMask.All || MoreThanOneUnlocked()) &&
-                  nextChallenge.RandomCharSetup()))
+            if (nextChallenge != null && !CanActivate(nextChallenge))
             {
                 nextChallenge = null;
             }

@@ -37,9 +37,10 @@ public class CheatMenuScript : MonoBehaviour
 		
 		public virtual void Awake ()
 		{
-				// Instance is set in Awake, before Start runs the duplicate check. A duplicate
-				// therefore briefly overwrites Instance until it is destroyed.
-				Instance = this;
+				// Instance is set in Awake, before Start runs the duplicate check. A duplicate that
+				// arrives while the kept copy lives leaves Instance on the kept copy.
+				if (Instance == null)
+						Instance = this;
 		}
 		
 		public virtual void Start ()

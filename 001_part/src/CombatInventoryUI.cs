@@ -446,9 +446,8 @@ public class CombatInventoryUI : MonoBehaviour
 
 	public virtual IEnumerator HandleButtonClose()
 	{
-		// doingIntro is read before the first yield. HandleIntro clears the flag right after
-		// starting this coroutine, and reading it first keeps the pause button disabled when the
-		// intro closes the panel.
+		// doingIntro is read before the first yield. Stopping HandleIntro below clears the flag,
+		// and reading it first keeps the pause button disabled when the intro closes the panel.
 		bool shouldEnablePauseButton = !doingIntro;
 		buttonScript.gameObject.GetComponent<Collider>().enabled = false;
 		// Time is restored before waiting, because WaitForSeconds uses scaled time and would never
@@ -458,6 +457,7 @@ public class CombatInventoryUI : MonoBehaviour
 		// A manual close also cancels the remaining automatic intro steps, and a pending open
 		// pause, which CloseDelay's late isOpen would otherwise let freeze play.
 		StopCoroutine("HandleIntro");
+		doingIntro = false;
 		StopCoroutine("HandleOpenPause");
 		isOpen = false;
 		animGroup.Play("combat_invintory_out");

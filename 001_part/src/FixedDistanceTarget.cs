@@ -42,9 +42,7 @@ public class FixedDistanceTarget : MonoBehaviour
 		Debug.Log("Started the scale");
 		while (this.gameObject != null)
 		{
-			// Once the scale equals minScale exactly it is no longer recomputed.
-			if (this.transform.localScale != minScale)
-				this.transform.localScale = minScale * (Vector3.Distance(this.transform.position, PlayerDataFunctions.GetPlayerObject().transform.position) * 0.3f);
+			this.transform.localScale = minScale * (Vector3.Distance(this.transform.position, PlayerDataFunctions.GetPlayerObject().transform.position) * 0.3f);
 			if (! (this.transform.localScale.z <= maxScale.z))
 				this.transform.localScale = maxScale;
 			if (! (this.transform.localScale.z >= minScale.z))

@@ -20,10 +20,10 @@ public class GestureManager : MonoBehaviour
     }
 
     [SerializeField]
-    float	horizontalMinimumDistance = 50.0f;
+    float	horizontalMinimumDistance = 0.25f;
 
     [SerializeField]
-    float	verticalMinimumDistance = 50.0f;
+    float	verticalMinimumDistance = 0.25f;
 
     [NonSerialized]
     static int NO_TOUCH = -2; // Unity returs fingerId 0 as the initial touch
@@ -43,8 +43,8 @@ public class GestureManager : MonoBehaviour
             shakeThreshold = GameDataManager.Instance().floatConstants["SHAKE_THRESHOLD_TABLET"];
 
         if(Screen.dpi > 0){
-            // The serialized distances are taken as inches and turned into pixels; at 326 dpi, 50
-            // becomes 16300. When dpi is unknown, fixed pixel values are used.
+            // The serialized distances are taken as inches and turned into pixels; at 326 dpi, 0.25
+            // becomes 81.5. When dpi is unknown, fixed pixel values are used.
             horizontalMinimumDistance *= Screen.dpi;
             verticalMinimumDistance *= Screen.dpi;
         } else {

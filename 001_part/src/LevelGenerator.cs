@@ -80,7 +80,7 @@ public class LevelGenerator : UnityEngine.MonoBehaviour
         blankStart = GameDataManager.Instance().integerConstants["BLANK_START"];
         blankAfterTurn = GameDataManager.Instance().integerConstants["BLANK_AFTER_TURN"];
         minTrans = GameDataManager.Instance().integerConstants["MIN_BRANCHES_PER_STREET_RUN"];
-        maxTrans = GameDataManager.Instance().integerConstants["MIN_BRANCHES_PER_STREET_RUN"];
+        maxTrans = GameDataManager.Instance().integerConstants["MAX_BRANCHES_PER_STREET_RUN"];
         numBridges = UnityEngine.Random.Range(GameDataManager.Instance().integerConstants["MIN_BRIDGES_PER_STREET_RUN"], GameDataManager.Instance().integerConstants["MAX_BRIDGES_PER_STREET_RUN"] + 1);
         bridgeLength = UnityEngine.Random.Range(GameDataManager.Instance().integerConstants["MIN_BRIDGE_LENGTH_PER_STREET_RUN"], GameDataManager.Instance().integerConstants["MAX_BRIDGE_LENGTH_PER_STREET_RUN"] + 1);
         lengths = new Dictionary<int, List<int>>();
@@ -499,6 +499,7 @@ public class LevelGenerator : UnityEngine.MonoBehaviour
             if (trans == null)
             {
                 UnityEngine.Debug.LogError("Killing AddObstaclesToBlock co-routine because something destroyed trans, make sure that things continue to generate after this");
+                addingObstaclesToBlock = false;
                 yield return null;
                 yield break;
             }
@@ -674,13 +675,11 @@ public class LevelGenerator : UnityEngine.MonoBehaviour
             List<RowObstacle> pattern = patterns[i];
             for (int j = 0; j < pattern.Count; j++)
             {
-                if (null == pattern[j])
+                if (null != pattern[j])
                 {
-                    blocksIndex++;
-                    continue;
+                    pattern[j].transform.parent = blocks[index].obstaclesHigh[blocksIndex];
+                    pattern[j].transform.localPosition = UnityEngine.Vector3.zero;
                 }
-                pattern[j].transform.parent = blocks[index].obstaclesHigh[blocksIndex];
-                pattern[j].transform.localPosition = UnityEngine.Vector3.zero;
                 blocksIndex++;
                 if (blocksIndex >= blocks[index].obstaclesHigh.Count)
                 {
@@ -850,7 +849,8 @@ public class LevelGenerator : UnityEngine.MonoBehaviour
             skip.Add(i * fullRowChunk);
         }
 
-        for (int i = 0; i < numBridges; i++) {
+        // Each bridge type is used at most once, so no more bridges are placed than there are types.
+        for (int i = 0; i < numBridges && i < bridgeTypeCounts.Count; i++) {
         	 Bridge selectedBridge = new Bridge();
 
         	 // A type is drawn again until one is found that has not been used yet, so each bridge

@@ -271,10 +271,10 @@ using System.Collections.Generic;
 	{
 		TSGame.ShowBusyIcon();
 		Debug.LogWarning("Trying to downloaf a bundle I guess?");
-		DontDestroyOnLoad(gameObject);
 		// DontDestroyOnLoad only applies to root objects, so the player is detached from its
 		// parent first.
 		gameObject.transform.parent = null;
+		DontDestroyOnLoad(gameObject);
 		StartCoroutine(RezPicker.LoadLevelCoroutine("Postgame", null));
 	}
 

@@ -657,7 +657,8 @@ public class ResultsUI : MonoBehaviour
                 if (analytics != null && currentLevel < AccountManager.Instance().MaxLevel && !skipClicked)
                 {
                     yield return StartCoroutine(ApplyXp(prevXp, currentLevel, challenge.challengeBar));
-                    challenge.challengeBar.experianceParticle.gameObject.SetActive(false);
+                    if (challenge.challengeBar.experianceParticle != null)
+                        challenge.challengeBar.experianceParticle.gameObject.SetActive(false);
                 }
                 
                 if ((newChallenge != null) && challenge.challengeBar != null && !skipClicked)

@@ -239,9 +239,8 @@ public class SpeedMeter : MonoBehaviour
 		glow.transform.localPosition = Vector3.Lerp(endPoint, startPoint, fillAmount);
 		healthBarSprite.fillAmount = fillAmount;
 		
-		// fillAmount is at most 1, so against max_size 1000 (threshold 290) this test is true
-		// whenever no end-of-run is active.
-		if(fillAmount < max_size *0.29f && !playerEngine.handle_end_run_active){
+		// The alert shows below 29% of a full meter, unless an end-of-run is active.
+		if(fillAmount < 0.29f && !playerEngine.handle_end_run_active){
 			if(alert_icon) alert_icon.enabled = true;
 		}else if(alert_icon){
 			alert_icon.enabled = false;
@@ -437,10 +436,9 @@ public class SpeedMeter : MonoBehaviour
 			
 		if(type == 1) // Combat
 		{
-			// The Raph reduction is applied here and again in SubSpeedWithDamageAmount, so it
-			// compounds.
+			// The Raph reduction is applied once, in SubSpeedWithDamageAmount.
 			if(playerScript.animationTarget.gameObject.transform.name == "Raph" && !(bEventScript.CheckBoss()) && DrivingBoss.instance == null) // Raphael
-				SubSpeedWithDamageAmount(energy_penalty_value * (1 - GameDataManager.Instance().floatConstants["RAPH_DAMAGE_MOD"]) * combat_energy_penalty_modfier * boss_bonus_mod * level_energy_depletion_modifier[current_level]);
+				SubSpeedWithDamageAmount(energy_penalty_value * combat_energy_penalty_modfier * boss_bonus_mod * level_energy_depletion_modifier[current_level]);
 			else
 				SubSpeedWithDamageAmount(energy_penalty_value * combat_energy_penalty_modfier * boss_bonus_mod * level_energy_depletion_modifier[current_level]);
 		}

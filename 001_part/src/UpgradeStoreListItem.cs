@@ -119,12 +119,16 @@ public class UpgradeStoreListItem : MonoBehaviour
 			if (Int32.TryParse(priceLabel.text, out i))
 			{
 				// The two extend items are priced in ooze and everything else in coins. For
-				// example, a price of 500 against 300 coins turns red. Non-numeric text is left as
-				// it is.
+				// example, a price of 500 against 300 coins turns red, and white again once it is
+				// affordable. Non-numeric text is left as it is.
 				if (i > ((item.referenceID == "shellraiserExtendTT" || item.referenceID == "bikeExtendTT") ? AccountManager.Instance().Ooze :AccountManager.Instance().Coins))
 				{
 					priceLabel.effectColor = Color.black;
 					priceLabel.color = Color.red;	
+				}
+				else
+				{
+					priceLabel.color = Color.white;
 				}
 			}
 		}
@@ -333,13 +337,13 @@ public class UpgradeStoreListItem : MonoBehaviour
 					// The localized text carries a literal "{0}", which is replaced with the
 					// required level.
 					levelLabel.text = LORNETIALocalization.Get("!!AVAILABLE_AT_LEVEL_{0}").Replace("{0}",lvlReq.ToString());
-					NGUITools.SetActive(buyLabelGrey.gameObject, false);
+					NGUITools.SetActive(buyLabelGrey.gameObject, true);
 					buyButton.SetGrey();
 				}
 				else
 				{	
 					NGUITools.SetActive(levelLabel.gameObject, false);
-					NGUITools.SetActive(buyLabelGrey.gameObject, true);
+					NGUITools.SetActive(buyLabelGrey.gameObject, false);
 					buyButton.SetOn();
 				}
 			}

@@ -499,7 +499,7 @@ public class VanController : MonoBehaviour {
 
 	public virtual void HandleDrivingBossOutro()
 	{
-		vanController.HandleDrivingBossIntro();
+		vanController.HandleDrivingBossOutro();
 	}
 	
 	

@@ -42,10 +42,10 @@ public class WireTransitionPiece : MonoBehaviour
 
     public virtual void unhookRepeatingWireSegment()
     {
-        DontDestroyOnLoad(repeatingWireSection);
         // Unparenting means the repeating section is no longer moved or destroyed along with this
-        // piece.
+        // piece. DontDestroyOnLoad only applies to root objects, so it comes after.
         repeatingWireSection.transform.parent = null;
+        DontDestroyOnLoad(repeatingWireSection);
     }
 
 

@@ -117,6 +117,7 @@ public class ChallengeTests : GameTest
         List<Challenge> before = challenges.ActiveChallengeList.ToList();
 
         ResultsUI results = ResultsScreen();
+        foreach (ChallengeBar bar in results.challengeBars) bar.experianceParticle = null;   // bars with no particle
         Engine.RunFrames(1200);
         Assert.Equal(1234 + 100, AccountManager.Instance().Coins);
         Assert.Equal(50, AccountManager.Instance().CharacterExperience["Leo"]);

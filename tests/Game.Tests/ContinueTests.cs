@@ -10,6 +10,7 @@ public class ContinueTests : GameTest
     {
         Assert.True(Program.Boot(600));
         GameObject player = new GameObject("Player");
+        player.transform.parent = new GameObject("Level").transform;
         PlayerDataFunctions.scoreManager = player.AddComponent<ScoreManager>();
         ScoreManager.instance.Init();
         ScoreManager.instance.addCoin(runCoins);
@@ -162,6 +163,7 @@ public class ContinueTests : GameTest
         Engine.RunFrames(200);
         Assert.False(wheel);
         Assert.Equal("Postgame", Application.loadedLevelName);
+        Assert.True(PlayerDataFunctions.instance);   // the player, taken out of its level, comes along
     }
 
     [Fact]

@@ -112,7 +112,7 @@ public class DrivingTests : GameTest
         GameObject street = new GameObject("LevelGenerator");
         street.SetActive(false);
         LevelGenerator.instance = street.AddComponent<LevelGenerator>();
-        Set(new GameObject("GestureManager").AddComponent<GestureManager>(), "horizontalMinimumDistance", 0.25f, "verticalMinimumDistance", 0.25f);   // inches
+        new GameObject("GestureManager").AddComponent<GestureManager>();   // its own swipe distances, at 320 dpi
 
         GameObject root = new GameObject("VanSystem");
         root.SetActive(false);
@@ -371,6 +371,12 @@ public class DrivingTests : GameTest
             hand.boss = boss;
             Set(boss, "baxter" + side + "HandEffectTarget", hand);
         }
+        // Casey's bike taunts him: at the intro, on each hit and, once he is beaten, in victory.
+        ChallengeManager.Instance().ChallengingCharacter = SOLRALIOUpgradeStoreCharacterMask.Casey;
+        Animation casey = Add<Animation>("CaseyBike");
+        foreach (string taunt in new[] { "Taunt", "Taunt_Hit", "Taunt_Victory" })
+            Clip(casey, "Casey_Bike_" + taunt, 5f);
+        Set(raiser, "animatedCasey", casey, "animatedPuckShooter", Add<Animation>("PuckShooter"));
         baxter.SetActive(true);
         Engine.RunFrames(1);
         van.drivingBossSetup();     // the boss level's start: BOSS_HEALTH 1000 on the bar, the intro
@@ -386,6 +392,8 @@ public class DrivingTests : GameTest
         Assert.Equal(2, GameSceneRoot.instance.gameDifficultyLevel);
         hand.SendMessage("HitByPlayerShot", 10f);   // a shot landing after his death
         Assert.Equal(2, GameSceneRoot.instance.gameDifficultyLevel);
+        Engine.RunFrames(90);
+        Assert.True(casey.IsPlaying("Casey_Bike_Taunt_Victory"));
 
         // His next attack follows the chain's weights from the current one ("Smash,1": Mines,1
         // 0.4, Blast,1 0.4, Smash,2 0.2); an attack's sequence (speed) is drawn by weight (2 : 1).

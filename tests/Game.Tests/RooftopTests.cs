@@ -76,6 +76,7 @@ public class RooftopTests : GameTest
     public void EnergyDrainsRefillsTakesDamageAndTurnsRedInDanger()
     {
         BootRooftop();
+        meter.alert_icon = Make<MeshRenderer>("AlertIcon");
         meter.AllowDrain(true);
         Engine.RunFrames(120);
         Assert.Equal(68f, meter.GetSpeed(), 1);
@@ -84,13 +85,31 @@ public class RooftopTests : GameTest
         meter.SubSpeed(0);
         Assert.Equal(63f, meter.GetSpeed(), 1);
         Engine.RunFrames(1);
-        Assert.Equal((false, Color.white), (meter.isInDangerZone, meter.barSprite.color));
+        Assert.Equal((false, Color.white, false), (meter.isInDangerZone, meter.barSprite.color, meter.alert_icon.enabled));
 
         meter.SubSpeed(1);
         Assert.Equal(43f, meter.GetSpeed(), 1);
         Engine.RunFrames(1);
         Assert.Equal((true, Color.red, ""), (meter.isInDangerZone, meter.barSprite.color, Errors()));
         Assert.Equal(0.43f, meter.barSprite.fillAmount, 2);
+
+        // Raph's combat hit is cut once, by the amount the meter predicts.
+        PlayerDataFunctions.instance.animationTarget.name = "Raph";
+        float predicted = meter.getSubSpeedDamageAmountForType(1), speed = meter.GetSpeed();
+        meter.SubSpeed(1);
+        Assert.Equal((15f, speed - predicted), (predicted, meter.GetSpeed()));
+        Engine.RunFrames(1);
+        Assert.True(meter.alert_icon.enabled);
+
+        // Super orbs toggled on the kept cheat menu still count after a scene brings a second copy.
+        CheatMenuScript cheats = Make<CheatMenuScript>("CheatMenu");
+        Engine.RunFrames(1);
+        cheats.SuperEnergyOrbs();
+        Make<CheatMenuScript>("CheatMenu");
+        Engine.RunFrames(1);
+        speed = meter.GetSpeed();
+        meter.AddSpeed();
+        Assert.Equal(speed + 25f, meter.GetSpeed(), 1);
     }
 
     [Fact]

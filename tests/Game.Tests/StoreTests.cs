@@ -169,6 +169,7 @@ public class StoreTests : GameTest
         GameDataManager.Instance().storeData["GADGET_LASER"].buyPrice = "100";
         StoreScene.Open("OnGadgetClicked");
         UpgradeStoreListItem laser = StoreScene.Row("GADGET_LASER");
+        Assert.False(laser.buyLabelGrey.gameObject.activeSelf);
         Assert.Equal("Laser Bot", laser.nameLabel.text);
         Assert.Equal("Shoots enemies in front of you.", laser.descriptionLabel.text);
         StoreScene.Click(laser.buyButton);
@@ -194,6 +195,13 @@ public class StoreTests : GameTest
         StoreScene.Build(50);
         GameDataManager.Instance().storeData["GADGET_LASER"].buyPrice = "100";
         StoreScene.Open("OnGadgetClicked");
+        // The price shows red while unaffordable, and white again once a refresh finds it affordable.
+        UILabel price = StoreScene.Row("GADGET_LASER").priceLabel;
+        Assert.Equal(Color.red, price.color);
+        AccountManager.Instance().Coins = 500;
+        StoreScene.Store.RefreshStoreItems();
+        Assert.Equal(Color.white, price.color);
+        AccountManager.Instance().Coins = 50;
         StoreScene.Click(StoreScene.Row("GADGET_LASER").buyButton);
         Engine.RunFrames(60);
 

@@ -52,10 +52,13 @@ public class StreetMapTests : GameTest
 
     // The booted game with the driving scene's street objects: the van, the player, the scene
     // root, and the level generator with its block pool, one fork piece, the row mount prefab and
-    // the preloaded map objects named after the object groups' prefabs.
-    void BuildStreet()
+    // the preloaded map objects named after the object groups' prefabs. The constants given
+    // replace the game data's.
+    void BuildStreet(params (string name, int value)[] constants)
     {
         Assert.True(Program.Boot(600));
+        foreach ((string name, int value) in constants)
+            GameDataManager.Instance().integerConstants[name] = value;
         SaveDataManager.Instance.SetSavedInt("Driving_Tutorial_Complete", 0);
         Random.seed = 7;
         new GameObject("GameSceneRoot").AddComponent<GameSceneRoot>();
@@ -144,6 +147,49 @@ public class StreetMapTests : GameTest
         }
         Assert.True(ramps > 0);
         Assert.DoesNotContain(Engine.Logs, l => l.StartsWith("[Exception]") || l.StartsWith("[Error]"));
+    }
+
+    // The run's fork count is drawn up to its maximum, and a run asked for more bridges than
+    // there are bridge types still lays out its street.
+    [Fact]
+    public void ForksAreDrawnUpToTheirMaximumAndEachBridgeTypeIsUsedOnce()
+    {
+        Assert.True(System.Threading.Tasks.Task.Run(() => BuildStreet(("MIN_BRANCHES_PER_STREET_RUN", 1), ("MAX_BRANCHES_PER_STREET_RUN", 3),
+            ("MIN_BRIDGES_PER_STREET_RUN", 3), ("MAX_BRIDGES_PER_STREET_RUN", 3))).Wait(10000));
+        FieldInfo forks = typeof(LevelGenerator).GetField("numTrans", BindingFlags.Instance | BindingFlags.NonPublic);
+        FieldInfo bridges = typeof(LevelGenerator).GetField("bridges", BindingFlags.Instance | BindingFlags.NonPublic);
+        SortedSet<int> counts = new SortedSet<int>();
+        for (int i = 0; i < 20; i++)
+        {
+            gen.Awake();
+            counts.Add((int)forks.GetValue(gen));
+            Assert.InRange(((Dictionary<int, Bridge>)bridges.GetValue(gen)).Count, 1, 2);
+        }
+        Assert.Equal(new[] { 1, 2, 3 }, counts);
+        Assert.DoesNotContain(Engine.Logs, l => l.StartsWith("[Exception]"));
+    }
+
+    // A fork's reordered patterns move on to the next block after an empty last slot, and a slot
+    // destroyed while obstacles are placed ends the placing.
+    [Fact]
+    public void ObstacleSlotsLeftEmptyOrDestroyedKeepTheStreetGenerating()
+    {
+        BuildStreet();
+        gen.StartCoroutine(gen.StartGeneration());
+        Engine.RunFrames(60);
+        LevelBlock first = gen.currentBlocks[0], second = gen.currentBlocks[1];
+        int blank = GameDataManager.Instance().integerConstants["BLANK_AFTER_TURN"];
+        RowObstacle moved = first.obstaclesHigh[blank].GetComponentInChildren<RowObstacle>();
+        second.obstaclesHigh[0].GetComponentInChildren<RowObstacle>().transform.parent = null;
+        gen.ScrambleObstaclePatterns(new List<LevelBlock> { first, second }, new List<int> { 1, 20 - blank });
+        Assert.Same(second.obstaclesHigh[0], moved.transform.parent);
+
+        Object.Destroy(second.obstaclesHigh[5].gameObject);
+        while (gen.addingObstaclesToBlock)
+            Engine.RunFrames(1);
+        gen.StartCoroutine(gen.AddObstaclesToBlock(second));
+        Engine.RunFrames(30);
+        Assert.False(gen.addingObstaclesToBlock);
     }
 
     [Fact]

@@ -94,6 +94,7 @@ public class UpgradeTests : GameTest
         drone.laserObject = Child(prefab, "Laser");
         drone.spawn_effect = new GameObject("SpawnEffect");
         drone.spawn_effect.SetActive(false);
+        ui.btnGroup.SetActive(false);   // hidden until opened
         return slots[0];
     }
 
@@ -135,6 +136,20 @@ public class UpgradeTests : GameTest
         Assert.Equal(3, player.gadget_object.GetComponent<DroneManager>().current_level);
         Assert.False(CombatInventoryUI.Instance.btnGroup.activeSelf);
         Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void AfterTheGadgetIntroAClosedPanelGivesThePauseButtonBack()
+    {
+        PlayerPrefs.SetInt("Run Count", 1);
+        RunWith(1, 0);
+        Engine.RunFrames(60 * 5);   // the intro opens the panel and closes it after 4 s
+        Assert.False(CombatInventoryUI.Instance.btnGroup.activeSelf);
+        CombatInventoryUI.Instance.buttonScript.SendMessage("OnClick");
+        Engine.RunFrames(60);
+        CombatInventoryUI.Instance.buttonScript.SendMessage("OnClick");
+        Engine.RunFrames(60);
+        Assert.True(CombatHUD.Instance().IsPauseButtonEnabled());
     }
 
     [Fact]

@@ -436,11 +436,8 @@ public class SpeedMeter : MonoBehaviour
 			
 		if(type == 1) // Combat
 		{
-			// The Raph reduction is applied once, in SubSpeedWithDamageAmount.
-			if(playerScript.animationTarget.gameObject.transform.name == "Raph" && !(bEventScript.CheckBoss()) && DrivingBoss.instance == null) // Raphael
-				SubSpeedWithDamageAmount(energy_penalty_value * combat_energy_penalty_modfier * boss_bonus_mod * level_energy_depletion_modifier[current_level]);
-			else
-				SubSpeedWithDamageAmount(energy_penalty_value * combat_energy_penalty_modfier * boss_bonus_mod * level_energy_depletion_modifier[current_level]);
+			// Raph's reduction is applied once, in SubSpeedWithDamageAmount.
+			SubSpeedWithDamageAmount(energy_penalty_value * combat_energy_penalty_modfier * boss_bonus_mod * level_energy_depletion_modifier[current_level]);
 		}
 		
 		else    // Navigation
